@@ -36,7 +36,7 @@ public class AStarNode : IComparable
                 continue;
 
             //check link traversablility
-            if(link.Traversability == SquareLink.TraversabilityOptions.Blocked)
+            if(link.Traversability == SquareLink.TraversabilityOptions.None)
                 continue;
 
             // Fences stop walking paths, but line of sight passes over them.
@@ -76,7 +76,7 @@ public class AStarNode : IComparable
                 continue;
 
             //check link traversablility
-            if (link.Traversability == SquareLink.TraversabilityOptions.Blocked)
+            if (link.Traversability == SquareLink.TraversabilityOptions.None)
                 continue;
 
             // Here fences stop every path type, sight included, and sight-blocking tiles are not

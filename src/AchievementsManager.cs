@@ -58,12 +58,12 @@ public class AchievementsManager : MonoBehaviour
     //______________________________________________
     private string GetAchievementIdentifier(int _id)
     {
-        // _id must be below the androidAchievmentsID length. Otherwise an error is logged and the
-        // literal "none" is returned in place of an ID.
+        // _id must be below the androidAchievmentsID length. Otherwise an error is logged and
+        // null is returned in place of an ID.
         if(androidAchievmentsID.Length <= _id)
         {
             Debug.LogError("Not enought android ID for " + _id);
-            return "none";
+            return null;
         }
 
         return androidAchievmentsID[_id];

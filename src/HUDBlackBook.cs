@@ -463,16 +463,15 @@ public class HUDBlackBook : MonoBehaviour {
 
     #region Manette
     /// <summary>
-    /// Indexes the full chapter list from ChaptersManager rather than showChapters, yet bounds it
-    /// by the dictionary size, which counts only chapters shown in the menu.
+    /// Steps through the shown chapters only, which are the ones the dictionary holds.
     /// </summary>
     public void SelectNextChapter() {
         Debug.Log("SelectNextChapter");
-        int indexCurrentChapter = ChaptersManager.Instance.Chapters.IndexOf(currentChapter);
+        int indexCurrentChapter = showChapters.IndexOf(currentChapter);
         
         indexCurrentChapter++;
         if (indexCurrentChapter >= 0 && indexCurrentChapter < hudBBChaptersDict.Count) {
-            SelectChapter(ChaptersManager.Instance.Chapters[indexCurrentChapter]);
+            SelectChapter(showChapters[indexCurrentChapter]);
             hudBBChaptersDict[currentChapter].CenterOnFirst();
         }
     }

@@ -79,7 +79,7 @@ public class HUDBlackBookChapterElement : MonoBehaviour
 
         foreach (var article in BlackBookManager.Instance.GetArtForChapter(chapterIndex))
         {
-            GenerateArticleElement(article);
+            GenerateArtElement(article);
         }
 
         // Waiting one frame lets the grid lay out the new cards before the parent is told the
@@ -221,7 +221,7 @@ public class HUDBlackBookChapterElement : MonoBehaviour
     {
         for (int i = 0; i < allHUDElements.Count; i++)
         {
-            var article = allHUDElements[i].GetComponent<HUDBlackBookArticleElement>();
+            var article = allHUDElements[i].GetComponent<HUDBlackBookArtElement>();
             if (article != null)
             {
                 if (article.CurrentArticle == _art)
@@ -237,7 +237,7 @@ public class HUDBlackBookChapterElement : MonoBehaviour
     {
         for (int i = 0; i < allHUDElements.Count; i++)
         {
-            var article = allHUDElements[i].GetComponent<HUDBlackBookArticleElement>();
+            var article = allHUDElements[i].GetComponent<HUDBlackBookArtElement>();
             if (article != null)
             {
                 if (article.CurrentArticle == _art)

@@ -375,7 +375,7 @@ public class HUDChapterHUB : MonoBehaviour
 
     public void PressBtnQuit()
     {
-        HUDMainMenu.instance.popupHUD.Show(string.Empty,  LanguageManager.Localize("confirmQuit"), ConfirmQuit);
+        HUDMainMenu.instance.popupHUD.Show(string.Empty,  LanguageManager.Localize("confirmQuit"), ConfirmQuit, null);
     }
 
     private void ConfirmQuit()

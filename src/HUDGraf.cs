@@ -322,7 +322,7 @@ public class HUDGraf : MonoBehaviour
         // In pattern mode, placing any element except a name enables confirm directly; everything
         // else is recorded as an undoable action.
         if (grafVisualManager.CurrentType == GrafVisualManager.GrafType.PaintElement
-            && grafVisualManager.CurrentElement.Category != PaintElement.SpecificElementCategory.Name)
+            && grafVisualManager.CurrentElement.Category != PaintElement.GrafType.AskPseudo)
         {
             btn_confirm.interactable = true;
         }

@@ -61,7 +61,7 @@ public class HUDInGameManager : MonoBehaviour
         GetComponent<Canvas>().enabled = true;
 
         BlackBookHUD = HUDBlackBook.GetInstance();
-        BlackBookHUD.Init();
+        BlackBookHUD.Init(false, null);
         BlackBookHUD.OnHide += HideBlackBook;
         HideImageTranstition();
     }

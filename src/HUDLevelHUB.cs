@@ -178,9 +178,9 @@ public class HUDLevelHUB : MonoBehaviour
                 {
                     btnCurrentLevel.gameObject.SetActive(true);
                     finalBtnRectTrans = levelMapButton.GetComponent<RectTransform>();
-                    // The marker sits 80 units above the button, scaled by the first map's x
+                    // The marker sits 80 units above the button, scaled by the chapter map's x
                     // scale. A button at (200, 100) with scale 1.5 gives (300, 230).
-                    btnCurrentLevel.anchoredPosition = (finalBtnRectTrans.anchoredPosition * chaptersParents[0].localScale.x) + new Vector2(0, 80);
+                    btnCurrentLevel.anchoredPosition = (finalBtnRectTrans.anchoredPosition * chaptersParents[chaptersIndex].localScale.x) + new Vector2(0, 80);
                     SetEventSystemSelection(levelMapButton.gameObject);
                     currentBtnIsFound = true;
                 }

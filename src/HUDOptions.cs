@@ -114,6 +114,7 @@ public class HUDOptions : MonoBehaviour
 		optionManager.OnEndLoad += Init;
 		deviceOrientationManager = DeviceOrientationManager.GetInstance();
 		deviceOrientationManager.Register(UpdateOrientation);
+		gcStateCoroutine = StartCoroutine(UpdateGameCenterState());
 	}
 
 	private void OnDisable()
@@ -438,7 +439,7 @@ public class HUDOptions : MonoBehaviour
 	public void BtnReset()
 	{
 		// ResetSvg is passed to the popup as its callback, and nothing is erased in this method.
-		HUDMainMenu.instance.ShowPopup(languageManager.Get("Warning").ToUpper(), languageManager.Get("ResetProgress").ToUpper(), ResetSvg);
+		HUDMainMenu.instance.ShowPopup(languageManager.Get("Warning").ToUpper(), languageManager.Get("ResetProgress").ToUpper(), ResetSvg, null);
 		AudioManager.Instance.PlaySound2D("ui_reset_start");
 	}
 

@@ -60,7 +60,7 @@ public class HUDPictures : MonoBehaviour
 	private void GeneratePictureElement(ChaptersManager.Level _level)
 	{
 		HUDPictureElement hUDPictureElement = Object.Instantiate(pictureElementPrefab);
-		hUDPictureElement.Init(currentChapter, _level, SelectPictureElement);
+		hUDPictureElement.Init(currentChapter, _level, SelectPictureElement, null);
 		hUDPictureElement.transform.SetParent(gridParent.transform, false);
 		gridElements.Add(hUDPictureElement);
 	}

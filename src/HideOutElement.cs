@@ -57,8 +57,8 @@ public class HideOutElement : SquareElement
 	{
 		foreach (SquareLink neighbour in _square.neighbours)
 		{
-			// Impossible links stay impossible; only open links are narrowed to the player.
-			if (neighbour.Traversability != SquareLink.TraversabilityOptions.Impossible)
+			// Closed links (None) stay closed; only open links are narrowed to the player.
+			if (neighbour.Traversability != SquareLink.TraversabilityOptions.None)
 				neighbour.SetTraversability(SquareLink.TraversabilityOptions.Player, false);
 		}
 
@@ -69,7 +69,7 @@ public class HideOutElement : SquareElement
 	{
 		foreach (SquareLink neighbour in _square.neighbours)
 		{
-			if (neighbour.Traversability != SquareLink.TraversabilityOptions.Impossible)
+			if (neighbour.Traversability != SquareLink.TraversabilityOptions.None)
 				neighbour.SetTraversability(SquareLink.TraversabilityOptions.Everyone, false);
 		}
 

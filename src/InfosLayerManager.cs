@@ -96,7 +96,7 @@ public class InfosLayerManager : MonoBehaviour {
             // Seeds the path with the first patrol square so each step searches from the end of
             // the path built so far.
             _path.Add(selectedEnemy.patrolSquares[0]);
-            for (int i = 0; i < selectedEnemy.patrolSquares.Length; i++)
+            for (int i = 0; i < selectedEnemy.patrolSquares.Count; i++)
             {
                 List<Square> _pathStep = AStar.FindPath(_path[_path.Count - 1], selectedEnemy.patrolSquares[i], AStar.PathUsed.Enemies);
 

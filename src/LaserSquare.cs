@@ -73,7 +73,7 @@ public class LaserSquare : SquareElement, IAlarm
 	/// </summary>
 	IEnumerator AlarmAction()
 	{
-		AudioManager.Instance.PlaySound3D("laser_alarm", transform.position, parentObject: gameObject);
+		AudioManager.Instance.PlaySound3D("laser_alarm", transform.position, _owner: gameObject);
 		LureManager.Instance.Alarm(parentSquare);
 
 		yield return new WaitForSeconds(waitingTurnDelay);

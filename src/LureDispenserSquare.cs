@@ -30,7 +30,7 @@ public 	class LureDispenserSquare : SquareElement
 	{
 		// The lure can only be picked up if the player has none and this dispenser still holds
 		// one.
-		if (LureManager.Instance.LureCurrentState == LureManager.LureState.NOT_OBTAINABLE && !m_isConsumed)
+		if (LureManager.Instance.LureCurrentState == LureManager.LureState.OBTAINABLE && !m_isConsumed)
 		{
 			Player.Instance.GetLure();
 			SetActionVisible(false);

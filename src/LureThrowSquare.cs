@@ -7,7 +7,7 @@ public class LureThrowSquare : LureDispenserSquare
 {
 	public			override void		DoActionEnter()
 	{
-		if (LureManager.Instance.LureCurrentState == LureManager.LureState.NOT_OBTAINABLE)
+		if (LureManager.Instance.LureCurrentState == LureManager.LureState.OBTAINABLE)
 		{
 			LureManager.Instance.LureCurrentState = LureManager.LureState.TARGETING;
 

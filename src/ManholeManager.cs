@@ -111,6 +111,7 @@ public class ManholeManager : MonoBehaviour {
 	/// destinationManhole has to be set before this is called.
 	/// </summary>
 	public void PlayerUseManhole() {
+		playerUseManholeThisTurn = true;
 		AudioManager.Instance.PlaySound2D( "manhole_using2d" );
 		destinationManhole.DoActionEnter();
 		SetManholesActionsState( false );

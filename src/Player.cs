@@ -738,6 +738,7 @@ public class Player : MonoBehaviour {
         get {
             return foundArticleFragment;
         }
+        set { foundArticleFragment = value; }
     }
 
     BlackBookManager.BlackBookArticle unlockedArticle;
@@ -745,6 +746,7 @@ public class Player : MonoBehaviour {
         get {
             return unlockedArticle;
         }
+        set { unlockedArticle = value; }
     }
 
     public void DiscoverArticleFragment(ArticleFragmentSquare _articleSquare)

@@ -58,7 +58,7 @@ public class SecurityDoorSquareLink : MonoBehaviour
 
 		animDoorParent.SetTrigger("openDoor");
 
-		AudioManager.Instance.PlaySound3D("door_metal_open", transform.position, parentObject: gameObject);
+		AudioManager.Instance.PlaySound3D("door_metal_open", transform.position, _owner: gameObject);
 	}
 
 	private void EndOpen()
@@ -91,7 +91,7 @@ public class SecurityDoorSquareLink : MonoBehaviour
 
 		animDoorParent.SetTrigger("closeDoor");
 
-		AudioManager.Instance.PlaySound3D("door_metal_close", transform.position, parentObject: gameObject);
+		AudioManager.Instance.PlaySound3D("door_metal_close", transform.position, _owner: gameObject);
 
 		// Unlike opening, the link is fenced right away, before the close animation ends.
 		CloseLinkModifiers();

@@ -505,7 +505,7 @@ public class Square : MonoBehaviour {
     {
         foreach (Enemy _enemy in enemiesOnList)
         {
-            if (_enemy.mode == Enemy.IAMode.Detection && _enemy.moveType == Enemy.MoveType.Stand)
+            if (_enemy.mode == Enemy.IAMode.Base && _enemy.moveType == Enemy.MoveType.Static)
             {
                 return true;
             }

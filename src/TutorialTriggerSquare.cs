@@ -24,8 +24,8 @@ public class TutorialTriggerSquare : SquareElement {
    
    private void PlayAction() {
 
-       // Only CustomAction uses the customAction string; every other type sends playerAction.
-       if (actionType == TutorialManager.TutorialAction.InActionType.CustomAction)
+       // Only Custom uses the customAction string; every other type sends playerAction.
+       if (actionType == TutorialManager.TutorialAction.InActionType.Custom)
             {
                 TutorialManager.instance.PlayTutorialCustomActions(customAction);
             }

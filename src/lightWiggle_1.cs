@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [RequireComponent (typeof (Renderer))]
-public class lightWiggle_1 : MonoBehaviour {
+public class lightWiggle : MonoBehaviour {
 	
 	public Renderer	myRenderer;
 	public float l;

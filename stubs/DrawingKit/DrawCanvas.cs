@@ -1,0 +1,212 @@
+// Stand-in for the drawing kit's DrawCanvas (no namespace): a texture of real pixels that strokes are drawn into, with its undo/redo steps.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DrawCanvas : MonoBehaviour
+{
+    private Texture2D texture;
+    private Color32[] pixels;
+    private readonly List<Color32[]> undoSteps = new List<Color32[]>();
+    private readonly List<Color32[]> redoSteps = new List<Color32[]>();
+
+    // Stand-in API: the drawn pixels, screen-sized (canvas space is screen pixels, origin bottom left).
+    public Texture2D Texture
+    {
+        get
+        {
+            EnsureTexture();
+            return texture;
+        }
+    }
+
+    public int UndoStepCount
+    {
+        get { return undoSteps.Count; }
+    }
+
+    public int RedoStepCount
+    {
+        get { return redoSteps.Count; }
+    }
+
+    #region Stand-in API: drawing without a pointer
+
+    // Draws one stroke through the points with the manager's current tool, while drawing is on.
+    // The stroke is one step of the canvas and one action of the manager.
+    public bool DrawStroke(params Vector2[] _points)
+    {
+        DrawManager manager = DrawManager.instance;
+        if (manager == null || !manager.DrawActive || _points == null || _points.Length == 0)
+        {
+            Debug.LogWarning("DrawCanvas: stroke ignored, drawing is off");
+            return false;
+        }
+        EnsureTexture();
+        undoSteps.Add((Color32[])pixels.Clone());
+        redoSteps.Clear();
+
+        Color color = manager.CurrentToolContent.value;
+        Texture2D stencil = manager.Stencil;
+        if (stencil != null)
+        {
+            Color32[] stencilPixels = stencil.GetPixels32();
+            foreach (Vector2 point in _points)
+            {
+                StampStencil(point, stencilPixels, stencil.width, stencil.height, color);
+            }
+        }
+        else
+        {
+            float radius = Mathf.Max(0.5f, manager.brushSize * 0.5f);
+            float spacing = Mathf.Max(1f, radius * 0.5f);
+            StampDisc(_points[0], radius, color);
+            for (int i = 1; i < _points.Length; i++)
+            {
+                float distance = Vector2.Distance(_points[i - 1], _points[i]);
+                int stamps = Mathf.Max(1, Mathf.CeilToInt(distance / spacing));
+                for (int s = 1; s <= stamps; s++)
+                {
+                    StampDisc(Vector2.Lerp(_points[i - 1], _points[i], (float)s / stamps), radius, color);
+                }
+            }
+        }
+        Upload();
+
+        manager.StepDone(this);
+        manager.ActionCallback();
+        return true;
+    }
+
+    #endregion
+
+    #region Steps
+
+    public void UndoStep()
+    {
+        if (undoSteps.Count == 0)
+        {
+            return;
+        }
+        redoSteps.Add(pixels);
+        pixels = undoSteps[undoSteps.Count - 1];
+        undoSteps.RemoveAt(undoSteps.Count - 1);
+        Upload();
+    }
+
+    public void RedoStep()
+    {
+        if (redoSteps.Count == 0)
+        {
+            return;
+        }
+        undoSteps.Add(pixels);
+        pixels = redoSteps[redoSteps.Count - 1];
+        redoSteps.RemoveAt(redoSteps.Count - 1);
+        Upload();
+    }
+
+    // Transparent pixels at the screen's size, no steps.
+    public void Clear()
+    {
+        undoSteps.Clear();
+        redoSteps.Clear();
+        if (texture != null && (texture.width != Screen.width || texture.height != Screen.height))
+        {
+            texture = null;
+        }
+        if (texture == null)
+        {
+            EnsureTexture();
+            return;
+        }
+        pixels = new Color32[texture.width * texture.height];
+        Upload();
+    }
+
+    internal void ClearRedo()
+    {
+        redoSteps.Clear();
+    }
+
+    #endregion
+
+    #region Pixels
+
+    private void EnsureTexture()
+    {
+        if (texture != null)
+        {
+            return;
+        }
+        texture = new Texture2D(Mathf.Max(1, Screen.width), Mathf.Max(1, Screen.height), TextureFormat.RGBA32, false);
+        texture.name = "DrawCanvas";
+        pixels = new Color32[texture.width * texture.height];
+        Upload();
+    }
+
+    private void Upload()
+    {
+        texture.SetPixels32(pixels);
+        texture.Apply();
+    }
+
+    private void StampDisc(Vector2 _center, float _radius, Color _color)
+    {
+        int minX = Mathf.FloorToInt(_center.x - _radius);
+        int maxX = Mathf.CeilToInt(_center.x + _radius);
+        int minY = Mathf.FloorToInt(_center.y - _radius);
+        int maxY = Mathf.CeilToInt(_center.y + _radius);
+        float radius2 = _radius * _radius;
+        for (int y = minY; y <= maxY; y++)
+        {
+            for (int x = minX; x <= maxX; x++)
+            {
+                float dx = x + 0.5f - _center.x;
+                float dy = y + 0.5f - _center.y;
+                if (dx * dx + dy * dy <= radius2)
+                {
+                    Blend(x, y, _color);
+                }
+            }
+        }
+    }
+
+    // The stencil's pixels, centred on the point, tint the tool's colour.
+    private void StampStencil(Vector2 _center, Color32[] _stencil, int _width, int _height, Color _color)
+    {
+        int left = Mathf.FloorToInt(_center.x - _width * 0.5f + 0.5f);
+        int bottom = Mathf.FloorToInt(_center.y - _height * 0.5f + 0.5f);
+        for (int y = 0; y < _height; y++)
+        {
+            for (int x = 0; x < _width; x++)
+            {
+                Color mask = _stencil[y * _width + x];
+                if (mask.a > 0f)
+                {
+                    Blend(left + x, bottom + y, _color * mask);
+                }
+            }
+        }
+    }
+
+    // Source over: the colour's alpha lays it over what is there.
+    private void Blend(int _x, int _y, Color _color)
+    {
+        int width = texture.width;
+        if (_x < 0 || _y < 0 || _x >= width || _y >= texture.height)
+        {
+            return;
+        }
+        int index = _y * width + _x;
+        Color under = pixels[index];
+        float alpha = _color.a + under.a * (1f - _color.a);
+        Color result = alpha <= 0f ? new Color(0f, 0f, 0f, 0f) : new Color(
+            (_color.r * _color.a + under.r * under.a * (1f - _color.a)) / alpha,
+            (_color.g * _color.a + under.g * under.a * (1f - _color.a)) / alpha,
+            (_color.b * _color.a + under.b * under.a * (1f - _color.a)) / alpha,
+            alpha);
+        pixels[index] = result;
+    }
+
+    #endregion
+}
