@@ -18,7 +18,7 @@ public class LevelBuilder
     public readonly SceneBuilder B = new SceneBuilder();
 
     private readonly Transform templates;
-    private readonly Dictionary<Vector2Int, Square> squares = new Dictionary<Vector2Int, Square>();
+    private readonly Dictionary<(int, int), Square> squares = new Dictionary<(int, int), Square>();
     private readonly List<Action> afterBoard = new List<Action>();
 
     public BoardManager BoardManager;
@@ -49,6 +49,15 @@ public class LevelBuilder
         boardVisuals.showMovePossibilities = true;
 
         BuildFxsManager();
+
+        // The scene's light, audio settings and share tool.
+        GameObject sun = B.Obj("Directional Light", null, typeof(Light));
+        sun.transform.rotation = Quaternion.Euler(50f, -30f, 0f);
+        B.Add<LightsManager>(B.Obj("LightsManager"));
+        B.Add<VandalsAudioSceneParameters>(B.Obj("VandalsAudioSceneParameters"));
+        GameObject ambiance = B.Obj("AudioAmbiantEventsManager");
+        B.Add<AudioAmbiantEventsManager>(ambiance).ambiantTargets.Add(B.Obj("AmbiantTarget", ambiance.transform).transform);
+        B.Add<ShareManager>(B.Obj("ShareManager"));
 
         Objectives = B.Add<ObjectivesManager>(B.Obj("ObjectivesManager"));
 
@@ -184,12 +193,12 @@ public class LevelBuilder
         foreach (Square square in squares.Values)
         {
             Square right;
-            if (squares.TryGetValue(new Vector2Int(square.X + 1, square.Z), out right))
+            if (squares.TryGetValue((square.X + 1, square.Z), out right))
             {
                 Link(square, right);
             }
             Square top;
-            if (squares.TryGetValue(new Vector2Int(square.X, square.Z + 1), out top))
+            if (squares.TryGetValue((square.X, square.Z + 1), out top))
             {
                 Link(square, top);
             }
@@ -205,15 +214,27 @@ public class LevelBuilder
         square.neighbours = new List<SquareLink>();
         square.squareActions = new SquareElement[0];
         square.visualGO = B.Obj("Visual", squareObject.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        // No warning marker at first: the scene holds a missing reference, not a blank object.
+        square.currentIAWarning = MissingObject();
         SceneBuilder.Set(square, "contourGO", B.Obj("Contour", squareObject.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>());
         Board.squaresList.Add(square);
-        squares[new Vector2Int(_x, _z)] = square;
+        squares[(_x, _z)] = square;
         return square;
+    }
+
+    /// <summary>
+    /// A destroyed object: the engine's "missing" reference, which compares equal to null.
+    /// </summary>
+    private static GameObject MissingObject()
+    {
+        GameObject missing = new GameObject("Missing");
+        UnityEngine.Object.DestroyImmediate(missing);
+        return missing;
     }
 
     public Square Sq(int _x, int _z)
     {
-        return squares[new Vector2Int(_x, _z)];
+        return squares[(_x, _z)];
     }
 
     /// <summary>
@@ -312,11 +333,12 @@ public class LevelBuilder
     /// <summary>
     /// A 3D text over the board, faded by the tutorial and the text squares.
     /// </summary>
-    public TextMeshFade BoardText(string _name, int _x, int _z, string _text)
+    public TextMeshFade BoardText(string _name, int _x, int _z, string _key)
     {
         GameObject textObject = B.Obj(_name, null, typeof(TextMeshPro));
         textObject.transform.position = new Vector3(_x, 0.05f, _z);
-        textObject.GetComponent<TextMeshPro>().text = _text;
+        textObject.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+        B.Add<TextLocalize>(textObject, ("_key", _key));
         return B.Add<TextMeshFade>(textObject);
     }
 
@@ -698,7 +720,7 @@ public class LevelBuilder
         B.Add<CameraManager>(B.Obj("CameraManager"));
 
         GameObject rig = B.Obj("InfiltrationCamera");
-        GameObject cameraObject = B.Obj("Main Camera", rig.transform, typeof(Camera), typeof(AudioListener));
+        GameObject cameraObject = B.Obj("Main Camera", rig.transform, typeof(Camera));
         cameraObject.tag = "MainCamera";
         Camera camera = cameraObject.GetComponent<Camera>();
         camera.fieldOfView = 50f;

@@ -33,7 +33,7 @@ public static partial class GameScenes
         level.Squares(5, 3);
         level.Start(0, 1);
         level.Exit(4, 1);
-        TextMeshFade hint = level.BoardText("HintMove", 1, 2, "tuto_move");
+        TextMeshFade hint = level.BoardText("HintMove", 1, 2, "tuto_move_des");
         level.TutorialTrigger(1, 1, "intro");
         level.TextFade(2, 1, hint, TextFadeSquare.Mode.FadeOut);
         level.Fragment(2, 0, 0, true);
@@ -45,31 +45,144 @@ public static partial class GameScenes
         level.Finish(true, true, LevelBuilder.TutorialStep("intro", OutActions.FadeInText, hint.gameObject));
     }
 
+    /// <summary>
+    /// The guards: a patrol on the far row, a rotating guard whose left view crosses the hideout,
+    /// and the hideout with its skip turn. Whistle near the rotating guard to call it.
+    ///   z4  P  .  P  .  X
+    ///   z3  .  .  .  .  .
+    ///   z2  .  H  .  .  R
+    ///   z1  .  .  .  .  .
+    ///   z0  S  .  .  .  .
+    /// </summary>
     private static void BuildTuto02()
     {
-        BuildTuto01();
+        LevelBuilder level = new LevelBuilder("Tuto_02");
+        level.Squares(5, 5);
+        level.Start(0, 0);
+        level.Exit(4, 4);
+        level.Hideout(1, 2);
+        level.PatrolGuard("PatrolGuard", Rotation.Right, false, (0, 4), (2, 4));
+        Enemy rotating = level.RotatingGuard("RotatingGuard", 4, 2, Rotation.Left, Rotation.Top);
+        rotating.GetComponent<SightDetect>().normalVision = LevelBuilder.Vision(3, 0, 0, 0);
+        level.Fragment(0, 2, 0, true);
+
+        level.Objective(ObjectiveType.Invisible, 0);
+        level.Objective(ObjectiveType.DontWait, 2);
+        level.Finish(false, true);
     }
 
+    /// <summary>
+    /// Lures and the dog: a dispenser, a throw square, a static guard and a dog whose bark calls
+    /// the guard.
+    ///   z4  .  .  .  .  X
+    ///   z3  .  .  D  .  .
+    ///   z2  T  .  .  .  G
+    ///   z1  L  .  .  .  .
+    ///   z0  S  .  .  .  .
+    /// </summary>
     private static void BuildTuto03()
     {
-        BuildTuto01();
+        LevelBuilder level = new LevelBuilder("Tuto_03");
+        level.Squares(5, 5);
+        level.Start(0, 0);
+        level.Exit(4, 4);
+        level.LureDispenser(0, 1);
+        level.LureThrow(0, 2);
+        level.StaticGuard("StaticGuard", 4, 2, Rotation.Left);
+        level.Dog("Dog", 2, 3, Rotation.Bottom);
+
+        level.Objective(ObjectiveType.LuredEnemies, 1);
+        level.Objective(ObjectiveType.NoLure, 1);
+        level.Objective(ObjectiveType.Invisible, 1);
+        level.Finish(false, true,
+            LevelBuilder.TutorialStep(ActionsPool.Action.ActionType.GetLure, OutActions.ShowBtnLure));
     }
     #endregion
 
     #region City
+    /// <summary>
+    /// The wall to paint opens the exit. A camera watches the middle column and alerts the
+    /// security guard; the disruptor switch turns the camera off until the guard turns it on.
+    ///   z4  .  W  .  C  .  X
+    ///   z3  .  .  .  .  .  .
+    ///   z2  K  .  .  .  .  .
+    ///   z1  .  .  .  .  .  Sg
+    ///   z0  S  .  .  .  .  .
+    /// </summary>
     private static void BuildCity01()
     {
-        BuildTuto01();
+        LevelBuilder level = new LevelBuilder("City_01");
+        level.Squares(6, 5);
+        level.Start(0, 0);
+        level.Exit(5, 4);
+        level.Paint(1, 4, Vector3.forward, false);
+        Enemy camera = level.Camera("Camera", 3, 4, Rotation.Bottom);
+        level.SecurityGuard("SecurityGuard", 5, 1, Rotation.Left);
+        level.CameraSwitch(0, 2, Vector3.left * 0.5f + Vector3.up * 0.8f, camera);
+
+        level.Objective(ObjectiveType.Invisible, 1);
+        level.Objective(ObjectiveType.DontWait, 3);
+        level.Objective(ObjectiveType.NoLure, 0);
+        level.Finish();
     }
 
+    /// <summary>
+    /// Alarms: crossing the laser or pulling the alarm calls the guard, who comes and turns it
+    /// off. Two manholes, a skip-turn square and an article fragment.
+    ///   z4  M  .  .  .  .  X
+    ///   z3  .  .  .  .  .  .
+    ///   z2  .  .  Z  .  .  M
+    ///   z1  .  .  .  .  G  .
+    ///   z0  S  .  A  F  .  Sk
+    /// </summary>
     private static void BuildCity02()
     {
-        BuildTuto01();
+        LevelBuilder level = new LevelBuilder("City_02");
+        level.Squares(6, 5);
+        level.Start(0, 0);
+        level.Exit(5, 4);
+        level.Laser(2, 2);
+        level.Alarm(2, 0).turnOffDuration = 1;
+        level.Manhole(0, 4);
+        level.Manhole(5, 2);
+        level.SkipTurn(5, 0);
+        level.Fragment(3, 0, 1, false);
+        level.StaticGuard("StaticGuard", 4, 1, Rotation.Left);
+
+        level.Objective(ObjectiveType.Bonus, 1);
+        level.Objective(ObjectiveType.Invisible, 0);
+        level.Objective(ObjectiveType.DontWait, 2);
+        level.Finish();
     }
 
+    /// <summary>
+    /// Doors and fences: the switch opens the security door on the way to the exit; a fence
+    /// to cut is the other way. A patrol guards the middle.
+    ///   z4  .  .  .  .  X
+    ///   z3  .  .  .  .  .
+    ///       ====D========      (door between (3,2) and (3,3); walls elsewhere on that row)
+    ///   z2  .  .  .  .  .
+    ///   z1  .  P  .  P  .
+    ///   z0  S  K  .  .  .      (fence between (0,2) and (0,3))
+    /// </summary>
     private static void BuildCity03()
     {
-        BuildTuto01();
+        LevelBuilder level = new LevelBuilder("City_03");
+        level.Squares(5, 5);
+        level.Start(0, 0);
+        level.Exit(4, 4);
+        level.Wall(1, 2, 1, 3);
+        level.Wall(2, 2, 2, 3);
+        level.Wall(4, 2, 4, 3);
+        level.Fence(0, 2, 0, 3);
+        level.SecurityDoor(1, 0, Vector3.back * 0.5f + Vector3.up * 0.8f, 3, 2, 3, 3, false);
+        level.PatrolGuard("PatrolGuard", Rotation.Right, false, (1, 1), (3, 1));
+        level.Hideout(2, 0);
+
+        level.Objective(ObjectiveType.Invisible, 0);
+        level.Objective(ObjectiveType.DontWait, 1);
+        level.Objective(ObjectiveType.NoLure, 0);
+        level.Finish();
     }
     #endregion
 }

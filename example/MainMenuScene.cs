@@ -9,7 +9,8 @@ using UnityEngine.UI.Extensions;
 /// <summary>
 /// The main menu scene ("01_MainMenu") and the level list scene ("LevelList"), built the way the
 /// game's scene files hold them: the menu canvas with HUDMainMenu and every screen its fields name,
-/// the loading screen, the canvas the black book is put under, the camera and the event system.
+/// the canvas the black book is put under, the camera and the event system (the loading screen
+/// is SceneLoader's, kept across scenes).
 /// </summary>
 public static partial class GameScenes
 {
@@ -35,14 +36,14 @@ public static partial class GameScenes
         AnimEventCallback introEnd = builder.Add<AnimEventCallback>(camera.gameObject, ("functionToCall", "EndAnimation"));
         SprayTransition spray = builder.Obj("SprayTransition", camera.transform).AddComponent<SprayTransition>();
 
-        HUDLoader loader = BuildLoader(builder);
-
         // The black book is loaded from Resources and put under the object with this tag.
         GameObject blackBookCanvas = builder.Obj("Canvas_BlackBook", null, typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
         blackBookCanvas.tag = "BlackBookCanvas";
 
         GameObject menuObject = builder.Obj("Canvas_MainMenu", null, typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster), typeof(Animator));
         menuObject.GetComponent<CanvasScaler>().referenceResolution = new Vector2(1920f, 1080f);
+        // The first transition ends on the chapter hub (an event of its animation).
+        menuObject.GetComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/MainMenu");
         HUDMainMenu menu = builder.Add<HUDMainMenu>(menuObject);
         SceneBuilder.Set(introEnd, "objectToCall", menuObject);
         Transform root = menuObject.transform;
@@ -69,20 +70,6 @@ public static partial class GameScenes
         SceneBuilder.Set(menu, "img_GlobalAlpha", globalAlpha);
 
         builder.Activate();
-    }
-
-    /// <summary>
-    /// The loading screen: a black fade, the logo and the loading text.
-    /// </summary>
-    private static HUDLoader BuildLoader(SceneBuilder _builder)
-    {
-        GameObject loaderObject = _builder.Obj("Canvas_Loader", null, typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler));
-        Fade blackFade = _builder.UI("BlackFade", loaderObject.transform, typeof(Image), typeof(Fade)).GetComponent<Fade>();
-        blackFade.GetComponent<Image>().color = Color.black;
-        SVGImage logo = _builder.UI("Logo", loaderObject.transform, typeof(SVGImage)).GetComponent<SVGImage>();
-        TextMeshProUGUI loading = Label(_builder, "TxtLoading", loaderObject.transform, "Loading");
-
-        return _builder.Add<HUDLoader>(loaderObject, ("_blackFade", blackFade), ("_logo", logo), ("_txtLoading", loading));
     }
 
     /// <summary>
@@ -231,7 +218,13 @@ public static partial class GameScenes
             buttons[i] = UnityEngine.Object.Instantiate(buttonPrefab, map.transform, false);
             buttons[i].name = "Btn_Level_" + (i + 1).ToString("00");
             buttons[i].GetComponent<RectTransform>().anchoredPosition = position;
-            buttons[i].GetComponentInChildren<TextMeshProUGUI>(true).text = _chapter.levels[i].levelDisplayName;
+            buttons[i].transform.Find("Label").GetComponent<TextMeshProUGUI>().text = _chapter.levels[i].levelDisplayName;
+            if (_chapter.levels[i].NeededStars > 0)
+            {
+                // A level behind a star count shows it on its marker.
+                buttons[i].img_starsNeeded.gameObject.SetActive(true);
+                buttons[i].txt_starsNeeded.text = _chapter.levels[i].NeededStars.ToString();
+            }
         }
 
         for (int i = 0; i < count; i++)
@@ -373,7 +366,10 @@ public static partial class GameScenes
         TextMeshProUGUI text = Label(_builder, "Credits", creditsObject.transform, "Credits_text");
         Button close = TextButton(_builder, "BtnClose", creditsObject.transform, "Back");
 
-        HUDCredits credits = _builder.Add<HUDCredits>(creditsObject, ("rectCredits", text.GetComponent<RectTransform>()));
+        // A short text: it scrolls from below the screen to above it in 20 s.
+        HUDCredits credits = _builder.Add<HUDCredits>(creditsObject,
+            ("rectCredits", text.GetComponent<RectTransform>()),
+            ("speed", 60f), ("speedUp", 600f), ("startAnchorY", -400f), ("endAnchorY", 800f));
         close.onClick.AddListener(credits.BtnClose);
         return credits;
     }

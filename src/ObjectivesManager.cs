@@ -50,14 +50,13 @@ public class ObjectivesManager : MonoBehaviour
             if (objective.type == _type)
             {
                 objective.counter++;
-                CheckObjective(objective, false);
             }
         }
     }
 
     /// <summary>
-    /// Brings Resolved up to date with the counter. _final fixes the result for the rest of the
-    /// level, so what is counted after it no longer changes it.
+    /// Takes the objective's result from its counter; _final fixes that result for the rest of
+    /// the level, so what is counted after it no longer changes it.
     /// </summary>
     public void CheckObjective(Objective _objective, bool _final)
     {
@@ -118,9 +117,12 @@ public class ObjectivesManager : MonoBehaviour
         private bool resolved;
         private bool final;
 
+        /// <summary>
+        /// Follows the counter until the objective is fixed, then keeps the fixed result.
+        /// </summary>
         public bool Resolved
         {
-            get { return resolved; }
+            get { return final ? resolved : IsMet(); }
         }
 
         public bool Final
@@ -128,22 +130,24 @@ public class ObjectivesManager : MonoBehaviour
             get { return final; }
         }
 
+        public void Check(bool _final)
+        {
+            resolved = IsMet();
+            final = _final;
+        }
+
         /// <summary>
         /// The "at most" objectives hold while the counter stays at or under the threshold; the
         /// others need the counter to reach it.
         /// </summary>
-        public void Check(bool _final)
+        private bool IsMet()
         {
             if (type == ObjectiveType.NoLure || type == ObjectiveType.Invisible || type == ObjectiveType.DontWait)
             {
-                resolved = counter <= threshold;
-            }
-            else
-            {
-                resolved = counter >= threshold;
+                return counter <= threshold;
             }
 
-            final = _final;
+            return counter >= threshold;
         }
 
         /// <summary>

@@ -95,6 +95,8 @@ public class SceneLoader : MonoBehaviour
 
         yield return new WaitForSeconds(_waitingTime);
 
+        // The end is raised from sceneLoaded: after the new scene's Awake, before its Start.
+        SceneManager.sceneLoaded += SceneLoaded;
         AsyncOperation operation = SceneManager.LoadSceneAsync(_sceneName);
         while (!operation.isDone)
         {
@@ -104,16 +106,20 @@ public class SceneLoader : MonoBehaviour
             }
             yield return null;
         }
+    }
 
+    private void SceneLoaded(Scene _scene, LoadSceneMode _mode)
+    {
+        SceneManager.sceneLoaded -= SceneLoaded;
         isLoading = false;
 
         if (OnProgressChange != null)
         {
-            OnProgressChange(_sceneName, 1f);
+            OnProgressChange(_scene.name, 1f);
         }
         if (OnEndLoading != null)
         {
-            OnEndLoading(_sceneName);
+            OnEndLoading(_scene.name);
         }
     }
 }

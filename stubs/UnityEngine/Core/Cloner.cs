@@ -296,6 +296,7 @@ namespace UnityEngine
             if (!underTemplate)
             {
                 Host.MakeLive(copy);
+                Placeholders.FillTree(copy);
                 Host.ActivateTree(copy);
             }
             if (_original is Component)

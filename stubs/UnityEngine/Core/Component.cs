@@ -11,6 +11,7 @@ namespace UnityEngine
         internal bool m_awoken;
         internal bool m_enableCalled;
         internal bool m_started;
+        internal bool m_filled;
 
         public GameObject gameObject
         {
@@ -19,15 +20,15 @@ namespace UnityEngine
 
         public Transform transform
         {
-            get { return m_gameObject == null ? null : m_gameObject.m_transform; }
+            get { return m_gameObject is null ? null : m_gameObject.m_transform; }
         }
 
         public override string name
         {
-            get { return m_gameObject == null ? base.name : m_gameObject.name; }
+            get { return m_gameObject is null ? base.name : m_gameObject.name; }
             set
             {
-                if (m_gameObject != null)
+                if (m_gameObject is not null)
                 {
                     m_gameObject.name = value;
                 }
@@ -195,7 +196,7 @@ namespace UnityEngine
 
         public bool isActiveAndEnabled
         {
-            get { return m_enabled && m_gameObject != null && m_gameObject.activeInHierarchy && !m_destroyed; }
+            get { return m_enabled && m_gameObject is not null && m_gameObject.activeInHierarchy && !m_destroyed; }
         }
     }
 }

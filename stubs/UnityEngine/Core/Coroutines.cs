@@ -393,7 +393,7 @@ namespace UnityEngine
         {
             foreach (Coroutine c in s_running.ToArray())
             {
-                if (c.m_owner.m_gameObject == _go)
+                if ((object)c.m_owner.m_gameObject == _go)
                 {
                     Kill(c, false);
                 }

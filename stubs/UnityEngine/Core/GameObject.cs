@@ -93,7 +93,7 @@ namespace UnityEngine
         {
             get
             {
-                for (Transform t = m_transform; t != null; t = t.m_parent)
+                for (Transform t = m_transform; t is not null; t = t.m_parent)
                 {
                     if (!t.m_gameObject.m_activeSelf)
                     {
@@ -300,7 +300,7 @@ namespace UnityEngine
 
         public Component GetComponentInParent(Type _type, bool _includeInactive = false)
         {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
+            for (Transform t = m_transform; t is not null; t = t.m_parent)
             {
                 if (_includeInactive || t.m_gameObject.ActiveChain)
                 {
@@ -317,7 +317,7 @@ namespace UnityEngine
         public T[] GetComponentsInParent<T>(bool _includeInactive = false)
         {
             List<T> result = new List<T>();
-            for (Transform t = m_transform; t != null; t = t.m_parent)
+            for (Transform t = m_transform; t is not null; t = t.m_parent)
             {
                 if (_includeInactive || t.m_gameObject.ActiveChain)
                 {
@@ -344,7 +344,7 @@ namespace UnityEngine
                 string rest = slash < 0 ? null : path.Substring(slash + 1);
                 foreach (GameObject go in Host.AllLiveObjects())
                 {
-                    if (go.name != first || (fromRoot && go.transform.parent != null))
+                    if (go.name != first || (fromRoot && go.m_transform.m_parent is not null))
                     {
                         continue;
                     }
@@ -439,7 +439,7 @@ namespace UnityEngine
         public void SendMessageUpwards(string _methodName, object _value = null, SendMessageOptions _options = SendMessageOptions.RequireReceiver)
         {
             bool received = false;
-            for (Transform t = m_transform; t != null; t = t.m_parent)
+            for (Transform t = m_transform; t is not null; t = t.m_parent)
             {
                 received |= Messages.Send(t.m_gameObject, _methodName, _value, SendMessageOptions.DontRequireReceiver, _value != null);
             }

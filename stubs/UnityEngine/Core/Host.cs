@@ -30,19 +30,21 @@ namespace UnityEngine
             Time.Advance();
 
             // Start, before the first Update of each component.
-            foreach (Component c in s_pendingStart.ToArray())
+            Component[] pending = s_pendingStart.ToArray();
+            List<Component> waiting = new List<Component>();
+            s_pendingStart.Clear();
+            foreach (Component c in pending)
             {
                 if (c.m_destroyed || c.m_started)
                 {
-                    s_pendingStart.Remove(c);
                     continue;
                 }
                 if (!c.m_enableCalled)
                 {
+                    waiting.Add(c);
                     continue;
                 }
                 c.m_started = true;
-                s_pendingStart.Remove(c);
                 Messages.LifeCycle lc = Messages.Of(c.GetType());
                 if (lc.start != null)
                 {
@@ -53,6 +55,7 @@ namespace UnityEngine
                     }
                 }
             }
+            s_pendingStart.InsertRange(0, waiting);
 
             RunMessage(false);
             Coroutines.RunFrameWaits();
@@ -114,6 +117,7 @@ namespace UnityEngine
         public static void Reset()
         {
             s_defer = 0;
+            s_rootsBeforeBuild = null;
             for (int pass = 0; pass < 3 && s_roots.Count > 0; pass++)
             {
                 foreach (GameObject go in s_roots.ToArray())
@@ -159,6 +163,10 @@ namespace UnityEngine
             Screen.Clear();
             Input.Clear();
             Application.Clear();
+            QualitySettings.Clear();
+            RenderTexture.Clear();
+            HedgehogTeam.EasyTouch.EasyTouch.Clear();
+            Social.Clear();
         }
         #endregion
 
@@ -193,7 +201,7 @@ namespace UnityEngine
             {
                 MakeLive(child.m_gameObject);
             }
-            if (_go.m_transform.m_parent == null)
+            if (_go.m_transform.m_parent is null)
             {
                 RegisterRoot(_go);
             }
@@ -375,7 +383,7 @@ namespace UnityEngine
 
         internal static void OnEnabledChanged(Behaviour _b)
         {
-            if (_b.m_gameObject == null || _b.m_gameObject.m_dormant || _b.m_destroyed || (s_defer > 0 && !_b.m_awoken))
+            if (_b.m_gameObject is null || _b.m_gameObject.m_dormant || _b.m_destroyed || (s_defer > 0 && !_b.m_awoken))
             {
                 return;
             }
@@ -437,12 +445,31 @@ namespace UnityEngine
             }
         }
 
-        // Runs the deferred Awake/OnEnable of everything built while deferring (a scene load).
+        private static HashSet<GameObject> s_rootsBeforeBuild;
+
+        // A scene build: Awake/OnEnable wait until the builder has set every field.
+        internal static void BeginDefer()
+        {
+            if (s_defer++ == 0)
+            {
+                s_rootsBeforeBuild = new HashSet<GameObject>(s_roots);
+            }
+        }
+
+        // Runs the deferred Awake/OnEnable of everything built; the built objects' placeholders first, inactive ones too.
         internal static void EndDefer()
         {
             s_defer--;
             if (s_defer == 0)
             {
+                foreach (GameObject root in s_roots.ToArray())
+                {
+                    if (!root.m_destroyed && !s_rootsBeforeBuild.Contains(root))
+                    {
+                        Placeholders.FillTree(root);
+                    }
+                }
+                s_rootsBeforeBuild = null;
                 foreach (GameObject root in s_roots.ToArray())
                 {
                     if (!root.m_destroyed)
@@ -517,7 +544,7 @@ namespace UnityEngine
                 }
             }
             Transform parent = _go.m_transform.m_parent;
-            if (parent != null)
+            if (parent is not null)
             {
                 parent.m_children.Remove(_go.m_transform);
                 _go.m_transform.m_parent = null;
@@ -559,7 +586,7 @@ namespace UnityEngine
             }
             CallOnDestroy(_c);
             _c.m_destroyed = true;
-            if (_c.m_gameObject != null)
+            if (_c.m_gameObject is not null)
             {
                 _c.m_gameObject.m_components.Remove(_c);
             }

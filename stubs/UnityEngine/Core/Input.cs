@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input (UnityEngine): every key up unless the host presses it (SetKey, SetMouseButton, mousePosition).
+// Stand-in for Unity's Input (UnityEngine): every key up unless the host presses it (SetKey); pointer and device orientation settable.
 using System.Collections.Generic;
 
 namespace UnityEngine

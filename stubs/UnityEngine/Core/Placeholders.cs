@@ -66,14 +66,31 @@ namespace UnityEngine
             return result;
         }
 
+        // Every component of a fresh copy or a built scene, inactive ones too (their fields are all set by then).
+        internal static void FillTree(GameObject _go)
+        {
+            foreach (Component c in _go.m_components.ToArray())
+            {
+                if (!c.m_destroyed)
+                {
+                    Fill(c);
+                }
+            }
+            foreach (Transform child in _go.m_transform.m_children.ToArray())
+            {
+                FillTree(child.m_gameObject);
+            }
+        }
+
         // Right before a game component's Awake: each still-null engine field gets a blank.
         internal static void Fill(Component _c)
         {
             Type type = _c.GetType();
-            if (Serialization.IsStubType(type))
+            if (_c.m_filled || Serialization.IsStubType(type))
             {
                 return;
             }
+            _c.m_filled = true;
             foreach (FieldInfo f in EngineFields(type))
             {
                 if (!(f.GetValue(_c) is null))
@@ -127,10 +144,23 @@ namespace UnityEngine
             }
         }
 
+        // Under a RectTransform (a UI hierarchy), as the editor makes children there.
+        internal static bool InUI(Transform _t)
+        {
+            for (Transform t = _t; t is not null; t = t.m_parent)
+            {
+                if (t is RectTransform)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         private static GameObject NewChild(string _name, Transform _owner)
         {
             GameObject child = new GameObject(_name, true);
-            if (_owner.m_gameObject.m_transform is RectTransform)
+            if (InUI(_owner))
             {
                 Transform.MakeRect(child);
             }

@@ -66,7 +66,7 @@ namespace UnityEngine
                 string value = p.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(p.Value, CultureInfo.InvariantCulture);
                 sb.Append(Escape(p.Key)).Append('\t').Append(type).Append('\t').Append(Escape(value)).Append('\n');
             }
-            File.WriteAllText(s_loadedFrom, sb.ToString(), Encoding.UTF8);
+            File.WriteAllText(s_loadedFrom, sb.ToString(), new UTF8Encoding(false));
         }
 
         private static string Escape(string _s)

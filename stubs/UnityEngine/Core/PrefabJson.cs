@@ -41,10 +41,15 @@ namespace UnityEngine
             JsonElement v;
             string name = _e.TryGetProperty("name", out v) && v.ValueKind == JsonValueKind.String ? v.GetString() : _defaultName;
             GameObject go = new GameObject(name, true);
-            if (_parent != null)
+            if (_parent is not null)
             {
                 go.m_transform.m_parent = _parent.m_transform;
                 _parent.m_transform.m_children.Add(go.m_transform);
+            }
+            // A child in a UI hierarchy has a RectTransform, as the editor makes it.
+            if (_parent is not null && Placeholders.InUI(_parent.m_transform))
+            {
+                Transform.MakeRect(go);
             }
             if (_e.TryGetProperty("active", out v) && (v.ValueKind == JsonValueKind.False || v.ValueKind == JsonValueKind.True))
             {

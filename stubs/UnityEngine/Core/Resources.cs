@@ -54,15 +54,50 @@ namespace UnityEngine
             return result;
         }
 
+        // The file at that path under Resources/, matching names without case as Unity does; null if none.
+        private static string FindFile(string _relative)
+        {
+            string exact = Path.Combine(RootPath, _relative);
+            if (File.Exists(exact))
+            {
+                return exact;
+            }
+            string current = RootPath;
+            string[] parts = _relative.Split('/');
+            for (int i = 0; i < parts.Length; i++)
+            {
+                if (!Directory.Exists(current))
+                {
+                    return null;
+                }
+                string match = null;
+                IEnumerable<string> entries = i == parts.Length - 1 ? Directory.EnumerateFiles(current) : Directory.EnumerateDirectories(current);
+                foreach (string entry in entries)
+                {
+                    if (string.Equals(Path.GetFileName(entry), parts[i], StringComparison.OrdinalIgnoreCase))
+                    {
+                        match = entry;
+                        break;
+                    }
+                }
+                if (match == null)
+                {
+                    return null;
+                }
+                current = match;
+            }
+            return current;
+        }
+
         private static Object LoadUncached(string _path, Type _type)
         {
-            string full = Path.Combine(RootPath, _path);
             string lastPart = Path.GetFileName(_path);
+            string json = FindFile(_path + ".json");
 
             if (typeof(RuntimeAnimatorController).IsAssignableFrom(_type) || (_type == typeof(Object) && _path.StartsWith("Animators/")))
             {
-                string file = _path.StartsWith("Animators/") ? full + ".json" : Path.Combine(RootPath, "Animators", _path + ".json");
-                if (File.Exists(file))
+                string file = _path.StartsWith("Animators/") ? json : FindFile("Animators/" + _path + ".json");
+                if (file != null)
                 {
                     RuntimeAnimatorController rac = RuntimeAnimatorController.FromJson(lastPart, File.ReadAllText(file));
                     if (rac != null)
@@ -76,14 +111,14 @@ namespace UnityEngine
 
             if (_type == typeof(TextAsset))
             {
-                return LoadText(full, lastPart, true);
+                return LoadText(_path, lastPart, true);
             }
 
-            if (File.Exists(full + ".json"))
+            if (json != null)
             {
                 if (_type == typeof(GameObject) || _type == typeof(Object) || typeof(Component).IsAssignableFrom(_type))
                 {
-                    GameObject template = LoadTemplate(_path, full + ".json", lastPart);
+                    GameObject template = LoadTemplate(_path, json, lastPart);
                     if (template is null)
                     {
                         return null;
@@ -96,23 +131,24 @@ namespace UnityEngine
                 }
                 if (typeof(ScriptableObject).IsAssignableFrom(_type))
                 {
-                    return PrefabJson.BuildAsset(File.ReadAllText(full + ".json"), _path, lastPart, _type);
+                    return PrefabJson.BuildAsset(File.ReadAllText(json), _path, lastPart, _type);
                 }
             }
 
             if (_type == typeof(Object))
             {
-                return LoadText(full, lastPart, false);
+                return LoadText(_path, lastPart, false);
             }
 
-            if ((_type == typeof(Texture2D) || _type == typeof(Texture) || _type == typeof(Sprite)))
+            if (_type == typeof(Texture2D) || _type == typeof(Texture) || _type == typeof(Sprite))
             {
                 foreach (string ext in new string[] { ".png", ".jpg", ".jpeg" })
                 {
-                    if (File.Exists(full + ext))
+                    string image = FindFile(_path + ext);
+                    if (image != null)
                     {
                         Texture2D tex = new Texture2D(2, 2);
-                        tex.LoadImage(File.ReadAllBytes(full + ext));
+                        tex.LoadImage(File.ReadAllBytes(image));
                         tex.name = lastPart;
                         if (_type == typeof(Sprite))
                         {
@@ -127,14 +163,15 @@ namespace UnityEngine
             return Blank(_type, lastPart);
         }
 
-        private static TextAsset LoadText(string _full, string _name, bool _withJson)
+        private static TextAsset LoadText(string _path, string _name, bool _withJson)
         {
             string[] exts = _withJson ? new string[] { ".txt", ".csv", ".bytes", ".json", ".xml" } : new string[] { ".txt", ".csv", ".bytes", ".xml" };
             foreach (string ext in exts)
             {
-                if (File.Exists(_full + ext))
+                string file = FindFile(_path + ext);
+                if (file != null)
                 {
-                    return new TextAsset(_name, File.ReadAllBytes(_full + ext));
+                    return new TextAsset(_name, File.ReadAllBytes(file));
                 }
             }
             return null;

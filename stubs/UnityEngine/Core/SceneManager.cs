@@ -180,7 +180,7 @@ namespace UnityEngine.SceneManagement
                 }
             }
             s_active = new Scene(_name, IndexOf(_name), true);
-            Host.s_defer++;
+            Host.BeginDefer();
             try
             {
                 Host.Scenes[_name]();

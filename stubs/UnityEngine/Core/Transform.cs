@@ -52,14 +52,14 @@ namespace UnityEngine
         #region World values
         public Vector3 position
         {
-            get { return m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
-            set { localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
+            get { return m_parent is null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
+            set { localPosition = m_parent is null ? value : m_parent.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { return m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation; }
-            set { localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
+            get { return m_parent is null ? m_localRotation : m_parent.rotation * m_localRotation; }
+            set { localRotation = m_parent is null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
         }
 
         public Vector3 eulerAngles
@@ -70,7 +70,7 @@ namespace UnityEngine
 
         public Vector3 lossyScale
         {
-            get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
+            get { return m_parent is null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
         }
 
         public Vector3 forward
@@ -97,7 +97,7 @@ namespace UnityEngine
         public Vector3 TransformPoint(Vector3 _point)
         {
             Vector3 p = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, _point);
-            return m_parent == null ? p : m_parent.TransformPoint(p);
+            return m_parent is null ? p : m_parent.TransformPoint(p);
         }
 
         public Vector3 TransformPoint(float _x, float _y, float _z)
@@ -107,7 +107,7 @@ namespace UnityEngine
 
         public Vector3 InverseTransformPoint(Vector3 _point)
         {
-            Vector3 p = m_parent == null ? _point : m_parent.InverseTransformPoint(_point);
+            Vector3 p = m_parent is null ? _point : m_parent.InverseTransformPoint(_point);
             return DivideScale(Quaternion.Inverse(m_localRotation) * (p - m_localPosition), m_localScale);
         }
 
@@ -231,7 +231,7 @@ namespace UnityEngine
             get
             {
                 Transform t = this;
-                while (t.m_parent != null)
+                while (t.m_parent is not null)
                 {
                     t = t.m_parent;
                 }
@@ -255,7 +255,7 @@ namespace UnityEngine
             {
                 return;
             }
-            for (Transform t = _parent; t != null; t = t.m_parent)
+            for (Transform t = _parent; t is not null; t = t.m_parent)
             {
                 if (t == (object)this)
                 {
@@ -269,7 +269,7 @@ namespace UnityEngine
             Quaternion worldRot = rotation;
             Vector3 worldScale = lossyScale;
 
-            if (m_parent != null)
+            if (m_parent is not null)
             {
                 m_parent.m_children.Remove(this);
             }
@@ -278,7 +278,7 @@ namespace UnityEngine
                 Host.s_roots.Remove(go);
             }
             m_parent = _parent;
-            if (_parent != null)
+            if (_parent is not null)
             {
                 _parent.m_children.Add(this);
             }
@@ -291,7 +291,7 @@ namespace UnityEngine
             {
                 position = worldPos;
                 rotation = worldRot;
-                localScale = _parent == null ? worldScale : DivideScale(worldScale, _parent.lossyScale);
+                localScale = _parent is null ? worldScale : DivideScale(worldScale, _parent.lossyScale);
             }
 
             bool nowActive = go.activeInHierarchy;
@@ -350,7 +350,7 @@ namespace UnityEngine
 
         public int GetSiblingIndex()
         {
-            if (m_parent != null)
+            if (m_parent is not null)
             {
                 return m_parent.m_children.IndexOf(this);
             }
@@ -359,7 +359,7 @@ namespace UnityEngine
 
         public void SetSiblingIndex(int _index)
         {
-            if (m_parent != null)
+            if (m_parent is not null)
             {
                 List<Transform> list = m_parent.m_children;
                 list.Remove(this);
@@ -401,7 +401,7 @@ namespace UnityEngine
             rt.m_localScale = old.m_localScale;
             rt.m_parent = old.m_parent;
             rt.m_children = old.m_children;
-            if (old.m_parent != null)
+            if (old.m_parent is not null)
             {
                 int i = old.m_parent.m_children.IndexOf(old);
                 old.m_parent.m_children[i] = rt;
