@@ -51,6 +51,12 @@ public static class GameHost
             case "press":
                 Press(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null, _output);
                 break;
+            case "longtap":
+                LongTap(int.Parse(words[1]), int.Parse(words[2]), words.Length > 3 ? float.Parse(words[3], CultureInfo.InvariantCulture) : 1f, _output);
+                break;
+            case "icon":
+                Icon(int.Parse(words[1]), int.Parse(words[2]), _output);
+                break;
             case "texts":
                 _output.Write(Texts());
                 break;
@@ -77,6 +83,39 @@ public static class GameHost
 
         Vector3 screenPoint = Camera.main.WorldToScreenPoint(square.transform.position);
         EasyTouch.Tap(new Vector2(screenPoint.x, screenPoint.y));
+    }
+
+    /// <summary>
+    /// Holds a finger on the board square at X, Z for some seconds of frames, then lifts it.
+    /// </summary>
+    public static void LongTap(int _x, int _z, float _seconds, TextWriter _output)
+    {
+        Square square = FindSquare(_x, _z);
+        if (square == null || Camera.main == null)
+        {
+            _output.WriteLine("no square at " + _x + " " + _z);
+            return;
+        }
+
+        Vector3 screenPoint = Camera.main.WorldToScreenPoint(square.transform.position);
+        EasyTouch.LongTap(new Vector2(screenPoint.x, screenPoint.y), _seconds);
+    }
+
+    /// <summary>
+    /// Presses the action icon over the square at X, Z (a manhole to go to, a hideout's skip
+    /// turn...): the HUD button that the finger would hit there.
+    /// </summary>
+    public static void Icon(int _x, int _z, TextWriter _output)
+    {
+        Square square = FindSquare(_x, _z);
+        HUDActionButtons actionButtons = UnityEngine.Object.FindObjectOfType<HUDActionButtons>();
+        HUDActionButtons.IconButton icon = square == null || actionButtons == null ? null : actionButtons.GetIconFromSquare(square);
+        if (icon == null || !icon._targetButton.activeInHierarchy || !icon.Button.interactable)
+        {
+            _output.WriteLine("no icon to press at " + _x + " " + _z);
+            return;
+        }
+        icon.Button.onClick.Invoke();
     }
 
     /// <summary>

@@ -37,10 +37,10 @@ public static partial class GameScenes
         SprayTransition spray = builder.Obj("SprayTransition", camera.transform).AddComponent<SprayTransition>();
 
         // The black book is loaded from Resources and put under the object with this tag.
-        GameObject blackBookCanvas = builder.Obj("Canvas_BlackBook", null, typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
+        GameObject blackBookCanvas = builder.UI("Canvas_BlackBook", null, typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
         blackBookCanvas.tag = "BlackBookCanvas";
 
-        GameObject menuObject = builder.Obj("Canvas_MainMenu", null, typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster), typeof(Animator));
+        GameObject menuObject = builder.UI("Canvas_MainMenu", null, typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster), typeof(Animator));
         menuObject.GetComponent<CanvasScaler>().referenceResolution = new Vector2(1920f, 1080f);
         // The first transition ends on the chapter hub (an event of its animation).
         menuObject.GetComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/MainMenu");
@@ -412,7 +412,7 @@ public static partial class GameScenes
         SceneBuilder builder = new SceneBuilder();
         AddCameraAndEvents(builder, new Vector3(0f, 10f, -10f), new Vector3(30f, 0f, 0f));
 
-        GameObject canvas = builder.Obj("Canvas_LevelList", null, typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
+        GameObject canvas = builder.UI("Canvas_LevelList", null, typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
         GridLayoutGroup grid = builder.UI("Grid", canvas.transform, typeof(GridLayoutGroup)).GetComponent<GridLayoutGroup>();
         grid.cellSize = new Vector2(240f, 80f);
         LD_LevelButton prefab = Resources.Load<LD_LevelButton>("Menu/LD_LevelButton");

@@ -69,6 +69,8 @@ public class AlarmSquare : SquareElement
         {
             EndAlarm();
         }
+        // No animation ends this guard's turn, unlike the laser's switch: it ends here.
+        GameManager.Instance.currentBoard.EnemyActionEnd(_enemy);
     }
 
     void OnGUI()

@@ -32,7 +32,23 @@ public class InfosLayerManager : MonoBehaviour {
             // l'ajoute à la liste
             poolFootprintList.Add(footprint);
         }
+
+        // A long tap on a guard's square shows its path until the finger lifts.
+        InputManager.Instance.OnShowInfosLayer += ShowInfosLayerAt;
+        InputManager.Instance.OnHideInfosLayer += HideInfosLayerAt;
 	}
+
+    void ShowInfosLayerAt(Vector2 _screenPosition)
+    {
+        Square square = GameManager.GetSquareFromScreenPosition(_screenPosition);
+        if (square != null && square.EnemiesOnList.Count > 0)
+            ShowInfosLayer(square.EnemiesOnList[0]);
+    }
+
+    void HideInfosLayerAt(Vector2 _screenPosition)
+    {
+        HideInfosLayer();
+    }
 
     // Affiche les chemins de l'ennemi choisi
     public void ShowInfosLayer(Enemy _enemy)
