@@ -48,6 +48,9 @@ public static class GameHost
             case "tap":
                 Tap(int.Parse(words[1]), int.Parse(words[2]), _output);
                 break;
+            case "load":
+                SceneLoader.Instance.LoadSceneAsync(words[1]);
+                break;
             case "press":
                 Press(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null, _output);
                 break;
@@ -119,16 +122,18 @@ public static class GameHost
     }
 
     /// <summary>
-    /// Calls a public method on the active component of that type, as the scene's button would.
+    /// Calls a public method on the active component of that type, as the scene's button would;
+    /// "Type@Name.Method" picks the one on the object of that name.
     /// </summary>
     public static void Press(string _target, string _argument, TextWriter _output)
     {
         int dot = _target.LastIndexOf('.');
-        string typeName = _target.Substring(0, dot);
+        string[] typeAndName = _target.Substring(0, dot).Split('@');
+        string typeName = typeAndName[0];
         string methodName = _target.Substring(dot + 1);
 
         MonoBehaviour component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-            .FirstOrDefault(c => c.GetType().Name == typeName && c.isActiveAndEnabled);
+            .FirstOrDefault(c => c.GetType().Name == typeName && c.isActiveAndEnabled && (typeAndName.Length == 1 || c.name == typeAndName[1]));
         if (component == null)
         {
             _output.WriteLine("no active " + typeName);

@@ -11,6 +11,7 @@ public static partial class GameScenes
     {
         Host.Scenes[GameHost.FirstSceneName] = BuildFirstScene;
         Host.Scenes["01_MainMenu"] = BuildMainMenu;
+        Host.Scenes[LevelListSceneName] = BuildLevelList;
         RegisterLevels();
     }
 

@@ -286,7 +286,7 @@ public class LevelBuilder
         link.IsTransparent = false;
     }
 
-    public void Start(int _x, int _z)
+    public void StartSquare(int _x, int _z)
     {
         Board.startSquare = Sq(_x, _z);
     }
@@ -579,7 +579,7 @@ public class LevelBuilder
     /// A guard, dog or camera under the board's enemies root, placed on its square and facing its
     /// direction: the board reads its square from its position.
     /// </summary>
-    public Enemy Enemy(string _name, int _x, int _z, SightDetect.Rotation _facing, Enemy.EnemyType _type, Enemy.EnemyVisual _visual, Enemy.MoveType _moveType, string _controller)
+    public Enemy AddEnemy(string _name, int _x, int _z, SightDetect.Rotation _facing, Enemy.EnemyType _type, Enemy.EnemyVisual _visual, Enemy.MoveType _moveType, string _controller)
     {
         GameObject enemyObject = B.Obj(_name, Board.EnemiesRoot.transform);
         enemyObject.transform.position = new Vector3(_x, 0f, _z);
@@ -609,7 +609,7 @@ public class LevelBuilder
         enemy.enemyType = _type;
         enemy.enemyVisual = _visual;
         enemy.moveType = _moveType;
-        enemy.chasingType = global::Enemy.ChasingType.ChaseWhenFar;
+        enemy.chasingType = Enemy.ChasingType.ChaseWhenFar;
         enemy.staticRotation = _facing;
 
         B.Add<OverHeadFeedback>(enemyObject, ("feedbackOffset", new Vector3(0f, 1.2f, 0f)));
@@ -628,12 +628,12 @@ public class LevelBuilder
 
     public Enemy StaticGuard(string _name, int _x, int _z, SightDetect.Rotation _facing)
     {
-        return Enemy(_name, _x, _z, _facing, global::Enemy.EnemyType.BaseGuard, global::Enemy.EnemyVisual.Static, global::Enemy.MoveType.Static, "Guard");
+        return AddEnemy(_name, _x, _z, _facing, Enemy.EnemyType.BaseGuard, Enemy.EnemyVisual.Static, Enemy.MoveType.Static, "Guard");
     }
 
     public Enemy PatrolGuard(string _name, SightDetect.Rotation _facing, bool _loop, params (int x, int z)[] _patrol)
     {
-        Enemy guard = Enemy(_name, _patrol[0].x, _patrol[0].z, _facing, global::Enemy.EnemyType.BaseGuard, global::Enemy.EnemyVisual.Patrol, global::Enemy.MoveType.Patrol, "Guard");
+        Enemy guard = AddEnemy(_name, _patrol[0].x, _patrol[0].z, _facing, Enemy.EnemyType.BaseGuard, Enemy.EnemyVisual.Patrol, Enemy.MoveType.Patrol, "Guard");
         guard.patrolLoop = _loop;
         foreach ((int x, int z) in _patrol)
         {
@@ -644,7 +644,7 @@ public class LevelBuilder
 
     public Enemy RotatingGuard(string _name, int _x, int _z, params SightDetect.Rotation[] _rotations)
     {
-        Enemy guard = Enemy(_name, _x, _z, _rotations[0], global::Enemy.EnemyType.BaseGuard, global::Enemy.EnemyVisual.Sentinel, global::Enemy.MoveType.Rotate, "Guard");
+        Enemy guard = AddEnemy(_name, _x, _z, _rotations[0], Enemy.EnemyType.BaseGuard, Enemy.EnemyVisual.Sentinel, Enemy.MoveType.Rotate, "Guard");
         guard.rotationSequence = _rotations;
         guard.rotationWaitingTurns = 1;
         return guard;
@@ -655,9 +655,9 @@ public class LevelBuilder
     /// </summary>
     public Enemy Dog(string _name, int _x, int _z, SightDetect.Rotation _facing)
     {
-        Enemy dog = Enemy(_name, _x, _z, _facing, global::Enemy.EnemyType.Dog, global::Enemy.EnemyVisual.Dog, global::Enemy.MoveType.Static, "Dog");
-        dog.noisiness = global::Enemy.Noisiness.SeePlayer;
-        dog.chasingType = global::Enemy.ChasingType.Chase;
+        Enemy dog = AddEnemy(_name, _x, _z, _facing, Enemy.EnemyType.Dog, Enemy.EnemyVisual.Dog, Enemy.MoveType.Static, "Dog");
+        dog.noisiness = Enemy.Noisiness.SeePlayer;
+        dog.chasingType = Enemy.ChasingType.Chase;
         return dog;
     }
 
@@ -665,10 +665,10 @@ public class LevelBuilder
     /// A camera on a wall over its square: it takes no square, sees from it and alerts the
     /// security guards.
     /// </summary>
-    public Enemy Camera(string _name, int _x, int _z, SightDetect.Rotation _facing)
+    public Enemy SecurityCamera(string _name, int _x, int _z, SightDetect.Rotation _facing)
     {
-        Enemy camera = Enemy(_name, _x, _z, _facing, global::Enemy.EnemyType.Camera, global::Enemy.EnemyVisual.Static, global::Enemy.MoveType.Static, "Camera");
-        camera.chasingType = global::Enemy.ChasingType.AlertOthers;
+        Enemy camera = AddEnemy(_name, _x, _z, _facing, Enemy.EnemyType.Camera, Enemy.EnemyVisual.Static, Enemy.MoveType.Static, "Camera");
+        camera.chasingType = Enemy.ChasingType.AlertOthers;
         camera.GetComponent<SightDetect>().normalVision = Vision(3, 0, 0, 0);
         camera.cameraTete = B.Obj("Head", camera.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
         return camera;
@@ -676,7 +676,7 @@ public class LevelBuilder
 
     public Enemy SecurityGuard(string _name, int _x, int _z, SightDetect.Rotation _facing)
     {
-        Enemy guard = Enemy(_name, _x, _z, _facing, global::Enemy.EnemyType.SecurityGuard, global::Enemy.EnemyVisual.SecurityGuard, global::Enemy.MoveType.Static, "SecurityGuard");
+        Enemy guard = AddEnemy(_name, _x, _z, _facing, Enemy.EnemyType.SecurityGuard, Enemy.EnemyVisual.SecurityGuard, Enemy.MoveType.Static, "SecurityGuard");
         guard.backNormalOnReachTarget = true;
         return guard;
     }

@@ -17,13 +17,15 @@ public static partial class GameScenes
         Host.Scenes["City_01"] = BuildCity01;
         Host.Scenes["City_02"] = BuildCity02;
         Host.Scenes["City_03"] = BuildCity03;
+        Host.Scenes["Harbor_01"] = BuildHarbor01;
     }
 
     #region Tutorial
     /// <summary>
-    /// Moves and the exit. A tutorial trigger fades the hint in, a text square fades it out;
-    /// a static guard watches the top row; a tutorial fragment lies on the way.
-    ///   z2  .  .  .  .  G>
+    /// Moves and the exit. A tutorial trigger (T) fades the hint in, a text square (F) fades it
+    /// out; a static guard looking left watches the top row; an article fragment (A) lies off
+    /// the way.
+    ///   z2  .  .  .  .  G
     ///   z1  S  T  F  .  X
     ///   z0  .  .  A  .  .
     /// </summary>
@@ -31,12 +33,12 @@ public static partial class GameScenes
     {
         LevelBuilder level = new LevelBuilder("Tuto_01");
         level.Squares(5, 3);
-        level.Start(0, 1);
+        level.StartSquare(0, 1);
         level.Exit(4, 1);
         TextMeshFade hint = level.BoardText("HintMove", 1, 2, "tuto_move_des");
         level.TutorialTrigger(1, 1, "intro");
         level.TextFade(2, 1, hint, TextFadeSquare.Mode.FadeOut);
-        level.Fragment(2, 0, 0, true);
+        level.Fragment(2, 0, 0, false);
         level.StaticGuard("StaticGuard", 4, 2, Rotation.Left);
 
         level.Objective(ObjectiveType.Invisible, 0);
@@ -58,13 +60,12 @@ public static partial class GameScenes
     {
         LevelBuilder level = new LevelBuilder("Tuto_02");
         level.Squares(5, 5);
-        level.Start(0, 0);
+        level.StartSquare(0, 0);
         level.Exit(4, 4);
         level.Hideout(1, 2);
         level.PatrolGuard("PatrolGuard", Rotation.Right, false, (0, 4), (2, 4));
         Enemy rotating = level.RotatingGuard("RotatingGuard", 4, 2, Rotation.Left, Rotation.Top);
         rotating.GetComponent<SightDetect>().normalVision = LevelBuilder.Vision(3, 0, 0, 0);
-        level.Fragment(0, 2, 0, true);
 
         level.Objective(ObjectiveType.Invisible, 0);
         level.Objective(ObjectiveType.DontWait, 2);
@@ -72,22 +73,22 @@ public static partial class GameScenes
     }
 
     /// <summary>
-    /// Lures and the dog: a dispenser, a throw square, a static guard and a dog whose bark calls
-    /// the guard.
+    /// Lures and the dog: a dispenser, a throw square (entering it aims a lure at once), a static
+    /// guard and a dog whose bark calls the guard.
     ///   z4  .  .  .  .  X
     ///   z3  .  .  D  .  .
-    ///   z2  T  .  .  .  G
+    ///   z2  .  .  .  .  G
     ///   z1  L  .  .  .  .
-    ///   z0  S  .  .  .  .
+    ///   z0  S  .  .  T  .
     /// </summary>
     private static void BuildTuto03()
     {
         LevelBuilder level = new LevelBuilder("Tuto_03");
         level.Squares(5, 5);
-        level.Start(0, 0);
+        level.StartSquare(0, 0);
         level.Exit(4, 4);
         level.LureDispenser(0, 1);
-        level.LureThrow(0, 2);
+        level.LureThrow(3, 0);
         level.StaticGuard("StaticGuard", 4, 2, Rotation.Left);
         level.Dog("Dog", 2, 3, Rotation.Bottom);
 
@@ -113,10 +114,10 @@ public static partial class GameScenes
     {
         LevelBuilder level = new LevelBuilder("City_01");
         level.Squares(6, 5);
-        level.Start(0, 0);
+        level.StartSquare(0, 0);
         level.Exit(5, 4);
         level.Paint(1, 4, Vector3.forward, false);
-        Enemy camera = level.Camera("Camera", 3, 4, Rotation.Bottom);
+        Enemy camera = level.SecurityCamera("Camera", 3, 4, Rotation.Bottom);
         level.SecurityGuard("SecurityGuard", 5, 1, Rotation.Left);
         level.CameraSwitch(0, 2, Vector3.left * 0.5f + Vector3.up * 0.8f, camera);
 
@@ -139,7 +140,7 @@ public static partial class GameScenes
     {
         LevelBuilder level = new LevelBuilder("City_02");
         level.Squares(6, 5);
-        level.Start(0, 0);
+        level.StartSquare(0, 0);
         level.Exit(5, 4);
         level.Laser(2, 2);
         level.Alarm(2, 0).turnOffDuration = 1;
@@ -156,20 +157,21 @@ public static partial class GameScenes
     }
 
     /// <summary>
-    /// Doors and fences: the switch opens the security door on the way to the exit; a fence
-    /// to cut is the other way. A patrol guards the middle.
+    /// Doors and fences: the switch (K) opens the security door (D) on the way to the exit; the
+    /// fence (F) to cut from (0,2) is the other way. Walls close the rest of that row. A patrol
+    /// walks the middle; a hideout sits by the switch.
     ///   z4  .  .  .  .  X
     ///   z3  .  .  .  .  .
-    ///       ====D========      (door between (3,2) and (3,3); walls elsewhere on that row)
+    ///       F  =  =  D  =
     ///   z2  .  .  .  .  .
     ///   z1  .  P  .  P  .
-    ///   z0  S  K  .  .  .      (fence between (0,2) and (0,3))
+    ///   z0  S  K  H  .  .
     /// </summary>
     private static void BuildCity03()
     {
         LevelBuilder level = new LevelBuilder("City_03");
         level.Squares(5, 5);
-        level.Start(0, 0);
+        level.StartSquare(0, 0);
         level.Exit(4, 4);
         level.Wall(1, 2, 1, 3);
         level.Wall(2, 2, 2, 3);
@@ -181,6 +183,33 @@ public static partial class GameScenes
 
         level.Objective(ObjectiveType.Invisible, 0);
         level.Objective(ObjectiveType.DontWait, 1);
+        level.Objective(ObjectiveType.NoLure, 0);
+        level.Finish();
+    }
+    #endregion
+
+    #region Harbor
+    /// <summary>
+    /// The harbor: a patrol on the quay, a hideout by the exit and a dispenser to lure the
+    /// patrol away.
+    ///   z4  .  .  .  .  X
+    ///   z3  P  .  .  P  .
+    ///   z2  .  .  .  .  H
+    ///   z1  L  .  .  .  .
+    ///   z0  S  .  .  .  .
+    /// </summary>
+    private static void BuildHarbor01()
+    {
+        LevelBuilder level = new LevelBuilder("Harbor_01");
+        level.Squares(5, 5);
+        level.StartSquare(0, 0);
+        level.Exit(4, 4);
+        level.Hideout(4, 2);
+        level.LureDispenser(0, 1);
+        level.PatrolGuard("PatrolGuard", Rotation.Right, false, (0, 3), (3, 3));
+
+        level.Objective(ObjectiveType.Invisible, 0);
+        level.Objective(ObjectiveType.DontWait, 2);
         level.Objective(ObjectiveType.NoLure, 0);
         level.Finish();
     }

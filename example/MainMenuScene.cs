@@ -16,14 +16,6 @@ public static partial class GameScenes
 {
     public const string LevelListSceneName = "LevelList";
 
-    /// <summary>
-    /// The scenes of this file that Register does not name.
-    /// </summary>
-    public static void RegisterMenuExtras()
-    {
-        Host.Scenes[LevelListSceneName] = BuildLevelList;
-    }
-
     #region Main menu
     private static void BuildMainMenu()
     {

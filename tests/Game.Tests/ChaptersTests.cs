@@ -13,7 +13,8 @@ public class ChaptersTests : GameTest
 
         Assert.Same(tutorial[1], ChaptersManager.Instance.GetNextLevel(tutorial[0]));
         Assert.Same(city[0], ChaptersManager.Instance.GetNextLevel(tutorial[tutorial.Count - 1]));
-        Assert.Null(ChaptersManager.Instance.GetNextLevel(city[city.Count - 1]));
+        List<ChaptersManager.Level> last = Chapters[Chapters.Count - 1].levels;
+        Assert.Null(ChaptersManager.Instance.GetNextLevel(last[last.Count - 1]));
     }
 
     [Fact]
