@@ -216,7 +216,10 @@ public class LevelBuilder
         square.visualGO = B.Obj("Visual", squareObject.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
         // No warning marker at first: the scene holds a missing reference, not a blank object.
         square.currentIAWarning = MissingObject();
-        SceneBuilder.Set(square, "contourGO", B.Obj("Contour", squareObject.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>());
+        // The move highlight is off until the player's reachable squares are shown.
+        GameObject contour = B.Obj("Contour", squareObject.transform, typeof(MeshRenderer));
+        contour.SetActive(false);
+        SceneBuilder.Set(square, "contourGO", contour.GetComponent<MeshRenderer>());
         Board.squaresList.Add(square);
         squares[(_x, _z)] = square;
         return square;

@@ -1,4 +1,5 @@
-// Stand-in for the drawing kit's DrawCanvas (no namespace): a texture of real pixels that strokes are drawn into, with its undo/redo steps.
+// Stand-in for the drawing kit's DrawCanvas (no namespace): a texture of real pixels that strokes are drawn into, with its undo/redo steps;
+// a camera rendering the canvas gets its strokes.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -27,6 +28,46 @@ public class DrawCanvas : MonoBehaviour
     public int RedoStepCount
     {
         get { return redoSteps.Count; }
+    }
+
+    void OnEnable()
+    {
+        Camera.onPostRender += RenderFor;
+    }
+
+    void OnDisable()
+    {
+        Camera.onPostRender -= RenderFor;
+    }
+
+    // The canvas fills the view of a camera looking at it (canvas space is that view's screen):
+    // its strokes are laid over the camera's target, fitted to the target's size.
+    private void RenderFor(Camera _camera)
+    {
+        RenderTexture target = _camera.targetTexture;
+        if (texture == null || target == null)
+        {
+            return;
+        }
+        Vector3 view = _camera.WorldToViewportPoint(transform.position);
+        if (view.z <= 0f || view.x < 0f || view.x > 1f || view.y < 0f || view.y > 1f)
+        {
+            return;
+        }
+        Color32[] targetPixels = target.Pixels;
+        for (int y = 0; y < target.height; y++)
+        {
+            int row = y * texture.height / target.height * texture.width;
+            for (int x = 0; x < target.width; x++)
+            {
+                Color32 stroke = pixels[row + x * texture.width / target.width];
+                if (stroke.a > 0)
+                {
+                    int index = y * target.width + x;
+                    targetPixels[index] = Over(targetPixels[index], stroke);
+                }
+            }
+        }
     }
 
     #region Stand-in API: drawing without a pointer
@@ -198,14 +239,17 @@ public class DrawCanvas : MonoBehaviour
             return;
         }
         int index = _y * width + _x;
-        Color under = pixels[index];
-        float alpha = _color.a + under.a * (1f - _color.a);
-        Color result = alpha <= 0f ? new Color(0f, 0f, 0f, 0f) : new Color(
-            (_color.r * _color.a + under.r * under.a * (1f - _color.a)) / alpha,
-            (_color.g * _color.a + under.g * under.a * (1f - _color.a)) / alpha,
-            (_color.b * _color.a + under.b * under.a * (1f - _color.a)) / alpha,
+        pixels[index] = Over(pixels[index], _color);
+    }
+
+    private static Color Over(Color _under, Color _color)
+    {
+        float alpha = _color.a + _under.a * (1f - _color.a);
+        return alpha <= 0f ? new Color(0f, 0f, 0f, 0f) : new Color(
+            (_color.r * _color.a + _under.r * _under.a * (1f - _color.a)) / alpha,
+            (_color.g * _color.a + _under.g * _under.a * (1f - _color.a)) / alpha,
+            (_color.b * _color.a + _under.b * _under.a * (1f - _color.a)) / alpha,
             alpha);
-        pixels[index] = result;
     }
 
     #endregion

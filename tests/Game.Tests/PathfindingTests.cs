@@ -23,7 +23,7 @@ public class PathfindingTests : GameTest
             built.Fence(0, 1, 0, 2);
             built.Wall(2, 1, 2, 2);
             built.Wall(1, 2, 2, 2);
-            built.Start(0, 0);
+            built.StartSquare(0, 0);
             built.Finish();
         };
         SceneManager.LoadScene("PathBoard");

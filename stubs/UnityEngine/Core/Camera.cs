@@ -1,4 +1,4 @@
-// Stand-in for Unity's Camera (UnityEngine): no rendering; a pinhole (or orthographic) projection from its transform and Screen.
+// Stand-in for Unity's Camera (UnityEngine): no scene rendering (Render clears a target and lets onPostRender draw); a pinhole (or orthographic) projection from its transform and Screen.
 using System;
 using System.Collections.Generic;
 
@@ -74,8 +74,31 @@ namespace UnityEngine
             set { m_aspect = value; }
         }
 
+        public delegate void CameraCallback(Camera _camera);
+
+        // Raised after each Render: what draws for a camera (the drawing kit's canvas) lays its pixels on the target.
+        public static CameraCallback onPostRender;
+
+        // Only a target texture gets pixels: cleared to the background colour, then onPostRender.
         public void Render()
         {
+            if (targetTexture == null)
+            {
+                return;
+            }
+            if (clearFlags == CameraClearFlags.SolidColor || clearFlags == CameraClearFlags.Skybox)
+            {
+                Color32 background = backgroundColor;
+                Color32[] pixels = targetTexture.Pixels;
+                for (int i = 0; i < pixels.Length; i++)
+                {
+                    pixels[i] = background;
+                }
+            }
+            if (onPostRender != null)
+            {
+                onPostRender(this);
+            }
         }
 
         #region Projection
