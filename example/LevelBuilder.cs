@@ -342,6 +342,9 @@ public class LevelBuilder
         textObject.transform.position = new Vector3(_x, 0.05f, _z);
         textObject.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
         B.Add<TextLocalize>(textObject, ("_key", _key));
+        // Hidden until a tutorial step fades it in.
+        TextMeshPro text = textObject.GetComponent<TextMeshPro>();
+        text.color = new Color(text.color.r, text.color.g, text.color.b, 0f);
         return B.Add<TextMeshFade>(textObject);
     }
 
@@ -501,7 +504,11 @@ public class LevelBuilder
         paint.grafPosition.position = wall;
         paint.itemsPosition = B.Obj("ItemsPosition", root).transform;
         paint.itemsPosition.position = Sq(_x, _z).transform.position;
-        paint.drawCollider = B.Obj("DrawCollider", root, typeof(BoxCollider)).GetComponent<BoxCollider>();
+        // The wall's area to paint: a one-unit quad facing the graf view camera.
+        GameObject drawArea = B.Obj("DrawCollider", root, typeof(BoxCollider), typeof(MeshFilter), typeof(MeshRenderer));
+        drawArea.transform.position = wall;
+        drawArea.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(0.5f, 0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f) } };
+        paint.drawCollider = drawArea.GetComponent<BoxCollider>();
 
         GameObject viewCamera = B.Obj("GrafViewCamera", root, typeof(Camera), typeof(ScreenCapture));
         viewCamera.transform.position = wall - _wallDirection * 1.5f;

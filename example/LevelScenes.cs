@@ -24,10 +24,10 @@ public static partial class GameScenes
     /// <summary>
     /// Moves and the exit. A tutorial trigger (T) fades the hint in, a text square (F) fades it
     /// out; a static guard looking left watches the top row; an article fragment (A) lies off
-    /// the way.
+    /// the way, and the moves' tutorial card (C) under the start.
     ///   z2  .  .  .  .  G
     ///   z1  S  T  F  .  X
-    ///   z0  .  .  A  .  .
+    ///   z0  C  .  A  .  .
     /// </summary>
     private static void BuildTuto01()
     {
@@ -39,6 +39,7 @@ public static partial class GameScenes
         level.TutorialTrigger(1, 1, "intro");
         level.TextFade(2, 1, hint, TextFadeSquare.Mode.FadeOut);
         level.Fragment(2, 0, 0, false);
+        level.Fragment(0, 0, 0, true);
         level.StaticGuard("StaticGuard", 4, 2, Rotation.Left);
 
         level.Objective(ObjectiveType.Invisible, 0);

@@ -31,6 +31,8 @@ public static partial class GameScenes
         // The black book is loaded from Resources and put under the object with this tag.
         GameObject blackBookCanvas = builder.UI("Canvas_BlackBook", null, typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
         blackBookCanvas.tag = "BlackBookCanvas";
+        // The black book's pictures are shared through it.
+        builder.Add<ShareManager>(builder.Obj("ShareManager"));
 
         GameObject menuObject = builder.UI("Canvas_MainMenu", null, typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster), typeof(Animator));
         menuObject.GetComponent<CanvasScaler>().referenceResolution = new Vector2(1920f, 1080f);

@@ -359,10 +359,23 @@ public class GameManager : MonoBehaviour
     #region Fragments
     /// <summary>
     /// The fragment counts for the level at victory. It unlocks the square's article when it
-    /// completes a set of FragmentsRequired in the chapter.
+    /// completes a set of FragmentsRequired in the chapter. A tutorial fragment is a card instead.
     /// </summary>
     private void FragmentDiscovered(ArticleFragmentSquare _fragmentSquare)
     {
+        // A tutorial fragment is a tutorial card: unlocked at once and shown, the game paused
+        // until it is closed.
+        if (_fragmentSquare.isTutorial)
+        {
+            BlackBookManager.BlackBookArticle tutorial = BlackBookManager.Instance.GetTutorialById(_fragmentSquare.articleIndex);
+            if (tutorial != null)
+            {
+                tutorial.unlocked = true;
+                HUDInGameManager.Instance.GetComponentInChildren<HUDTutorial>(true).Show(tutorial);
+            }
+            return;
+        }
+
         Player.Instance.FoundArticleFragment = true;
 
         ChaptersManager.Level level = ChaptersManager.Instance.CurrentLevel;

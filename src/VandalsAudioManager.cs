@@ -203,18 +203,18 @@ public class VandalsAudioManager : MonoBehaviour
         AmbOff();
         AudioAmbiantEventsManager.Instance.StopAllAmbiantEvents();
         yield return new WaitForSeconds(0.4f);
-        audioManager.PlayMusic("mus_jingle_victory_base");
+        audioManager.PlayMusic("mus_jingle_victory_base", false);
         yield return new WaitForSeconds(3.5f);
         int starsCount = ObjectivesManager.GetInstance().ResolveAll();
         // Only exactly three stars plays the chapter's perfect jingle; any other count plays the
         // neutral one.
         if (starsCount != 3)
         {
-            audioManager.PlayMusic("mus_jingle_victory_neutral");
+            audioManager.PlayMusic("mus_jingle_victory_neutral", false);
         }
         else
         {
-            audioManager.PlayMusic("mus_jingle_victory_perfect_" + GetCurrentChapterForAudio());
+            audioManager.PlayMusic("mus_jingle_victory_perfect_" + GetCurrentChapterForAudio(), false);
         }
         yield return new WaitForSeconds(1.1f);
         // Resets the in-game layers after the ending jingle has started.
@@ -233,7 +233,7 @@ public class VandalsAudioManager : MonoBehaviour
         // Ambience drops to -10 dB, not the -80 dB floor, so it stays faintly audible under the
         // defeat jingle.
         audioManager.FadeVolume(audioManager.AudioMixers[0], "ambGlobal", -10f, 1f);
-        audioManager.PlayMusic("mus_jingle_defeat_" + GetCurrentChapterForAudio());
+        audioManager.PlayMusic("mus_jingle_defeat_" + GetCurrentChapterForAudio(), false);
         AudioAmbiantEventsManager.Instance.StopAllAmbiantEvents();
         yield return new WaitForSeconds(1f);
         audioManager.PlaySound2D("ui_prison_cell");

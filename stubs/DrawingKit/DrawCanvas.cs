@@ -1,6 +1,7 @@
 // Stand-in for the drawing kit's DrawCanvas (no namespace): a texture of real pixels that strokes are drawn into, with its undo/redo steps;
 // a camera rendering the canvas gets its strokes.
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class DrawCanvas : MonoBehaviour
@@ -116,6 +117,18 @@ public class DrawCanvas : MonoBehaviour
         manager.StepDone(this);
         manager.ActionCallback();
         return true;
+    }
+
+    // The start's pointer: one stroke through "x y x y ..." canvas points (press DrawCanvas.Stroke 100 100 600 400).
+    public bool Stroke(string _points)
+    {
+        string[] numbers = _points.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
+        Vector2[] points = new Vector2[numbers.Length / 2];
+        for (int i = 0; i < points.Length; i++)
+        {
+            points[i] = new Vector2(float.Parse(numbers[2 * i], CultureInfo.InvariantCulture), float.Parse(numbers[2 * i + 1], CultureInfo.InvariantCulture));
+        }
+        return DrawStroke(points);
     }
 
     #endregion

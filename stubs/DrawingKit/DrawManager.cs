@@ -81,9 +81,14 @@ public class DrawManager : MonoBehaviour
         drawActive = _active;
     }
 
-    // Records one action made of the canvas steps done since the last one; the redo tail is dropped.
+    // Records one action made of the canvas steps done since the last one (none: nothing to record);
+    // the redo tail is dropped.
     public void ActionCallback()
     {
+        if (pendingSteps == 0)
+        {
+            return;
+        }
         if (drawCount < undoCountList.Count)
         {
             undoCountList.RemoveRange(drawCount, undoCountList.Count - drawCount);

@@ -180,6 +180,9 @@ public class LevelTests : GameTest
     [Fact]
     public void Pause_ShowsTheObjectivesIgnoresTapsAndResumesRetriesOrGoesHome()
     {
+        // Once the first level is ended, home stays on the menu.
+        ChaptersManager.Instance.Chapters[0].levels[0].EndLevel();
+        SaveManager.Instance.Save("vandalsSavegame");
         LoadScene("Tuto_02");
         Run("press HUDInGameManager.PauseGame", "wait 0.5");
         Assert.True(GameManager.Instance.Paused);
@@ -199,5 +202,231 @@ public class LevelTests : GameTest
 
         Run("press HUDInGameManager.PauseGame", "press HUDPause.BtnHome", "wait 3");
         Assert.Equal("01_MainMenu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void Lure_PickedThrownAtASquareLuresTheGuardThereAndTheDispenserRefills()
+    {
+        LoadScene("Tuto_03");
+        Transform bottle = Sq(0, 1).GetComponentInChildren<LureDispenserSquare>()._visualObject;
+        Taps("0 1");
+        Assert.Equal(LureManager.LureState.OBTAINED, LureManager.Instance.LureCurrentState);
+        Assert.False(bottle.gameObject.activeSelf);
+
+        Run("press HUDActionButtons.PressThrowLure", "wait 0.5");
+        Assert.Equal(LureManager.LureState.TARGETING, LureManager.Instance.LureCurrentState);
+        Taps("2 0", 4f);
+        Assert.Same(Sq(0, 1), PlayerSquare);
+        Assert.Equal(global::Enemy.IAMode.Chasing, Enemy("StaticGuard").mode);
+        Assert.Equal(LureManager.LureState.OBTAINABLE, LureManager.Instance.LureCurrentState);
+
+        Assert.Same(Sq(3, 2), Enemy("StaticGuard").Mov.currentSquare);
+        Taps("0 0, 1 0");
+        Assert.Same(Sq(2, 1), Enemy("StaticGuard").Mov.currentSquare);
+        Assert.True(bottle.gameObject.activeSelf);
+        Assert.Equal(new[] { 1, 1 }, ObjectivesManager.GetInstance().usedObjectives.Take(2).Select(o => o.counter));
+    }
+
+    [Fact]
+    public void Whistle_CallsTheGuardInRangeToThePlayer_AndReportsTheAchievement()
+    {
+        GameHost.Boot();
+        LoadScene("Tuto_02");
+        Taps("1 0, 2 0, 3 0");
+        Run("press HUDActionButtons.PressWhistle", "wait 2");
+
+        Enemy guard = Enemy("RotatingGuard");
+        Assert.Equal(global::Enemy.IAMode.Chasing, guard.mode);
+        Assert.Same(Sq(4, 1), guard.Mov.currentSquare);
+        Assert.Equal(1, GooglePlayGames.PlayGamesPlatform.Instance.GetAchievement("achievement_08_casual").CurrentSteps);
+    }
+
+    [Fact]
+    public void SkipTurn_ThePlayerWaitsWhileTheGuardsAct()
+    {
+        LoadScene("Tuto_02");
+        Run("press HUDActionButtons.PressSkipTurn", "wait 2");
+
+        Assert.Same(Sq(0, 0), PlayerSquare);
+        Assert.Same(Sq(1, 4), Enemy("PatrolGuard").Mov.currentSquare);
+        Assert.Equal(1, ObjectivesManager.GetInstance().usedObjectives[1].counter);
+        Assert.True(GameManager.Instance.ActionAvailable(ActionsPool.Action.ActionType.Wait));
+    }
+
+    [Fact]
+    public void Hideout_HidesThePlayerFromAGuardFacingHimButLeavingItIsSeen()
+    {
+        LoadScene("Tuto_02");
+        Taps("0 1, 1 1, 1 2");
+        Run("icon 1 2", "wait 2");
+        Enemy guard = Enemy("RotatingGuard");
+        Assert.Equal(SightDetect.Rotation.Left, guard.Sight.GetCurrentRotation());
+        Assert.True(Player.Instance.IsHidden);
+        Assert.False(guard.SeePlayer);
+        Assert.Equal(1, ObjectivesManager.GetInstance().usedObjectives[1].counter);
+
+        Taps("2 2");
+        Assert.False(Player.Instance.IsHidden);
+        Assert.True(guard.SeePlayer);
+        Assert.True(GameManager.Instance.GameEnd);
+    }
+
+    [Fact]
+    public void Manholes_GoDownOneComeUpAtAnotherAndRestATurnBeforeGoingBack()
+    {
+        LoadScene("City_02");
+        Taps("0 1, 0 2, 0 3, 0 4");
+        Run("icon 5 2", "wait 3");
+        Assert.Same(Sq(5, 2), PlayerSquare);
+
+        // The manhole just used is not offered again at once: the player leaves it and comes back.
+        Assert.Contains("no icon to press at 0 4", Run("icon 0 4"));
+        Taps("5 1, 5 2");
+        Run("icon 0 4", "wait 3");
+        Assert.Same(Sq(0, 4), PlayerSquare);
+    }
+
+    [Fact]
+    public void LaserAndAlarm_RingUntilAGuardComesToTurnThemOff()
+    {
+        LoadScene("City_02");
+        Enemy guard = Enemy("StaticGuard");
+        Taps("1 0, 2 0");
+        Assert.NotNull(Sq(2, 0).squareEnemiesAction);
+        Assert.Equal(global::Enemy.IAMode.Chasing, guard.mode);
+        Taps("1 0, 0 0");
+        Assert.Same(Sq(2, 0), guard.Mov.currentSquare);
+        Run("press HUDActionButtons.PressSkipTurn", "wait 2", "press HUDActionButtons.PressSkipTurn", "wait 2", "press HUDActionButtons.PressSkipTurn", "wait 2");
+        Assert.Null(Sq(2, 0).squareEnemiesAction);
+        Assert.Equal(global::Enemy.IAMode.GoingBack, guard.mode);
+
+        LoadScene("City_02");
+        guard = Enemy("StaticGuard");
+        LaserSquare laser = Sq(2, 2).GetComponentInChildren<LaserSquare>();
+        Taps("0 1, 1 1, 1 2, 2 2");
+        Assert.Equal(laser.alarmOnColor, laser.alarmLight.materials[1].color);
+        Taps("1 2, 0 2");
+        for (int i = 0; i < 4; i++)
+        {
+            Run("press HUDActionButtons.PressSkipTurn", "wait 2");
+        }
+        Assert.Equal(laser.alarmOffColor, laser.alarmLight.materials[1].color);
+        Assert.Equal(global::Enemy.IAMode.GoingBack, guard.mode);
+    }
+
+    [Fact]
+    public void SecurityDoor_ItsSwitchOpensTheDoorLinkToWalkThrough()
+    {
+        LoadScene("City_03");
+        SquareLink door = Sq(3, 2).GetLinkToSquare(Sq(3, 3));
+        Assert.False(door.LinkedDoor.IsOpen);
+
+        Taps("1 0", 3f);
+        Assert.True(door.LinkedDoor.IsOpen);
+        Assert.Equal(SquareLink.TraversabilityOptions.Everyone, door.Traversability);
+        Taps("2 0, 3 0, 3 1, 3 2, 3 3");
+        Assert.Same(Sq(3, 3), PlayerSquare);
+    }
+
+    [Fact]
+    public void CameraDisruptor_TurnsTheCameraOffUntilTheSecurityGuardTurnsItBackOn()
+    {
+        LoadScene("City_01");
+        Enemy camera = Enemy("Camera");
+        Enemy guard = Enemy("SecurityGuard");
+        Taps("0 1");
+        Taps("0 2", 4f);
+        Assert.True(camera.isDisrupted);
+        Assert.Equal(global::Enemy.IAMode.Chasing, guard.mode);
+
+        Taps("1 2, 1 3, 2 3, 2 4");
+        Run("press HUDActionButtons.PressSkipTurn", "wait 2");
+        Assert.Same(Sq(0, 2), guard.Mov.currentSquare);
+        Assert.False(camera.isDisrupted);
+        Assert.Equal(global::Enemy.IAMode.GoingBack, guard.mode);
+    }
+
+    [Fact]
+    public void Fence_CutMakesTheLinkPassableForThePlayerOnly()
+    {
+        LoadScene("City_03");
+        SquareLink fence = Sq(0, 2).GetLinkToSquare(Sq(0, 3));
+        Assert.Equal(SquareLink.TraversabilityOptions.Fenced, fence.Traversability);
+
+        Taps("0 1");
+        Taps("0 2", 4f);
+        Assert.Equal(SquareLink.TraversabilityOptions.Player, fence.Traversability);
+        Taps("0 3");
+        Assert.Same(Sq(0, 3), PlayerSquare);
+    }
+
+    [Fact]
+    public void TutorialAndTextSquares_FadeTheHintInThenOut()
+    {
+        LoadScene("Tuto_01");
+        TextMeshFade hint = Object.FindObjectsOfType<TextMeshFade>().First(t => t.name == "HintMove");
+        float Alpha() => hint.GetComponent<TMPro.TMP_Text>().color.a;
+        Assert.Equal(0f, Alpha());
+
+        Taps("1 1");
+        Assert.True(Alpha() >= 1f);
+        Taps("2 1");
+        Assert.True(Alpha() <= 0f);
+    }
+
+    [Fact]
+    public void InfoLayer_ALongTapOnAGuardShowsItsPathWhileHeld()
+    {
+        LoadScene("Tuto_02");
+        InfosLayerManager infos = Object.FindObjectOfType<InfosLayerManager>();
+        List<Vector3> shown = new List<Vector3>();
+        InputManager.Instance.OnShowInfosLayer += _ => shown = infos.usedFootprintList.Select(f => f.transform.position).ToList();
+
+        Run("longtap 0 4 0.5");
+
+        Assert.Equal(new[] { 0f, 1f, 2f }, shown.Select(p => Mathf.Round(p.x)).Distinct().OrderBy(x => x));
+        Assert.All(shown, p => Assert.Equal(4f, Mathf.Round(p.z)));
+        Assert.Empty(infos.usedFootprintList);
+    }
+
+    [Fact]
+    public void Audio_ChaseLayersAndTheDefeatJingleThatEnds()
+    {
+        LoadScene("Tuto_03");
+        UnityEngine.Audio.AudioMixer mixer = AudioManager.Instance.AudioMixers[0];
+        float Layer(int _id) { float v; mixer.GetFloat("mus_layer" + _id + "_Vol", out v); return v; }
+        Transform music = AudioManager.Instance.transform.Find("MUS");
+        int Playing() => music.GetComponentsInChildren<AudioSource>().Count(a => a.isPlaying);
+        Assert.Equal(-80f, Layer(2));
+        Assert.Equal(3, Playing());
+
+        Taps("1 0, 2 0, 2 1");
+        Assert.True(Player.Instance.IsChased);
+        Assert.Equal(0f, Layer(2));
+
+        Run("press HUDActionButtons.PressSkipTurn", "wait 2", "press HUDActionButtons.PressSkipTurn", "wait 0.5");
+        Assert.True(GameManager.Instance.GameEnd);
+        Assert.Equal(4, Playing());
+        Run("wait 1");
+        Assert.Equal(-80f, Layer(1));
+        Assert.Equal(3, Playing());
+    }
+
+    [Fact]
+    public void TutorialCard_PickedUpShowsTheCardAndPausesUntilClosed()
+    {
+        LoadScene("Tuto_01");
+        Taps("0 0");
+        Assert.True(GameManager.Instance.Paused, PlayerSquare.name + " " + Run("texts") + BlackBookManager.Instance.GetTutorialById(0).unlocked);
+        Assert.True(BlackBookManager.Instance.GetTutorialById(0).unlocked);
+        Assert.Contains("Tutorial/txt_title: ", Run("texts"));
+        Taps("0 1");
+        Assert.Same(Sq(0, 0), PlayerSquare);
+
+        Run("press HUDTutorial.ButtonClose", "wait 1");
+        Assert.False(GameManager.Instance.Paused);
+        Assert.DoesNotContain("Tutorial/txt_title: ", Run("texts"));
+        Taps("0 1");
+        Assert.Same(Sq(0, 1), PlayerSquare);
     }
 }

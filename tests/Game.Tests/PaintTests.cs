@@ -1,39 +1,214 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
+/// <summary>
+/// The graffiti (City_01's wall at (1,4) opens its exit once painted) and the pictures it leaves.
+/// </summary>
 public class PaintTests : GameTest
 {
-    private readonly ITestOutputHelper log;
-    public PaintTests(ITestOutputHelper _log) { log = _log; }
+    #region Helpers
+    /// <summary>
+    /// City_01, the player walked up to the wall: the graffiti screen is open.
+    /// </summary>
+    private static HUDGraf WalkToTheWall(bool _askForPseudo = false)
+    {
+        LoadScene("City_01");
+        Object.FindObjectOfType<PaintSquare>().askForPseudo = _askForPseudo;
+        Run("wait 2", "tap 1 0", "wait 2", "tap 1 1", "wait 2", "tap 1 2", "wait 2", "tap 1 3", "wait 2", "tap 1 4", "wait 3");
+        return HUDInGameManager.Instance.GrafHUD;
+    }
+
+    private static DrawCanvas Canvas
+    {
+        get { return PaintSquare.CurrentPaintedSquare.drawCanvas; }
+    }
+
+    private static ChaptersManager.Chapter City
+    {
+        get { return ChaptersManager.Instance.GetCurrentChapter(); }
+    }
+
+    private static int Painted(Texture2D _texture)
+    {
+        return _texture.GetPixels32().Count(c => c.a > 0);
+    }
+
+    // Pixels of the tool's colour (black): the strokes on the captured wall.
+    private static int Strokes(Texture2D _texture)
+    {
+        return _texture.GetPixels32().Count(c => c.r + c.g + c.b == 0);
+    }
+    #endregion
+
+    #region Job 18: paint
+    [Fact]
+    public void Paint_DrawUndoRedoResetThenFinalizeSavesThePaintingAndOpensTheExit()
+    {
+        HUDGraf graf = WalkToTheWall();
+        Assert.True(graf.innerPanel.activeInHierarchy);
+        Assert.True(GameManager.Instance.Paused);
+
+        Run("press DrawCanvas.Stroke 100 100 600 100");
+        int one = Painted(Canvas.Texture);
+        Run("press DrawCanvas.Stroke 100 400 600 400");
+        int two = Painted(Canvas.Texture);
+        Assert.True(one > 0 && two > one);
+        Run("press HUDGraf.BtnUndo");
+        Assert.Equal(one, Painted(Canvas.Texture));
+        Run("press HUDGraf.BtnRedo");
+        Assert.Equal(two, Painted(Canvas.Texture));
+        Run("press HUDGraf.BtnReset");
+        Assert.Equal(0, Painted(Canvas.Texture));
+        Assert.False(graf.btn_undo.interactable || graf.btn_confirm.interactable);
+
+        Run("press DrawCanvas.Stroke 100 100 600 400");
+        Run("press HUDGraf.BtnFinalize", "wait 5");
+
+        ChaptersManager.Level level = ChaptersManager.Instance.CurrentLevel;
+        Assert.StartsWith(Path.Combine(DataPath, "Pictures", "Temps"), City.GetTempPaintPathForLevel(level));
+        Texture2D saved = City.GetTempPaintForLevel(level);
+        Assert.Equal(Screen.width, saved.width);
+        Assert.True(Strokes(saved) > 0);
+        Assert.Equal(new[] { 0, 0 }, City.GetTempPaintCategoryInfos(level));
+        Assert.False(PaintSquare.CurrentPaintedSquare.indicator.gameObject.activeSelf);
+        Assert.True(Object.FindObjectOfType<ExitSquare>().Activated);
+        Assert.False(graf.gameObject.activeSelf);
+    }
 
     [Fact]
-    public void Probe()
+    public void Paint_SwitchToTheStencilsBrowseThemAndBack()
     {
-        GameHost.Boot();
-        LoadScene("City_01");
-        string o = Run("wait 5", "tap 1 0", "wait 3", "tap 1 1", "wait 3", "tap 1 2", "wait 3", "tap 1 3", "wait 3", "tap 1 4", "wait 4");
-        log.WriteLine(o);
-        HUDGraf graf = HUDInGameManager.Instance.GrafHUD;
-        log.WriteLine("graf active " + graf.gameObject.activeInHierarchy + " inner " + graf.innerPanel.activeSelf + " confirm " + graf.btn_confirm.gameObject.activeSelf);
-        PaintSquare sq = PaintSquare.CurrentPaintedSquare;
-        log.WriteLine("sq " + (sq != null) + " drawActive " + graf.drawManager.DrawActive);
-        bool ok = sq.drawCanvas.DrawStroke(new Vector2(100, 100), new Vector2(600, 400));
-        log.WriteLine("stroke " + ok + " count " + graf.drawManager.DrawCount + " undo " + graf.btn_undo.interactable + " confirm " + graf.btn_confirm.interactable);
-        log.WriteLine(Run("press HUDGraf.BtnFinalize", "wait 8", "board"));
-        string temp = Path.Combine(DataPath, "Pictures", "Temps");
-        log.WriteLine("files: " + (Directory.Exists(temp) ? string.Join(",", Directory.GetFiles(temp, "*", SearchOption.AllDirectories)) : "none"));
-        log.WriteLine("indicator " + sq.indicator.gameObject.activeSelf + " exit " + UnityEngine.Object.FindObjectOfType<ExitSquare>().Activated);
-        log.WriteLine("graf active " + graf.gameObject.activeInHierarchy + " paused " + GameManager.Instance.Paused);
-        Texture2D t = new Texture2D(2, 2); t.LoadImage(File.ReadAllBytes(Directory.GetFiles(temp, "*", SearchOption.AllDirectories)[0]));
-        log.WriteLine("tex " + t.width + "x" + t.height + " nonblack " + t.GetPixels32().Count(c => c.r + c.g + c.b > 0));
-        log.WriteLine(Run("tap 2 4", "wait 3", "tap 3 4", "wait 3", "tap 4 4", "wait 3", "tap 5 4", "wait 6", "board", "texts"));
-        string pics = Path.Combine(DataPath, "Pictures");
-        log.WriteLine("files: " + string.Join(",", Directory.GetFiles(pics, "*", SearchOption.AllDirectories)));
-        log.WriteLine(Run("press HUDVictory.NextLevel", "wait 3"));
-        log.WriteLine("files: " + string.Join(",", Directory.GetFiles(pics, "*", SearchOption.AllDirectories)));
+        HUDGraf graf = WalkToTheWall();
+        GrafVisualManager visuals = GrafVisualManager.Instance;
+
+        Run("press HUDGraf.BtnSwitch");
+        int first = visuals.PaintArrayIndex;
+        Run("press HUDGraf.BtnNext", "wait 0.1");
+        Assert.Equal(GrafVisualManager.GrafType.PaintElement, visuals.CurrentType);
+        Assert.True(graf.grid_switchElements.activeSelf && graf.btn_confirm.interactable);
+        Assert.Equal((first + 1) % visuals.paintElementPrefabsArray.Length, visuals.PaintArrayIndex);
+        PaintElement.GrafType category = visuals.paintElementPrefabsArray[visuals.PaintArrayIndex].Category;
+        Assert.Equal(category, visuals.CurrentElement.Category);
+        Assert.Equal(category + "(Clone)", PaintSquare.CurrentPaintedSquare.itemsPosition.GetComponentInChildren<ItemsAppear>().name);
+
+        Run("press HUDGraf.BtnSwitch");
+        Assert.Equal(GrafVisualManager.GrafType.Normal, visuals.CurrentType);
+        Assert.False(graf.grid_switchElements.activeSelf);
     }
+
+    [Fact]
+    public void Paint_ThePseudoIsTypedWithoutDigitsOrHyphensAndKept()
+    {
+        HUDGraf graf = WalkToTheWall(true);
+        Assert.True(graf.askPseudoPanel.activeSelf);
+        Assert.Equal(PaintElement.GrafType.AskPseudo, GrafVisualManager.Instance.CurrentElement.Category);
+        Assert.False(graf.btn_confirm.interactable);
+
+        Run("press HUDGraf.PseudoValueChange Z-9x");
+        Assert.Equal("Zx", graf.inputField.text);
+        Assert.False(graf.btn_confirm.interactable);
+        Run("press HUDGraf.PseudoValueChange Kid-42-Zed");
+        Assert.Equal("KidZed", GrafVisualManager.Instance.CurrentElement.GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.True(graf.btn_confirm.interactable);
+
+        Run("press HUDGraf.BtnFinalize", "wait 5");
+        Assert.Equal("KidZed", OptionsManager.Instance.Pseudo);
+        Assert.True(Object.FindObjectOfType<ExitSquare>().Activated);
+        Assert.False(File.Exists(City.GetTempPaintPathForLevel(ChaptersManager.Instance.CurrentLevel)));
+    }
+
+    [Fact]
+    public void Paint_CancelGivesTheTurnBackAndLeavesTheWallToPaint()
+    {
+        HUDGraf graf = WalkToTheWall();
+        Run("press DrawCanvas.Stroke 100 100 600 400");
+
+        Run("press HUDGraf.BtnCancel", "wait 5");
+        Assert.False(graf.gameObject.activeSelf);
+        Assert.True(GameManager.Instance.ActionAvailable(ActionsPool.Action.ActionType.Paint));
+        Assert.False(Object.FindObjectOfType<ExitSquare>().Activated);
+        Assert.True(PaintSquare.CurrentPaintedSquare.indicator.gameObject.activeSelf);
+        Assert.False(File.Exists(City.GetTempPaintPathForLevel(ChaptersManager.Instance.CurrentLevel)));
+
+        Run("tap 2 4", "wait 2", "tap 1 4", "wait 3");
+        Assert.True(graf.innerPanel.activeInHierarchy);
+    }
+    #endregion
+
+    #region Rules the painting rests on
+    [Fact]
+    public void Paint_AStrokeAfterAnUndoDropsTheRedo()
+    {
+        HUDGraf graf = WalkToTheWall();
+        Run("press DrawCanvas.Stroke 100 100 600 100");
+        Run("press DrawCanvas.Stroke 100 400 600 400");
+        Run("press HUDGraf.BtnUndo");
+        Run("press DrawCanvas.Stroke 100 250 600 250");
+        Assert.False(graf.btn_redo.interactable);
+
+        Run("press HUDGraf.BtnUndo", "press HUDGraf.BtnUndo");
+        Assert.Equal(0, Painted(Canvas.Texture));
+        Assert.False(graf.btn_undo.interactable);
+    }
+
+    [Fact]
+    public void Paint_TheNextVisitRestoresTheSavedPaintingWithItsStencil()
+    {
+        HUDGraf graf = WalkToTheWall();
+        Run("press HUDGraf.BtnSwitch");
+        while (GrafVisualManager.Instance.PaintArrayIndex != 2)
+        {
+            Run("press HUDGraf.BtnNext");
+        }
+        Run("press HUDGraf.BtnFinalize", "wait 5");
+        Assert.Equal(new[] { 1, 2 }, City.GetTempPaintCategoryInfos(ChaptersManager.Instance.CurrentLevel));
+
+        Run("press HUDInGameManager.PauseGame", "press HUDPause.BtnRetry", "wait 2");
+        graf = WalkToTheWall();
+        Assert.Equal(GrafVisualManager.GrafType.PaintElement, GrafVisualManager.Instance.CurrentType);
+        Assert.Equal(2, GrafVisualManager.Instance.PaintArrayIndex);
+        Assert.True(PaintSquare.CurrentPaintedSquare.previousDraw.gameObject.activeSelf);
+        Assert.Equal(Screen.width, PaintSquare.CurrentPaintedSquare.previousDraw.texture.width);
+        Assert.True(graf.btn_confirm.interactable);
+    }
+    #endregion
+
+    #region Job 8: pictures and share
+    [Fact]
+    public void Pictures_TheVictorySavesThePictureThatTheBlackBookShowsZoomsAndShares()
+    {
+        WalkToTheWall();
+        ChaptersManager.Instance.Chapters[0].levels[0].EndLevel();
+        Run("press DrawCanvas.Stroke 100 100 600 400");
+        Run("press HUDGraf.BtnFinalize", "wait 7", "tap 2 4", "wait 2", "tap 3 4", "wait 2", "tap 4 4", "wait 2", "tap 5 4", "wait 5");
+        Assert.NotNull(Object.FindObjectOfType<HUDVictory>().img_screenshot.texture);
+        string picture = City.GetPicturePathForLevel(ChaptersManager.Instance.CurrentLevel);
+        Run("press HUDVictory.BackToMenu", "wait 1");
+        Assert.True(File.Exists(picture));
+
+        Restart();
+        Run("press HUDMainMenu.TouchStartScreen", "wait 2", "press HUDMainMenu.ShowBlackBookNoTransition", "wait 2");
+        HUDPictureElement[] elements = Object.FindObjectsOfType<HUDPictureElement>().Where(e => e.isActiveAndEnabled).ToArray();
+        Assert.Equal(3, elements.Length);
+        RawImage[] images = elements.Select(e => e.GetComponentsInChildren<RawImage>(true).First()).ToArray();
+        Assert.Single(images, i => i.texture != null);
+        int ended = System.Array.FindIndex(images, i => i.texture != null);
+        HUDPictureElement shown = elements[ended];
+        Texture2D thumbnail = (Texture2D)images[ended].texture;
+        Assert.Equal(320, thumbnail.width);
+        Assert.True(Strokes(thumbnail) > 0);
+
+        shown.PressPicture();
+        Run("wait 1");
+        Assert.Equal(shown.maxSize, shown.transform.localScale.x);
+        Assert.True(ShareManager.instance != null);
+        shown.BtnShare();
+        Texture2D shared = new Texture2D(2, 2);
+        shared.LoadImage(File.ReadAllBytes(Path.Combine(DataPath, "Pictures", "sharedScreenshot.jpg")));
+        Assert.Equal(320, shared.width);
+    }
+    #endregion
 }

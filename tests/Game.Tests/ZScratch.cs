@@ -8,7 +8,7 @@ public class ZScratch : GameTest
     static StreamWriter w;
     static void Dump(string _label)
     {
-        w.WriteLine("== " + _label + " player=" + Player.Instance.Mov.currentSquare.name + " paused=" + GameManager.Instance.Paused + " end=" + GameManager.Instance.GameEnd);
+        w.WriteLine("== " + _label + " " + ZX.Links() + " dis=" + string.Join(",", Object.FindObjectsOfType<Enemy>().Select(e => e.isDisrupted)) + " chased=" + Player.Instance.IsChased + " player=" + Player.Instance.Mov.currentSquare.name + " paused=" + GameManager.Instance.Paused + " end=" + GameManager.Instance.GameEnd);
         foreach (Enemy e in Object.FindObjectsOfType<Enemy>())
         {
             w.WriteLine("  " + e.name + " sq=" + (e.Mov.currentSquare == null ? "-" : e.Mov.currentSquare.name) + " mode=" + e.mode + " sees=" + e.SeePlayer + " rot=" + e.Sight.GetCurrentRotation() + " anim=" + e.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Bark"));
@@ -32,5 +32,12 @@ public class ZScratch : GameTest
         Dump("start");
         Do(File.ReadAllText("/tmp/lt/cmds.txt"));
         w.Close();
+    }
+}
+public static class ZX
+{
+    public static string Links()
+    {
+        return string.Join(" ", Object.FindObjectsOfType<SquareLink>().Where(l => l.LinkedDoor != null || l.LinkedFence != null).Select(l => l.name + ":" + l.Traversability));
     }
 }
