@@ -10,6 +10,15 @@ using Xunit;
 public class LevelTests : GameTest
 {
     #region Helpers
+    /// <summary>
+    /// Loads the level and lets the player's start animation end, which starts the game.
+    /// </summary>
+    private static void Play(string _level)
+    {
+        LoadScene(_level);
+        Run("wait 0.5");
+    }
+
     private static Square Sq(int _x, int _z)
     {
         return GameHost.FindSquare(_x, _z);
@@ -40,7 +49,7 @@ public class LevelTests : GameTest
     [Fact]
     public void Move_WalksToANeighbourAndRefusesAnyOtherTap()
     {
-        LoadScene("City_03");
+        Play("City_03");
         Assert.True(Sq(0, 1).transform.Find("Contour").gameObject.activeSelf);
         Assert.False(Sq(1, 1).transform.Find("Contour").gameObject.activeSelf);
 
@@ -55,7 +64,7 @@ public class LevelTests : GameTest
     [Fact]
     public void Turn_PlayerThenAlarmsCamerasDogsGuardsThenPlayerAgain()
     {
-        LoadScene("Tuto_02");
+        Play("Tuto_02");
         List<string> order = new List<string>();
         Board board = GameManager.Instance.currentBoard;
         // Each step starts the next from its end event: the records go first to keep the order.
@@ -79,7 +88,7 @@ public class LevelTests : GameTest
     [Fact]
     public void Guard_SeesChasesAndCatchesThePlayer_GameOverThenTheLevelReloads()
     {
-        LoadScene("Tuto_02");
+        Play("Tuto_02");
         Enemy guard = Enemy("RotatingGuard");
 
         Taps("1 0, 2 0, 2 1, 2 2");
@@ -101,7 +110,7 @@ public class LevelTests : GameTest
     [Fact]
     public void Guard_LosesTrackOfThePlayerAndGoesBack()
     {
-        LoadScene("Tuto_02");
+        Play("Tuto_02");
         Enemy guard = Enemy("RotatingGuard");
 
         Taps("1 0, 2 0, 2 1, 2 2, 2 1, 1 1, 0 1, 0 0");
@@ -119,14 +128,14 @@ public class LevelTests : GameTest
     [Fact]
     public void DogAndCamera_TheBarkLuresTheGuardAndTheCameraAlertsTheSecurityGuard()
     {
-        LoadScene("Tuto_03");
+        Play("Tuto_03");
         Taps("1 0, 2 0, 2 1");
         Assert.True(Enemy("Dog").SeePlayer);
         Assert.False(Enemy("StaticGuard").SeePlayer);
         Assert.Equal(global::Enemy.IAMode.Chasing, Enemy("StaticGuard").mode);
         Assert.Same(Sq(3, 2), Enemy("StaticGuard").Mov.currentSquare);
 
-        LoadScene("City_01");
+        Play("City_01");
         Taps("0 1, 1 1, 2 1, 2 2, 3 2");
         Assert.True(Enemy("Camera").SeePlayer);
         Assert.Equal(global::Enemy.IAMode.Chasing, Enemy("SecurityGuard").mode);
@@ -183,7 +192,7 @@ public class LevelTests : GameTest
         // Once the first level is ended, home stays on the menu.
         ChaptersManager.Instance.Chapters[0].levels[0].EndLevel();
         SaveManager.Instance.Save("vandalsSavegame");
-        LoadScene("Tuto_02");
+        Play("Tuto_02");
         Run("press HUDInGameManager.PauseGame", "wait 0.5");
         Assert.True(GameManager.Instance.Paused);
         Assert.Contains(": Wait at most 2 turn(s)", Run("texts"));
@@ -207,7 +216,7 @@ public class LevelTests : GameTest
     [Fact]
     public void Lure_PickedThrownAtASquareLuresTheGuardThereAndTheDispenserRefills()
     {
-        LoadScene("Tuto_03");
+        Play("Tuto_03");
         Transform bottle = Sq(0, 1).GetComponentInChildren<LureDispenserSquare>()._visualObject;
         Taps("0 1");
         Assert.Equal(LureManager.LureState.OBTAINED, LureManager.Instance.LureCurrentState);
@@ -230,8 +239,9 @@ public class LevelTests : GameTest
     [Fact]
     public void Whistle_CallsTheGuardInRangeToThePlayer_AndReportsTheAchievement()
     {
+        // The boot signs the player in to the games service.
         GameHost.Boot();
-        LoadScene("Tuto_02");
+        Play("Tuto_02");
         Taps("1 0, 2 0, 3 0");
         Run("press HUDActionButtons.PressWhistle", "wait 2");
 
@@ -244,7 +254,7 @@ public class LevelTests : GameTest
     [Fact]
     public void SkipTurn_ThePlayerWaitsWhileTheGuardsAct()
     {
-        LoadScene("Tuto_02");
+        Play("Tuto_02");
         Run("press HUDActionButtons.PressSkipTurn", "wait 2");
 
         Assert.Same(Sq(0, 0), PlayerSquare);
@@ -256,7 +266,7 @@ public class LevelTests : GameTest
     [Fact]
     public void Hideout_HidesThePlayerFromAGuardFacingHimButLeavingItIsSeen()
     {
-        LoadScene("Tuto_02");
+        Play("Tuto_02");
         Taps("0 1, 1 1, 1 2");
         Run("icon 1 2", "wait 2");
         Enemy guard = Enemy("RotatingGuard");
@@ -274,7 +284,7 @@ public class LevelTests : GameTest
     [Fact]
     public void Manholes_GoDownOneComeUpAtAnotherAndRestATurnBeforeGoingBack()
     {
-        LoadScene("City_02");
+        Play("City_02");
         Taps("0 1, 0 2, 0 3, 0 4");
         Run("icon 5 2", "wait 3");
         Assert.Same(Sq(5, 2), PlayerSquare);
@@ -289,7 +299,7 @@ public class LevelTests : GameTest
     [Fact]
     public void LaserAndAlarm_RingUntilAGuardComesToTurnThemOff()
     {
-        LoadScene("City_02");
+        Play("City_02");
         Enemy guard = Enemy("StaticGuard");
         Taps("1 0, 2 0");
         Assert.NotNull(Sq(2, 0).squareEnemiesAction);
@@ -300,7 +310,7 @@ public class LevelTests : GameTest
         Assert.Null(Sq(2, 0).squareEnemiesAction);
         Assert.Equal(global::Enemy.IAMode.GoingBack, guard.mode);
 
-        LoadScene("City_02");
+        Play("City_02");
         guard = Enemy("StaticGuard");
         LaserSquare laser = Sq(2, 2).GetComponentInChildren<LaserSquare>();
         Taps("0 1, 1 1, 1 2, 2 2");
@@ -317,7 +327,7 @@ public class LevelTests : GameTest
     [Fact]
     public void SecurityDoor_ItsSwitchOpensTheDoorLinkToWalkThrough()
     {
-        LoadScene("City_03");
+        Play("City_03");
         SquareLink door = Sq(3, 2).GetLinkToSquare(Sq(3, 3));
         Assert.False(door.LinkedDoor.IsOpen);
 
@@ -331,7 +341,7 @@ public class LevelTests : GameTest
     [Fact]
     public void CameraDisruptor_TurnsTheCameraOffUntilTheSecurityGuardTurnsItBackOn()
     {
-        LoadScene("City_01");
+        Play("City_01");
         Enemy camera = Enemy("Camera");
         Enemy guard = Enemy("SecurityGuard");
         Taps("0 1");
@@ -349,7 +359,7 @@ public class LevelTests : GameTest
     [Fact]
     public void Fence_CutMakesTheLinkPassableForThePlayerOnly()
     {
-        LoadScene("City_03");
+        Play("City_03");
         SquareLink fence = Sq(0, 2).GetLinkToSquare(Sq(0, 3));
         Assert.Equal(SquareLink.TraversabilityOptions.Fenced, fence.Traversability);
 
@@ -363,7 +373,7 @@ public class LevelTests : GameTest
     [Fact]
     public void TutorialAndTextSquares_FadeTheHintInThenOut()
     {
-        LoadScene("Tuto_01");
+        Play("Tuto_01");
         TextMeshFade hint = Object.FindObjectsOfType<TextMeshFade>().First(t => t.name == "HintMove");
         float Alpha() => hint.GetComponent<TMPro.TMP_Text>().color.a;
         Assert.Equal(0f, Alpha());
@@ -377,7 +387,7 @@ public class LevelTests : GameTest
     [Fact]
     public void InfoLayer_ALongTapOnAGuardShowsItsPathWhileHeld()
     {
-        LoadScene("Tuto_02");
+        Play("Tuto_02");
         InfosLayerManager infos = Object.FindObjectOfType<InfosLayerManager>();
         List<Vector3> shown = new List<Vector3>();
         InputManager.Instance.OnShowInfosLayer += _ => shown = infos.usedFootprintList.Select(f => f.transform.position).ToList();
@@ -392,7 +402,7 @@ public class LevelTests : GameTest
     [Fact]
     public void Audio_ChaseLayersAndTheDefeatJingleThatEnds()
     {
-        LoadScene("Tuto_03");
+        Play("Tuto_03");
         UnityEngine.Audio.AudioMixer mixer = AudioManager.Instance.AudioMixers[0];
         float Layer(int _id) { float v; mixer.GetFloat("mus_layer" + _id + "_Vol", out v); return v; }
         Transform music = AudioManager.Instance.transform.Find("MUS");
@@ -415,9 +425,9 @@ public class LevelTests : GameTest
     [Fact]
     public void TutorialCard_PickedUpShowsTheCardAndPausesUntilClosed()
     {
-        LoadScene("Tuto_01");
+        Play("Tuto_01");
         Taps("0 0");
-        Assert.True(GameManager.Instance.Paused, PlayerSquare.name + " " + Run("texts") + BlackBookManager.Instance.GetTutorialById(0).unlocked);
+        Assert.True(GameManager.Instance.Paused);
         Assert.True(BlackBookManager.Instance.GetTutorialById(0).unlocked);
         Assert.Contains("Tutorial/txt_title: ", Run("texts"));
         Taps("0 1");
@@ -428,5 +438,60 @@ public class LevelTests : GameTest
         Assert.DoesNotContain("Tutorial/txt_title: ", Run("texts"));
         Taps("0 1");
         Assert.Same(Sq(0, 1), PlayerSquare);
+    }
+
+    [Fact]
+    public void Objectives_AtMostHoldUpToTheThresholdAtLeastNeedItAndStarsStopAtThree()
+    {
+        ObjectivesManager objectives = ObjectivesManager.GetInstance();
+        foreach ((ObjectivesManager.Objective.ObjectiveType type, int threshold) in new[]
+        {
+            (ObjectivesManager.Objective.ObjectiveType.NoLure, 1),
+            (ObjectivesManager.Objective.ObjectiveType.Invisible, 0),
+            (ObjectivesManager.Objective.ObjectiveType.DontWait, 1),
+            (ObjectivesManager.Objective.ObjectiveType.LuredEnemies, 1),
+            (ObjectivesManager.Objective.ObjectiveType.Bonus, 2),
+        })
+        {
+            objectives.usedObjectives.Add(new ObjectivesManager.Objective { type = type, threshold = threshold });
+        }
+        objectives.IncrementObjective(ObjectivesManager.Objective.ObjectiveType.NoLure);
+        objectives.IncrementObjective(ObjectivesManager.Objective.ObjectiveType.Invisible);
+        objectives.IncrementObjective(ObjectivesManager.Objective.ObjectiveType.LuredEnemies);
+        objectives.IncrementObjective(ObjectivesManager.Objective.ObjectiveType.Bonus);
+
+        Assert.Equal(new[] { true, false, true, true, false }, objectives.usedObjectives.Select(o => o.Resolved));
+        Assert.Equal(3, objectives.ResolveAll());
+
+        // Once resolved at the end, what is counted later changes nothing.
+        objectives.IncrementObjective(ObjectivesManager.Objective.ObjectiveType.Bonus);
+        objectives.IncrementObjective(ObjectivesManager.Objective.ObjectiveType.NoLure);
+        Assert.Equal(3, objectives.ResolveAll());
+        objectives.usedObjectives.Add(new ObjectivesManager.Objective { type = ObjectivesManager.Objective.ObjectiveType.DontWait, threshold = 0 });
+        Assert.Equal(4, objectives.GetResolvedObjectivesCount());
+        Assert.Equal(3, objectives.ResolveAll());
+    }
+
+    [Fact]
+    public void EndOfLevel_AVictoryIsNotUndoneByALaterCatchNorCountedTwice()
+    {
+        Play("Tuto_01");
+        Taps("1 1, 2 1, 3 1, 4 1");
+        GameManager level = GameManager.Instance;
+        Assert.True(level.GameEnd);
+        List<string> turns = new List<string>();
+        level.OnEndOfTurn += () => turns.Add("turn");
+
+        level.PlayerGetCaught();
+        level.PlayerMoveToExit();
+        level.PlayerActionEnd();
+        Run("wait 3");
+
+        Assert.Same(level, GameManager.Instance);
+        string texts = Run("texts");
+        Assert.DoesNotContain("BUSTED!", texts);
+        Assert.Contains("Victory/Title: WELL DONE!", texts);
+        Assert.Equal(3, Object.FindObjectsOfType<HUDVictoryStarObjective>().Count(o => o.isActiveAndEnabled));
+        Assert.Empty(turns);
     }
 }
