@@ -77,15 +77,11 @@ public static class GameHost
     /// </summary>
     public static void Tap(int _x, int _z, TextWriter _output)
     {
-        Square square = FindSquare(_x, _z);
-        if (square == null || Camera.main == null)
+        Vector2 screenPoint;
+        if (SquareScreenPoint(_x, _z, _output, out screenPoint))
         {
-            _output.WriteLine("no square at " + _x + " " + _z);
-            return;
+            EasyTouch.Tap(screenPoint);
         }
-
-        Vector3 screenPoint = Camera.main.WorldToScreenPoint(square.transform.position);
-        EasyTouch.Tap(new Vector2(screenPoint.x, screenPoint.y));
     }
 
     /// <summary>
@@ -93,15 +89,25 @@ public static class GameHost
     /// </summary>
     public static void LongTap(int _x, int _z, float _seconds, TextWriter _output)
     {
+        Vector2 screenPoint;
+        if (SquareScreenPoint(_x, _z, _output, out screenPoint))
+        {
+            EasyTouch.LongTap(screenPoint, _seconds);
+        }
+    }
+
+    private static bool SquareScreenPoint(int _x, int _z, TextWriter _output, out Vector2 _screenPoint)
+    {
         Square square = FindSquare(_x, _z);
         if (square == null || Camera.main == null)
         {
             _output.WriteLine("no square at " + _x + " " + _z);
-            return;
+            _screenPoint = Vector2.zero;
+            return false;
         }
 
-        Vector3 screenPoint = Camera.main.WorldToScreenPoint(square.transform.position);
-        EasyTouch.LongTap(new Vector2(screenPoint.x, screenPoint.y), _seconds);
+        _screenPoint = Camera.main.WorldToScreenPoint(square.transform.position);
+        return true;
     }
 
     /// <summary>
