@@ -169,16 +169,17 @@ public static class GameHost
     }
 
     /// <summary>
-    /// Each active text object's path and text: what the screen shows.
+    /// Each active text object's path and text, a fully transparent one left out: what the screen
+    /// shows.
     /// </summary>
     public static string Texts()
     {
         StringBuilder builder = new StringBuilder();
-        foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.isActiveAndEnabled))
+        foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.isActiveAndEnabled && t.color.a > 0f))
         {
             builder.AppendLine(PathOf(text.transform) + ": " + text.text);
         }
-        foreach (TMP_Text text in UnityEngine.Object.FindObjectsOfType<TMP_Text>().Where(t => t.isActiveAndEnabled))
+        foreach (TMP_Text text in UnityEngine.Object.FindObjectsOfType<TMP_Text>().Where(t => t.isActiveAndEnabled && t.color.a > 0f))
         {
             builder.AppendLine(PathOf(text.transform) + ": " + text.text);
         }
