@@ -112,14 +112,14 @@ public static class GameHost
 
     /// <summary>
     /// Presses the action icon over the square at X, Z (a manhole to go to, a hideout's skip
-    /// turn...): the HUD button that the finger would hit there.
+    /// turn...): the HUD button that the finger would hit there, unless the game hides it.
     /// </summary>
     public static void Icon(int _x, int _z, TextWriter _output)
     {
         Square square = FindSquare(_x, _z);
         HUDActionButtons actionButtons = UnityEngine.Object.FindObjectOfType<HUDActionButtons>();
         HUDActionButtons.IconButton icon = square == null || actionButtons == null ? null : actionButtons.GetIconFromSquare(square);
-        if (icon == null || !icon._targetButton.activeInHierarchy || !icon.Button.interactable)
+        if (icon == null || !icon._isIconVisible || !icon._targetButton.activeInHierarchy || !icon.Button.interactable)
         {
             _output.WriteLine("no icon to press at " + _x + " " + _z);
             return;
