@@ -129,20 +129,24 @@ public static class GameHost
 
     /// <summary>
     /// Calls a public method on the active component of that type, as the scene's button would;
-    /// "Type@Name.Method" picks the one on the object of that name.
+    /// "Type@Name.Method" picks the one on the object of that name, "Type#N.Method" (also
+    /// "Type@Name#N.Method") the Nth of them in hierarchy order.
     /// </summary>
     public static void Press(string _target, string _argument, TextWriter _output)
     {
         int dot = _target.LastIndexOf('.');
-        string[] typeAndName = _target.Substring(0, dot).Split('@');
+        string[] pickAndNumber = _target.Substring(0, dot).Split('#');
+        string[] typeAndName = pickAndNumber[0].Split('@');
         string typeName = typeAndName[0];
+        int number = pickAndNumber.Length > 1 ? int.Parse(pickAndNumber[1]) : 1;
         string methodName = _target.Substring(dot + 1);
 
         MonoBehaviour component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-            .FirstOrDefault(c => c.GetType().Name == typeName && c.isActiveAndEnabled && (typeAndName.Length == 1 || c.name == typeAndName[1]));
+            .Where(c => c.GetType().Name == typeName && c.isActiveAndEnabled && (typeAndName.Length == 1 || c.name == typeAndName[1]))
+            .ElementAtOrDefault(number - 1);
         if (component == null)
         {
-            _output.WriteLine("no active " + typeName);
+            _output.WriteLine("no active " + _target.Substring(0, dot));
             return;
         }
 
