@@ -56,8 +56,8 @@ public class OptionsTests : MenuTest
     [Fact]
     public void Language_ASwitchRelocalizesTheTextsIsKeptAcrossStartsAndAMissingKeyShowsTheKey()
     {
-        // A chapter whose name has no text: its card shows the key.
-        StartAtTheHub(null, () => Chapter(2).name = "Lighthouse");
+        // A chapter whose name has no text: its card, unlocked, shows the key.
+        StartAtTheHub(() => Chapter(1).levels.Last().EndLevel(), () => Chapter(2).name = "Lighthouse");
         Assert.Contains("Grid/Lighthouse/Button/Polaroid/Content/Name: LIGHTHOUSE", Run("texts"));
 
         Run("press HUDChapterHUB.PressOptions", "wait 2", "press HUDOptions.NextLanguage");
