@@ -1,8 +1,9 @@
 // Stand-in for the drawing kit's DrawCanvas (no namespace): a texture of real pixels that strokes are drawn into, with its undo/redo steps;
-// a camera rendering the canvas gets its strokes.
+// a camera rendering the canvas gets its shown images under its strokes; strokes go through its draw area.
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class DrawCanvas : MonoBehaviour
 {
@@ -42,11 +43,12 @@ public class DrawCanvas : MonoBehaviour
     }
 
     // The canvas fills the view of a camera looking at it (canvas space is that view's screen):
-    // its strokes are laid over the camera's target, fitted to the target's size.
+    // its shown images (a painting restored there) and over them its strokes are laid on the
+    // camera's target, fitted to the target's size.
     private void RenderFor(Camera _camera)
     {
         RenderTexture target = _camera.targetTexture;
-        if (texture == null || target == null)
+        if (target == null)
         {
             return;
         }
@@ -55,17 +57,32 @@ public class DrawCanvas : MonoBehaviour
         {
             return;
         }
-        Color32[] targetPixels = target.Pixels;
-        for (int y = 0; y < target.height; y++)
+        foreach (RawImage image in GetComponentsInChildren<RawImage>())
         {
-            int row = y * texture.height / target.height * texture.width;
-            for (int x = 0; x < target.width; x++)
+            if (image.texture != null)
             {
-                Color32 stroke = pixels[row + x * texture.width / target.width];
-                if (stroke.a > 0)
+                LayOver(target, image.texture.Pixels, image.texture.width, image.texture.height);
+            }
+        }
+        if (texture != null)
+        {
+            LayOver(target, pixels, texture.width, texture.height);
+        }
+    }
+
+    private static void LayOver(RenderTexture _target, Color32[] _pixels, int _width, int _height)
+    {
+        Color32[] targetPixels = _target.Pixels;
+        for (int y = 0; y < _target.height; y++)
+        {
+            int row = y * _height / _target.height * _width;
+            for (int x = 0; x < _target.width; x++)
+            {
+                Color32 pixel = _pixels[row + x * _width / _target.width];
+                if (pixel.a > 0)
                 {
-                    int index = y * target.width + x;
-                    targetPixels[index] = Over(targetPixels[index], stroke);
+                    int index = y * _target.width + x;
+                    targetPixels[index] = Over(targetPixels[index], pixel);
                 }
             }
         }
@@ -81,6 +98,13 @@ public class DrawCanvas : MonoBehaviour
         if (manager == null || !manager.DrawActive || _points == null || _points.Length == 0)
         {
             Debug.LogWarning("DrawCanvas: stroke ignored, drawing is off");
+            return false;
+        }
+        // A finger reaches the canvas through its draw area, while that takes touches.
+        Image area = GetComponentInChildren<Image>();
+        if (area == null || !area.raycastTarget)
+        {
+            Debug.LogWarning("DrawCanvas: stroke ignored, the draw area takes no touch");
             return false;
         }
         EnsureTexture();
