@@ -155,6 +155,20 @@ public class PaintTests : GameTest
     }
 
     [Fact]
+    public void Paint_ARetriedWallsPaintingHoldsBothVisitsStrokesAndTheClosedScreenTakesNone()
+    {
+        WalkToTheWall();
+        Run("press DrawCanvas.Stroke 100 100 600 100", "press HUDGraf.BtnFinalize", "wait 7");
+        int first = Strokes(City.GetTempPaintForLevel(ChaptersManager.Instance.CurrentLevel));
+        Assert.False(Canvas.Stroke("100 250 600 250"));
+
+        Run("press HUDInGameManager.PauseGame", "press HUDPause.BtnRetry", "wait 2");
+        WalkToTheWall();
+        Run("press DrawCanvas.Stroke 100 400 600 400", "press HUDGraf.BtnFinalize", "wait 7");
+        Assert.Equal(2 * first, Strokes(City.GetTempPaintForLevel(ChaptersManager.Instance.CurrentLevel)));
+    }
+
+    [Fact]
     public void Paint_TheNextVisitRestoresTheSavedPaintingWithItsStencil()
     {
         HUDGraf graf = WalkToTheWall();
