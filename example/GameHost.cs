@@ -8,6 +8,7 @@ using System.Text;
 using HedgehogTeam.EasyTouch;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -65,6 +66,9 @@ public static class GameHost
                 break;
             case "board":
                 _output.Write(BoardText());
+                break;
+            case "audio":
+                _output.Write(AudioText());
                 break;
             default:
                 _output.WriteLine("unknown command: " + words[0]);
@@ -186,6 +190,27 @@ public static class GameHost
         foreach (TMP_Text text in UnityEngine.Object.FindObjectsOfType<TMP_Text>().Where(t => t.isActiveAndEnabled && t.color.a > 0f))
         {
             builder.AppendLine(PathOf(text.transform) + ": " + text.text);
+        }
+        return builder.ToString();
+    }
+
+    /// <summary>
+    /// Each value the game has set on its mixers, "name value" a line, then the clip of each
+    /// source playing: what is heard.
+    /// </summary>
+    public static string AudioText()
+    {
+        StringBuilder builder = new StringBuilder();
+        foreach (AudioMixer mixer in UnityEngine.Object.FindObjectsOfType<AudioManager>().SelectMany(m => m.AudioMixers).Distinct())
+        {
+            foreach (KeyValuePair<string, float> value in mixer.Floats.OrderBy(f => f.Key))
+            {
+                builder.AppendLine(value.Key + " " + value.Value.ToString("0.00", CultureInfo.InvariantCulture));
+            }
+        }
+        foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying && s.clip != null))
+        {
+            builder.AppendLine("playing " + source.clip.name);
         }
         return builder.ToString();
     }

@@ -22,6 +22,12 @@ namespace UnityEngine.Audio
         {
             return m_Floats.TryGetValue(_name, out _value);
         }
+
+        // Stand-in API: each value set, by name.
+        public IEnumerable<KeyValuePair<string, float>> Floats
+        {
+            get { return m_Floats; }
+        }
     }
 
     public class AudioMixerGroup : Object
