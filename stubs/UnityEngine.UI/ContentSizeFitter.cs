@@ -56,7 +56,7 @@ namespace UnityEngine.UI
         {
             FitMode mode = _axis == 0 ? horizontalFit : verticalFit;
             float size;
-            if (mode == FitMode.Unconstrained || !TryGetLayoutSize(_axis, mode, out size))
+            if (mode == FitMode.Unconstrained || !TryGetLayoutSize(_axis, out size))
             {
                 return false;
             }
@@ -71,19 +71,9 @@ namespace UnityEngine.UI
             return true;
         }
 
-        // A LayoutElement's explicit size wins over a layout group's; nothing to fit to gives false.
-        private bool TryGetLayoutSize(int _axis, FitMode _mode, out float _size)
+        // The layout group's preferred size; nothing to fit to gives false.
+        private bool TryGetLayoutSize(int _axis, out float _size)
         {
-            LayoutElement element = GetComponent<LayoutElement>();
-            if (element != null && element.enabled)
-            {
-                float explicitSize = _mode == FitMode.MinSize ? (_axis == 0 ? element.minWidth : element.minHeight) : (_axis == 0 ? element.preferredWidth : element.preferredHeight);
-                if (explicitSize >= 0f)
-                {
-                    _size = explicitSize;
-                    return true;
-                }
-            }
             LayoutGroup group = GetComponent<LayoutGroup>();
             if (group != null && group.enabled)
             {

@@ -1,19 +1,9 @@
-// Stand-in for Unity's layout groups and LayoutElement (UnityEngine.UI): settings kept as set; the grid places its children in cells and reports its preferred size.
+// Stand-in for Unity's layout groups (UnityEngine.UI): settings kept as set; the grid places its children in cells and reports its preferred size.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    [RequireComponent(typeof(RectTransform))]
-    public class LayoutElement : UIBehaviour
-    {
-        public bool ignoreLayout;
-        public float minWidth = -1f;
-        public float minHeight = -1f;
-        public float preferredWidth = -1f;
-        public float preferredHeight = -1f;
-    }
-
     [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour
     {
@@ -48,8 +38,7 @@ namespace UnityEngine.UI
             foreach (Transform child in transform)
             {
                 RectTransform rect = child as RectTransform;
-                LayoutElement element = child.GetComponent<LayoutElement>();
-                if (rect != null && child.gameObject.activeSelf && !(element != null && element.enabled && element.ignoreLayout))
+                if (rect != null && child.gameObject.activeSelf)
                 {
                     children.Add(rect);
                 }
@@ -64,9 +53,7 @@ namespace UnityEngine.UI
             float extent = 0f;
             foreach (RectTransform child in children)
             {
-                LayoutElement element = child.GetComponent<LayoutElement>();
-                float wanted = element == null || !element.enabled ? -1f : (_axis == 0 ? element.preferredWidth : element.preferredHeight);
-                float size = wanted >= 0f ? wanted : (_axis == 0 ? child.rect.width : child.rect.height);
+                float size = _axis == 0 ? child.rect.width : child.rect.height;
                 extent = _sum ? extent + size : Mathf.Max(extent, size);
             }
             if (_sum && children.Count > 1)
@@ -91,14 +78,6 @@ namespace UnityEngine.UI
         public override float GetPreferredSize(int _axis)
         {
             return ChildrenExtent(_axis, _axis == 0, spacing);
-        }
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-        public override float GetPreferredSize(int _axis)
-        {
-            return ChildrenExtent(_axis, _axis == 1, spacing);
         }
     }
 

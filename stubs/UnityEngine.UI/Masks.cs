@@ -1,4 +1,4 @@
-// Stand-in for Unity's Mask, RectMask2D, Shadow, Outline and GraphicRaycaster (UnityEngine.UI): settings kept as set; nothing is clipped, drawn or hit.
+// Stand-in for Unity's Mask and GraphicRaycaster (UnityEngine.UI): settings kept as set; nothing is clipped, drawn or hit.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -7,21 +7,6 @@ namespace UnityEngine.UI
     public class Mask : UIBehaviour
     {
         public bool showMaskGraphic = true;
-    }
-
-    [RequireComponent(typeof(RectTransform))]
-    public class RectMask2D : UIBehaviour
-    {
-    }
-
-    public class Shadow : UIBehaviour
-    {
-        public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
-        public Vector2 effectDistance = new Vector2(1f, -1f);
-    }
-
-    public class Outline : Shadow
-    {
     }
 
     [RequireComponent(typeof(Canvas))]

@@ -20,8 +20,6 @@ namespace UnityEngine.UI
 
         private RectTransform m_Content;
         private RectTransform m_Viewport;
-        private Scrollbar m_HorizontalScrollbar;
-        private Scrollbar m_VerticalScrollbar;
 
         [SerializeField]
         private Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
@@ -43,18 +41,6 @@ namespace UnityEngine.UI
         {
             get { return m_Viewport; }
             set { m_Viewport = value; }
-        }
-
-        public Scrollbar horizontalScrollbar
-        {
-            get { return m_HorizontalScrollbar; }
-            set { m_HorizontalScrollbar = value; }
-        }
-
-        public Scrollbar verticalScrollbar
-        {
-            get { return m_VerticalScrollbar; }
-            set { m_VerticalScrollbar = value; }
         }
 
         public Vector2 normalizedPosition
@@ -87,14 +73,6 @@ namespace UnityEngine.UI
                 return;
             }
             m_NormalizedPosition = _position;
-            if (m_HorizontalScrollbar != null)
-            {
-                m_HorizontalScrollbar.SetValueWithoutNotify(_position.x);
-            }
-            if (m_VerticalScrollbar != null)
-            {
-                m_VerticalScrollbar.SetValueWithoutNotify(_position.y);
-            }
             onValueChanged.Invoke(_position);
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Slider and Scrollbar (UnityEngine.UI): values clamped to their range; a change raises onValueChanged.
+// Stand-in for Unity's Slider (UnityEngine.UI): values clamped to their range; a change raises onValueChanged.
 using System;
 using UnityEngine.Events;
 
@@ -79,66 +79,6 @@ namespace UnityEngine.UI
             if (_sendCallback && onValueChanged != null)
             {
                 onValueChanged.Invoke(newValue);
-            }
-        }
-    }
-
-    public class Scrollbar : Selectable
-    {
-        [Serializable]
-        public class ScrollEvent : UnityEvent<float> { }
-
-        [SerializeField]
-        private float m_Value;
-        [SerializeField]
-        private float m_Size = 0.2f;
-        [SerializeField]
-        private int m_NumberOfSteps;
-
-        public ScrollEvent onValueChanged = new ScrollEvent();
-
-        public float value
-        {
-            get
-            {
-                float val = m_Value;
-                if (m_NumberOfSteps > 1)
-                {
-                    val = Mathf.Round(val * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1);
-                }
-                return val;
-            }
-            set { Set(value, true); }
-        }
-
-        public float size
-        {
-            get { return m_Size; }
-            set { m_Size = Mathf.Clamp01(value); }
-        }
-
-        public int numberOfSteps
-        {
-            get { return m_NumberOfSteps; }
-            set { m_NumberOfSteps = value; Set(m_Value, true); }
-        }
-
-        public virtual void SetValueWithoutNotify(float _value)
-        {
-            Set(_value, false);
-        }
-
-        private void Set(float _input, bool _sendCallback)
-        {
-            float currentValue = value;
-            m_Value = Mathf.Clamp01(_input);
-            if (currentValue == value)
-            {
-                return;
-            }
-            if (_sendCallback && onValueChanged != null)
-            {
-                onValueChanged.Invoke(value);
             }
         }
     }
