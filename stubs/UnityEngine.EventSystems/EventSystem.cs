@@ -9,8 +9,6 @@ namespace UnityEngine.EventSystems
         private static EventSystem s_Current;
 
         private GameObject m_CurrentSelected;
-        private bool m_SelectionGuard;
-
 
         // The last enabled event system, as in Unity.
         public static EventSystem current
@@ -24,20 +22,11 @@ namespace UnityEngine.EventSystems
                 }
                 return s_Current;
             }
-            set
-            {
-                s_Current = value;
-            }
         }
 
         public GameObject currentSelectedGameObject
         {
             get { return m_CurrentSelected; }
-        }
-
-        public bool alreadySelecting
-        {
-            get { return m_SelectionGuard; }
         }
 
         protected override void OnEnable()
@@ -58,33 +47,17 @@ namespace UnityEngine.EventSystems
             base.OnDisable();
         }
 
+        // The old object is told it is deselected, the new one that it is selected.
         public void SetSelectedGameObject(GameObject _selected)
         {
-            SetSelectedGameObject(_selected, new BaseEventData(this));
-        }
-
-        // Deselects the old object and selects the new one, sending IDeselectHandler / ISelectHandler.
-        public void SetSelectedGameObject(GameObject _selected, BaseEventData _pointer)
-        {
-            if (m_SelectionGuard)
+            if (_selected == m_CurrentSelected)
             {
-                Debug.LogError("Attempting to select " + _selected + " while already selecting an object.");
                 return;
             }
-            m_SelectionGuard = true;
-            if (_selected != m_CurrentSelected)
-            {
-                ExecuteEvents.Execute(m_CurrentSelected, _pointer, ExecuteEvents.deselectHandler);
-                m_CurrentSelected = _selected;
-                ExecuteEvents.Execute(m_CurrentSelected, _pointer, ExecuteEvents.selectHandler);
-            }
-            m_SelectionGuard = false;
-        }
-
-        // Nothing is drawn, so no pointer is ever over a UI object.
-        public bool IsPointerOverGameObject()
-        {
-            return false;
+            BaseEventData data = new BaseEventData(this);
+            ExecuteEvents.Execute(m_CurrentSelected, data, ExecuteEvents.deselectHandler);
+            m_CurrentSelected = _selected;
+            ExecuteEvents.Execute(m_CurrentSelected, data, ExecuteEvents.selectHandler);
         }
 
         // Nothing is drawn, so a UI raycast hits nothing.

@@ -100,7 +100,7 @@ namespace UnityEngine.UI
         public virtual void Select()
         {
             EventSystem system = EventSystem.current;
-            if (system == null || system.alreadySelecting)
+            if (system == null)
             {
                 return;
             }

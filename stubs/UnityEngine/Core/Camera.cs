@@ -134,11 +134,6 @@ namespace UnityEngine
             get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; }
         }
 
-        private Matrix4x4 cameraToWorldMatrix
-        {
-            get { return worldToCameraMatrix.inverse; }
-        }
-
         // Viewport x, y in 0..1; z is the distance along the camera's forward.
         public Vector3 WorldToViewportPoint(Vector3 _position)
         {
@@ -148,53 +143,14 @@ namespace UnityEngine
             return new Vector3(clip.x / w * 0.5f + 0.5f, clip.y / w * 0.5f + 0.5f, -view.z);
         }
 
-        public Vector3 ViewportToWorldPoint(Vector3 _position)
-        {
-            Matrix4x4 inverse = projectionMatrix.inverse;
-            float x = _position.x * 2f - 1f;
-            float y = _position.y * 2f - 1f;
-            Vector3 near = inverse.MultiplyPoint(new Vector3(x, y, -1f));
-            Vector3 far = inverse.MultiplyPoint(new Vector3(x, y, 1f));
-            float span = far.z - near.z;
-            float t = Math.Abs(span) < 1e-12f ? 0f : (-_position.z - near.z) / span;
-            Vector3 view = near + (far - near) * t;
-            return cameraToWorldMatrix.MultiplyPoint3x4(view);
-        }
-
         public Vector3 WorldToScreenPoint(Vector3 _position)
         {
             return ViewportToScreenPoint(WorldToViewportPoint(_position));
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 _position)
-        {
-            return ViewportToWorldPoint(ScreenToViewportPoint(_position));
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 _position)
-        {
-            return new Vector3(_position.x / pixelWidth, _position.y / pixelHeight, _position.z);
-        }
-
         public Vector3 ViewportToScreenPoint(Vector3 _position)
         {
             return new Vector3(_position.x * pixelWidth, _position.y * pixelHeight, _position.z);
-        }
-
-        public Ray ViewportPointToRay(Vector3 _position)
-        {
-            Vector3 near = ViewportToWorldPoint(new Vector3(_position.x, _position.y, nearClipPlane));
-            if (orthographic)
-            {
-                return new Ray(near, transform.forward);
-            }
-            Vector3 far = ViewportToWorldPoint(new Vector3(_position.x, _position.y, 1f));
-            return new Ray(near, far - transform.position);
-        }
-
-        public Ray ScreenPointToRay(Vector3 _position)
-        {
-            return ViewportPointToRay(ScreenToViewportPoint(_position));
         }
         #endregion
     }

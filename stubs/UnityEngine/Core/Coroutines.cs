@@ -24,10 +24,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -78,36 +74,6 @@ namespace UnityEngine
         public override void Reset()
         {
             m_end = -1f;
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private Func<bool> m_predicate;
-
-        public WaitUntil(Func<bool> _predicate)
-        {
-            m_predicate = _predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !m_predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private Func<bool> m_predicate;
-
-        public WaitWhile(Func<bool> _predicate)
-        {
-            m_predicate = _predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return m_predicate(); }
         }
     }
 
@@ -211,7 +177,7 @@ namespace UnityEngine
                 object y = _co.m_routine.Current;
                 _co.m_yieldFrame = Host.Frame;
                 _co.m_waitOn = y;
-                if (y == null || y is WaitForFixedUpdate)
+                if (y == null)
                 {
                     _co.m_wait = Coroutine.Wait.NextFrame;
                 }

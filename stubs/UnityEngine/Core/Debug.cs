@@ -41,11 +41,6 @@ namespace UnityEngine
             Write("", Text(_message));
         }
 
-        public static void LogFormat(string _format, params object[] _args)
-        {
-            Write("", string.Format(CultureInfo.InvariantCulture, _format, _args));
-        }
-
         public static void LogWarning(object _message)
         {
             Write("Warning: ", Text(_message));
@@ -56,11 +51,6 @@ namespace UnityEngine
             Write("Warning: ", Text(_message));
         }
 
-        public static void LogWarningFormat(string _format, params object[] _args)
-        {
-            Write("Warning: ", string.Format(CultureInfo.InvariantCulture, _format, _args));
-        }
-
         public static void LogError(object _message)
         {
             Write("Error: ", Text(_message));
@@ -69,11 +59,6 @@ namespace UnityEngine
         public static void LogError(object _message, Object _context)
         {
             Write("Error: ", Text(_message));
-        }
-
-        public static void LogErrorFormat(string _format, params object[] _args)
-        {
-            Write("Error: ", string.Format(CultureInfo.InvariantCulture, _format, _args));
         }
 
         public static void LogException(Exception _exception)

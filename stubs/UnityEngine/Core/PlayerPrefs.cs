@@ -132,19 +132,6 @@ namespace UnityEngine
             return Values.TryGetValue(_key, out v) && v is string s ? s : _defaultValue;
         }
 
-        public static bool HasKey(string _key)
-        {
-            return Values.ContainsKey(_key);
-        }
-
-        public static void DeleteKey(string _key)
-        {
-            if (Values.Remove(_key))
-            {
-                Write();
-            }
-        }
-
         public static void DeleteAll()
         {
             Values.Clear();

@@ -6,7 +6,6 @@ namespace UnityEngine
         private static double s_time;
         private static double s_unscaledTime;
         private static float s_timeScale = 1f;
-        private static int s_frameCount;
 
         public static float time
         {
@@ -16,11 +15,6 @@ namespace UnityEngine
         public static float deltaTime
         {
             get { return Host.FrameDuration * s_timeScale; }
-        }
-
-        public static float smoothDeltaTime
-        {
-            get { return deltaTime; }
         }
 
         public static float unscaledTime
@@ -46,14 +40,8 @@ namespace UnityEngine
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
-        public static int frameCount
-        {
-            get { return s_frameCount; }
-        }
-
         internal static void Advance()
         {
-            s_frameCount++;
             s_time += (1.0 / 30.0) * s_timeScale;
             s_unscaledTime += 1.0 / 30.0;
         }
@@ -63,7 +51,6 @@ namespace UnityEngine
             s_time = 0;
             s_unscaledTime = 0;
             s_timeScale = 1f;
-            s_frameCount = 0;
             fixedDeltaTime = 0.02f;
         }
     }

@@ -116,16 +116,6 @@ namespace UnityEngine
             return InverseTransformPoint(new Vector3(_x, _y, _z));
         }
 
-        public Vector3 TransformDirection(Vector3 _direction)
-        {
-            return rotation * _direction;
-        }
-
-        public Vector3 TransformDirection(float _x, float _y, float _z)
-        {
-            return TransformDirection(new Vector3(_x, _y, _z));
-        }
-
         public Vector3 InverseTransformDirection(Vector3 _direction)
         {
             return Quaternion.Inverse(rotation) * _direction;
@@ -143,26 +133,6 @@ namespace UnityEngine
         #endregion
 
         #region Moves
-        public void Translate(Vector3 _translation)
-        {
-            Translate(_translation, Space.Self);
-        }
-
-        public void Translate(Vector3 _translation, Space _relativeTo)
-        {
-            position += _relativeTo == Space.World ? _translation : TransformDirection(_translation);
-        }
-
-        public void Translate(float _x, float _y, float _z, Space _relativeTo = Space.Self)
-        {
-            Translate(new Vector3(_x, _y, _z), _relativeTo);
-        }
-
-        public void Translate(Vector3 _translation, Transform _relativeTo)
-        {
-            position += _relativeTo == null ? _translation : _relativeTo.TransformDirection(_translation);
-        }
-
         public void Rotate(Vector3 _eulers, Space _relativeTo = Space.Self)
         {
             Quaternion q = Quaternion.Euler(_eulers);

@@ -49,46 +49,6 @@ namespace UnityEngine
 
         public float SqrDistance(Vector3 _point) { return (ClosestPoint(_point) - _point).sqrMagnitude; }
 
-        public bool IntersectRay(Ray _ray)
-        {
-            float distance;
-            return IntersectRay(_ray, out distance);
-        }
-
-        // Slab test; _distance is along the ray to the entry point (0 when the origin is inside).
-        public bool IntersectRay(Ray _ray, out float _distance)
-        {
-            Vector3 lo = min, hi = max;
-            float tNear = float.NegativeInfinity;
-            float tFar = float.PositiveInfinity;
-            for (int i = 0; i < 3; i++)
-            {
-                float o = _ray.origin[i];
-                float d = _ray.direction[i];
-                if (Math.Abs(d) < 1e-8f)
-                {
-                    if (o < lo[i] || o > hi[i])
-                    {
-                        _distance = 0f;
-                        return false;
-                    }
-                    continue;
-                }
-                float t1 = (lo[i] - o) / d;
-                float t2 = (hi[i] - o) / d;
-                if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
-                if (t1 > tNear) tNear = t1;
-                if (t2 < tFar) tFar = t2;
-                if (tNear > tFar || tFar < 0f)
-                {
-                    _distance = 0f;
-                    return false;
-                }
-            }
-            _distance = Math.Max(0f, tNear);
-            return true;
-        }
-
         public static bool operator ==(Bounds _a, Bounds _b) { return _a.center == _b.center && _a.extents == _b.extents; }
         public static bool operator !=(Bounds _a, Bounds _b) { return !(_a == _b); }
 
