@@ -28,7 +28,6 @@ namespace UnityEngine
         public static float Log(float _f) { return (float)Math.Log(_f); }
         public static float Log(float _f, float _p) { return (float)Math.Log(_f, _p); }
         public static float Log10(float _f) { return (float)Math.Log10(_f); }
-        public static float Ceil(float _f) { return (float)Math.Ceiling(_f); }
         public static float Floor(float _f) { return (float)Math.Floor(_f); }
         // Rounds half to even, as Unity does.
         public static float Round(float _f) { return (float)Math.Round(_f); }
@@ -36,7 +35,6 @@ namespace UnityEngine
         public static int FloorToInt(float _f) { return (int)Math.Floor(_f); }
         public static int RoundToInt(float _f) { return (int)Math.Round(_f); }
         public static float Sign(float _f) { return _f >= 0f ? 1f : -1f; }
-        public static bool IsPowerOfTwo(int _value) { return _value > 0 && (_value & (_value - 1)) == 0; }
         #endregion
 
         #region Min / Max
@@ -124,21 +122,6 @@ namespace UnityEngine
             return _current + Sign(_target - _current) * _maxDelta;
         }
 
-        public static float MoveTowardsAngle(float _current, float _target, float _maxDelta)
-        {
-            float delta = DeltaAngle(_current, _target);
-            if (-_maxDelta < delta && delta < _maxDelta) return _target;
-            return MoveTowards(_current, _current + delta, _maxDelta);
-        }
-
-        // Hermite ease between _from and _to.
-        public static float SmoothStep(float _from, float _to, float _t)
-        {
-            _t = Clamp01(_t);
-            _t = _t * _t * (3f - 2f * _t);
-            return _from + (_to - _from) * _t;
-        }
-
         public static float Repeat(float _t, float _length)
         {
             return Clamp(_t - Floor(_t / _length) * _length, 0f, _length);
@@ -150,10 +133,10 @@ namespace UnityEngine
             return _length - Math.Abs(_t - _length);
         }
 
+        // Equal but for float rounding: the gap is tiny next to the values (or next to 1 for small ones).
         public static bool Approximately(float _a, float _b)
         {
-            float scale = Math.Max(Math.Abs(_a), Math.Abs(_b));
-            return Math.Abs(_b - _a) < Math.Max(1e-6f * scale, float.Epsilon * 8f);
+            return Math.Abs(_a - _b) <= 1e-5f * Math.Max(1f, Math.Abs(_a) + Math.Abs(_b));
         }
         #endregion
 
@@ -163,34 +146,17 @@ namespace UnityEngine
             return SmoothDamp(_current, _target, ref _currentVelocity, _smoothTime, Infinity, Time.deltaTime);
         }
 
-        public static float SmoothDamp(float _current, float _target, ref float _currentVelocity, float _smoothTime, float _maxSpeed)
-        {
-            return SmoothDamp(_current, _target, ref _currentVelocity, _smoothTime, _maxSpeed, Time.deltaTime);
-        }
-
-        // Critically damped spring toward _target, reaching it in about _smoothTime seconds;
-        // never overshoots the target.
+        // Eases _current toward _target: each step closes a share of the gap that grows with
+        // _deltaTime / _smoothTime (about 95% of it within _smoothTime), no faster than _maxSpeed;
+        // _currentVelocity gets the speed of the step taken.
         public static float SmoothDamp(float _current, float _target, ref float _currentVelocity, float _smoothTime, float _maxSpeed, float _deltaTime)
         {
             if (_deltaTime <= 0f) return _current;
-            _smoothTime = Math.Max(0.0001f, _smoothTime);
-            float omega = 2f / _smoothTime;
-            float x = omega * _deltaTime;
-            // Polynomial approximation of exp(-x).
-            float decay = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float maxOffset = _maxSpeed * _smoothTime;
-            float offset = Clamp(_current - _target, -maxOffset, maxOffset);
-            float goal = _current - offset;
-            float step = (_currentVelocity + omega * offset) * _deltaTime;
-            _currentVelocity = (_currentVelocity - omega * step) * decay;
-            float result = goal + (offset + step) * decay;
-            // Stop at the target rather than pass it.
-            if ((_target > _current) == (result > _target) && _target != _current)
-            {
-                result = _target;
-                _currentVelocity = 0f;
-            }
-            return result;
+            float share = _smoothTime > 0f ? 1f - (float)Math.Exp(-3f * _deltaTime / _smoothTime) : 1f;
+            float maxStep = _maxSpeed * _deltaTime;
+            float step = Clamp((_target - _current) * share, -maxStep, maxStep);
+            _currentVelocity = step / _deltaTime;
+            return _current + step;
         }
         #endregion
     }

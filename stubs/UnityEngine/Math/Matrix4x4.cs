@@ -62,27 +62,9 @@ namespace UnityEngine
         }
 
         public Vector4 GetColumn(int _index) { return new Vector4(this[0, _index], this[1, _index], this[2, _index], this[3, _index]); }
-        public Vector4 GetRow(int _index) { return new Vector4(this[_index, 0], this[_index, 1], this[_index, 2], this[_index, 3]); }
-
-        public void SetColumn(int _index, Vector4 _column)
-        {
-            this[0, _index] = _column.x; this[1, _index] = _column.y; this[2, _index] = _column.z; this[3, _index] = _column.w;
-        }
-
-        public void SetRow(int _index, Vector4 _row)
-        {
-            this[_index, 0] = _row.x; this[_index, 1] = _row.y; this[_index, 2] = _row.z; this[_index, 3] = _row.w;
-        }
         #endregion
 
         #region Building
-        public static Matrix4x4 Translate(Vector3 _v)
-        {
-            Matrix4x4 m = identity;
-            m.m03 = _v.x; m.m13 = _v.y; m.m23 = _v.z;
-            return m;
-        }
-
         public static Matrix4x4 Scale(Vector3 _v)
         {
             Matrix4x4 m = identity;
@@ -111,8 +93,6 @@ namespace UnityEngine
             return m;
         }
 
-        public void SetTRS(Vector3 _pos, Quaternion _q, Vector3 _s) { this = TRS(_pos, _q, _s); }
-
         // OpenGL-style projection (camera looks down -Z, depth to [-1, 1]); _fov is vertical, in degrees.
         public static Matrix4x4 Perspective(float _fov, float _aspect, float _zNear, float _zFar)
         {
@@ -140,19 +120,6 @@ namespace UnityEngine
         #endregion
 
         #region Derived matrices
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 t = zero;
-                for (int r = 0; r < 4; r++)
-                {
-                    for (int c = 0; c < 4; c++) t[r, c] = this[c, r];
-                }
-                return t;
-            }
-        }
-
         public Matrix4x4 inverse { get { return Inverse(this); } }
 
         // Gauss-Jordan elimination with partial pivoting; a singular matrix gives zero.
@@ -193,89 +160,15 @@ namespace UnityEngine
             }
             return inv;
         }
-
-        public bool isIdentity { get { return this == identity; } }
-
-        public float determinant
-        {
-            get
-            {
-                // Expansion along the first row.
-                float det = 0f;
-                for (int c = 0; c < 4; c++)
-                {
-                    float sign = (c % 2 == 0) ? 1f : -1f;
-                    det += sign * this[0, c] * Minor3(0, c);
-                }
-                return det;
-            }
-        }
-
-        float Minor3(int _skipRow, int _skipCol)
-        {
-            float[] v = new float[9];
-            int i = 0;
-            for (int r = 0; r < 4; r++)
-            {
-                if (r == _skipRow) continue;
-                for (int c = 0; c < 4; c++)
-                {
-                    if (c == _skipCol) continue;
-                    v[i++] = this[r, c];
-                }
-            }
-            return v[0] * (v[4] * v[8] - v[5] * v[7]) - v[1] * (v[3] * v[8] - v[5] * v[6]) + v[2] * (v[3] * v[7] - v[4] * v[6]);
-        }
-
-        public Vector3 lossyScale
-        {
-            get
-            {
-                return new Vector3(new Vector3(m00, m10, m20).magnitude, new Vector3(m01, m11, m21).magnitude, new Vector3(m02, m12, m22).magnitude);
-            }
-        }
-
-        public Quaternion rotation
-        {
-            get
-            {
-                Vector3 f = new Vector3(m02, m12, m22);
-                Vector3 u = new Vector3(m01, m11, m21);
-                return Quaternion.LookRotation(f, u);
-            }
-        }
         #endregion
 
         #region Transforming points
-        // Full projective transform (divides by w).
-        public Vector3 MultiplyPoint(Vector3 _p)
-        {
-            float x = m00 * _p.x + m01 * _p.y + m02 * _p.z + m03;
-            float y = m10 * _p.x + m11 * _p.y + m12 * _p.z + m13;
-            float z = m20 * _p.x + m21 * _p.y + m22 * _p.z + m23;
-            float w = m30 * _p.x + m31 * _p.y + m32 * _p.z + m33;
-            if (w != 0f && w != 1f)
-            {
-                w = 1f / w;
-                x *= w; y *= w; z *= w;
-            }
-            return new Vector3(x, y, z);
-        }
-
         public Vector3 MultiplyPoint3x4(Vector3 _p)
         {
             return new Vector3(
                 m00 * _p.x + m01 * _p.y + m02 * _p.z + m03,
                 m10 * _p.x + m11 * _p.y + m12 * _p.z + m13,
                 m20 * _p.x + m21 * _p.y + m22 * _p.z + m23);
-        }
-
-        public Vector3 MultiplyVector(Vector3 _v)
-        {
-            return new Vector3(
-                m00 * _v.x + m01 * _v.y + m02 * _v.z,
-                m10 * _v.x + m11 * _v.y + m12 * _v.z,
-                m20 * _v.x + m21 * _v.y + m22 * _v.z);
         }
         #endregion
 

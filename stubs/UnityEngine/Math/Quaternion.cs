@@ -19,32 +19,6 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-        public float this[int _index]
-        {
-            get
-            {
-                switch (_index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    case 3: return w;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-            set
-            {
-                switch (_index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-        }
-
         public void Set(float _x, float _y, float _z, float _w) { x = _x; y = _y; z = _z; w = _w; }
 
         #region Euler angles
@@ -98,8 +72,6 @@ namespace UnityEngine
             if (a >= 360f - 1e-4f) a = 0f;
             return a;
         }
-
-        public void SetEulerAngles(Vector3 _euler) { this = Euler(_euler); }
         #endregion
 
         #region Construction
@@ -110,15 +82,6 @@ namespace UnityEngine
             float half = _angle * Mathf.Deg2Rad * 0.5f;
             float s = (float)Math.Sin(half);
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
-        }
-
-        public void ToAngleAxis(out float _angle, out Vector3 _axis)
-        {
-            Quaternion q = Normalize(this);
-            if (q.w < 0f) q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-            _angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-            float s = (float)Math.Sqrt(Math.Max(0f, 1f - q.w * q.w));
-            _axis = s < 1e-6f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
         }
 
         public static Quaternion LookRotation(Vector3 _forward) { return LookRotation(_forward, Vector3.up); }
@@ -190,8 +153,6 @@ namespace UnityEngine
             Vector3 c = Vector3.Cross(a, b);
             return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
         }
-
-        public void SetFromToRotation(Vector3 _from, Vector3 _to) { this = FromToRotation(_from, _to); }
         #endregion
 
         #region Operations
@@ -256,13 +217,6 @@ namespace UnityEngine
             if (Dot(_a, _b) < 0f) _b = new Quaternion(-_b.x, -_b.y, -_b.z, -_b.w);
             float s = 1f - _t;
             return Normalize(new Quaternion(s * _a.x + _t * _b.x, s * _a.y + _t * _b.y, s * _a.z + _t * _b.z, s * _a.w + _t * _b.w));
-        }
-
-        public static Quaternion RotateTowards(Quaternion _from, Quaternion _to, float _maxDegreesDelta)
-        {
-            float angle = Angle(_from, _to);
-            if (angle == 0f) return _to;
-            return SlerpUnclamped(_from, _to, Math.Min(1f, _maxDegreesDelta / angle));
         }
         #endregion
 

@@ -25,26 +25,10 @@ namespace UnityEngine
         public static Vector2 negativeInfinity { get { return new Vector2(float.NegativeInfinity, float.NegativeInfinity); } }
         #endregion
 
+        // Read by the grid layout along an axis: 0 is x, 1 is y.
         public float this[int _index]
         {
-            get
-            {
-                switch (_index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-                }
-            }
-            set
-            {
-                switch (_index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-                }
-            }
+            get { return _index == 0 ? x : y; }
         }
 
         public void Set(float _x, float _y) { x = _x; y = _y; }

@@ -30,30 +30,6 @@ namespace UnityEngine
         public static Vector3 negativeInfinity { get { return new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity); } }
         #endregion
 
-        public float this[int _index]
-        {
-            get
-            {
-                switch (_index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
-            set
-            {
-                switch (_index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
-        }
-
         public void Set(float _x, float _y, float _z) { x = _x; y = _y; z = _z; }
 
         #region Length and direction
@@ -100,23 +76,6 @@ namespace UnityEngine
         {
             float angle = Angle(_from, _to);
             return Dot(_axis, Cross(_from, _to)) < 0f ? -angle : angle;
-        }
-
-        public static Vector3 Project(Vector3 _vector, Vector3 _onNormal)
-        {
-            float sqr = _onNormal.sqrMagnitude;
-            if (sqr < Mathf.Epsilon) return zero;
-            return _onNormal * (Dot(_vector, _onNormal) / sqr);
-        }
-
-        public static Vector3 ProjectOnPlane(Vector3 _vector, Vector3 _planeNormal)
-        {
-            return _vector - Project(_vector, _planeNormal);
-        }
-
-        public static Vector3 Reflect(Vector3 _inDirection, Vector3 _inNormal)
-        {
-            return _inDirection - 2f * Dot(_inNormal, _inDirection) * _inNormal;
         }
         #endregion
 
