@@ -21,16 +21,6 @@ public class DrawCanvas : MonoBehaviour
         }
     }
 
-    public int UndoStepCount
-    {
-        get { return undoSteps.Count; }
-    }
-
-    public int RedoStepCount
-    {
-        get { return redoSteps.Count; }
-    }
-
     void OnEnable()
     {
         Camera.onPostRender += RenderFor;
@@ -88,28 +78,16 @@ public class DrawCanvas : MonoBehaviour
         redoSteps.Clear();
 
         Color color = manager.CurrentToolContent.value;
-        Texture2D stencil = manager.Stencil;
-        if (stencil != null)
+        float radius = Mathf.Max(0.5f, manager.brushSize * 0.5f);
+        float spacing = Mathf.Max(1f, radius * 0.5f);
+        StampDisc(_points[0], radius, color);
+        for (int i = 1; i < _points.Length; i++)
         {
-            Color32[] stencilPixels = stencil.GetPixels32();
-            foreach (Vector2 point in _points)
+            float distance = Vector2.Distance(_points[i - 1], _points[i]);
+            int stamps = Mathf.Max(1, Mathf.CeilToInt(distance / spacing));
+            for (int s = 1; s <= stamps; s++)
             {
-                StampStencil(point, stencilPixels, stencil.width, stencil.height, color);
-            }
-        }
-        else
-        {
-            float radius = Mathf.Max(0.5f, manager.brushSize * 0.5f);
-            float spacing = Mathf.Max(1f, radius * 0.5f);
-            StampDisc(_points[0], radius, color);
-            for (int i = 1; i < _points.Length; i++)
-            {
-                float distance = Vector2.Distance(_points[i - 1], _points[i]);
-                int stamps = Mathf.Max(1, Mathf.CeilToInt(distance / spacing));
-                for (int s = 1; s <= stamps; s++)
-                {
-                    StampDisc(Vector2.Lerp(_points[i - 1], _points[i], (float)s / stamps), radius, color);
-                }
+                StampDisc(Vector2.Lerp(_points[i - 1], _points[i], (float)s / stamps), radius, color);
             }
         }
         Upload();
@@ -220,24 +198,6 @@ public class DrawCanvas : MonoBehaviour
                 if (dx * dx + dy * dy <= radius2)
                 {
                     Blend(x, y, _color);
-                }
-            }
-        }
-    }
-
-    // The stencil's pixels, centred on the point, tint the tool's colour.
-    private void StampStencil(Vector2 _center, Color32[] _stencil, int _width, int _height, Color _color)
-    {
-        int left = Mathf.FloorToInt(_center.x - _width * 0.5f + 0.5f);
-        int bottom = Mathf.FloorToInt(_center.y - _height * 0.5f + 0.5f);
-        for (int y = 0; y < _height; y++)
-        {
-            for (int x = 0; x < _width; x++)
-            {
-                Color mask = _stencil[y * _width + x];
-                if (mask.a > 0f)
-                {
-                    Blend(left + x, bottom + y, _color * mask);
                 }
             }
         }

@@ -37,9 +37,6 @@ public class DrawManager : MonoBehaviour
         get { return currentToolContent; }
     }
 
-    // Stand-in API: when set, strokes stamp this texture tinted with the tool's colour instead of discs.
-    public Texture2D Stencil { get; set; }
-
     public bool DrawActive
     {
         get { return drawActive; }

@@ -27,34 +27,14 @@ namespace HedgehogTeam.EasyTouch
 
         #region Settings
 
-        private static bool enabled = true;
-        private static float swipeTolerance = 0.85f;
-
-        public static void SetEnabled(bool _enable)
-        {
-            enabled = _enable;
-        }
-
-        public static bool GetEnabled()
-        {
-            return enabled;
-        }
-
+        // The device part below gives whole swipes: there is no tolerance to apply.
         public static void SetSwipeTolerance(float _tolerance)
         {
-            swipeTolerance = _tolerance;
         }
 
-        public static float GetSwipeTolerance()
-        {
-            return swipeTolerance;
-        }
-
-        // For Host.Reset: default settings, no listeners.
+        // For Host.Reset: no listeners.
         internal static void Clear()
         {
-            enabled = true;
-            swipeTolerance = 0.85f;
             On_TouchStart = On_TouchDown = On_TouchUp = On_SimpleTap = null;
             On_SwipeStart = On_Swipe = On_SwipeEnd = null;
             On_LongTapStart = On_LongTap = On_LongTapEnd = null;
@@ -68,10 +48,6 @@ namespace HedgehogTeam.EasyTouch
         // One finger touches _position and lifts at once: start, down, up, simple tap.
         public static void Tap(Vector2 _position)
         {
-            if (!enabled)
-            {
-                return;
-            }
             Gesture gesture = NewGesture(_position);
             Raise(On_TouchStart, gesture);
             Raise(On_TouchDown, gesture);
@@ -82,10 +58,6 @@ namespace HedgehogTeam.EasyTouch
         // One finger slides from _from to _to: start, swipe start, swipe, swipe end, up.
         public static void Swipe(Vector2 _from, Vector2 _to)
         {
-            if (!enabled)
-            {
-                return;
-            }
             Gesture gesture = NewGesture(_from);
             Raise(On_TouchStart, gesture);
             Raise(On_SwipeStart, gesture);
@@ -104,16 +76,12 @@ namespace HedgehogTeam.EasyTouch
         // then down and long tap each frame, long tap end, up.
         public static void LongTap(Vector2 _position, float _seconds)
         {
-            if (!enabled)
-            {
-                return;
-            }
             Gesture gesture = NewGesture(_position);
             Raise(On_TouchStart, gesture);
             Raise(On_LongTapStart, gesture);
 
             int frames = Mathf.Max(1, Mathf.CeilToInt(_seconds * 30f - 0.001f));
-            for (int i = 0; i < frames && enabled; i++)
+            for (int i = 0; i < frames; i++)
             {
                 Host.Step();
                 gesture.actionTime += Time.unscaledDeltaTime;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Texture, Texture2D, RenderTexture and Graphics.Blit (UnityEngine): real RGBA pixels, PNG/JPG through the stb packages.
+// Stand-in for Unity's Texture, Texture2D and RenderTexture (UnityEngine): real RGBA pixels, PNG/JPG through the stb packages.
 using System;
 using System.IO;
 
@@ -77,19 +77,6 @@ namespace UnityEngine
                 return ((_v % _size) + _size) % _size;
             return Math.Clamp(_v, 0, _size - 1);
         }
-
-        // Nearest-pixel copy of the whole source onto the whole destination.
-        internal static void CopyScaled(Texture _source, Texture _dest)
-        {
-            Color32[] src = _source.Pixels;
-            Color32[] dst = _dest.Pixels;
-            for (int y = 0; y < _dest.m_Height; y++)
-            {
-                int sy = y * _source.m_Height / _dest.m_Height;
-                for (int x = 0; x < _dest.m_Width; x++)
-                    dst[y * _dest.m_Width + x] = src[sy * _source.m_Width + x * _source.m_Width / _dest.m_Width];
-            }
-        }
     }
 
     public class Texture2D : Texture
@@ -137,19 +124,6 @@ namespace UnityEngine
             if (_x < 0 || _y < 0 || _x >= m_Width || _y >= m_Height)
                 return;
             m_Pixels[_y * m_Width + _x] = Store(_color);
-        }
-
-        public Color GetPixelBilinear(float _u, float _v)
-        {
-            float fx = _u * m_Width - 0.5f;
-            float fy = _v * m_Height - 0.5f;
-            int x0 = (int)Math.Floor(fx);
-            int y0 = (int)Math.Floor(fy);
-            float tx = fx - x0;
-            float ty = fy - y0;
-            Color bottom = Color.Lerp(Read(x0, y0), Read(x0 + 1, y0), tx);
-            Color top = Color.Lerp(Read(x0, y0 + 1), Read(x0 + 1, y0 + 1), tx);
-            return Color.Lerp(bottom, top, ty);
         }
 
         public Color[] GetPixels() { return GetPixels(0, 0, m_Width, m_Height); }
@@ -372,27 +346,5 @@ namespace UnityEngine
         // Nothing renders into it: dropping the pixels leaves it blank.
         public void Release() { m_Pixels = null; }
         public void DiscardContents() { m_Pixels = null; }
-
-        public static RenderTexture GetTemporary(int _width, int _height, int _depthBuffer = 0)
-        {
-            return new RenderTexture(_width, _height, _depthBuffer);
-        }
-
-        public static void ReleaseTemporary(RenderTexture _temp)
-        {
-            if (_temp != null)
-                _temp.Release();
-        }
-    }
-
-    public static class Graphics
-    {
-        // Copies the source's pixels (scaled) when both are textures; the screen is no target here.
-        public static void Blit(Texture _source, RenderTexture _dest)
-        {
-            if (_source == null || _dest == null)
-                return;
-            Texture.CopyScaled(_source, _dest);
-        }
     }
 }
