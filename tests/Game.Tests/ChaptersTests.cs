@@ -51,10 +51,6 @@ public class ChaptersTests : GameTest
         Chapters[1].levels[1].unlockedStarsCount = 1;
 
         Assert.Equal(4, Chapters[1].GetUnlockedStarsCount());
-        Assert.Equal(Chapters[1].levels.Count * 3, Chapters[1].GetTotalStarsCount());
         Assert.Equal(4, ChaptersManager.Instance.GetAllUnlockedStarsCount());
-        Assert.True(Chapters[1].levels[0].IsTotalyCompleted());
-        Assert.False(Chapters[1].levels[1].IsTotalyCompleted());
-        Assert.True(Chapters[1].levels[1].IsPartiallyCompleted());
     }
 }

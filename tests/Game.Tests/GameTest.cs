@@ -66,4 +66,23 @@ public abstract class GameTest : IDisposable
         }
         return output.ToString();
     }
+
+    /// <summary>
+    /// What the game logs while _action runs.
+    /// </summary>
+    protected static string Logged(Action _action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            _action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
 }

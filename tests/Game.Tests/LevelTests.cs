@@ -96,9 +96,10 @@ public class LevelTests : GameTest
         Assert.Equal(global::Enemy.IAMode.Chasing, guard.mode);
         Assert.True(Player.Instance.IsChased);
 
-        Run("press HUDActionButtons.PressSkipTurn", "wait 2");
+        string log = Logged(() => Run("press HUDActionButtons.PressSkipTurn", "wait 2"));
         Assert.Same(Sq(3, 2), guard.Mov.currentSquare);
         Assert.True(GameManager.Instance.GameEnd);
+        Assert.Contains("[Analytics] CustomEvent gameOver {levelId=00-02", log);
         Assert.Contains("InGameHUD/GameOver/Label: BUSTED!", Run("texts"));
 
         Run("wait 3");

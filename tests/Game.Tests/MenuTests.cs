@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -37,25 +36,6 @@ public abstract class MenuTest : GameTest
     protected static bool Shown(string _screen)
     {
         return GameObject.Find(_screen) != null;
-    }
-
-    /// <summary>
-    /// What the game logs while _action runs.
-    /// </summary>
-    protected static string Logged(Action _action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            _action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return log.ToString();
     }
 }
 
@@ -198,6 +178,12 @@ public class MenuTests : MenuTest
         Pages()[1].OnSelect();
         Run("wait 1", "press HUDBlackBook.PressPhotoFilter", "wait 1");
         Assert.Equal(5, Pages().Length);
+        // GAPS §3: the arts were built as articles, so the art filter hid nothing; the last filter stays on.
+        Run("press HUDBlackBook.PressArtFilter", "wait 1");
+        Assert.Equal(3, Pages().Length);
+        Assert.All(UnityEngine.Object.FindObjectsOfType<HUDBlackBookArtElement>(), a => Assert.False(a.gameObject.activeSelf));
+        Run("press HUDBlackBook.PressArticleFilter", "wait 1");
+        Assert.Equal(3, Pages().Length);
 
         Run("press HUDBlackBookChapterToogle.SelectChapter", "wait 1");
         Assert.True(BookPageShown("Tutorial"));
@@ -209,22 +195,6 @@ public class MenuTests : MenuTest
 
         Restart();
         Assert.True(BlackBookManager.Instance.ArticlesList[1].hasBeenRead);
-    }
-
-    /// <summary>
-    /// GAPS §3: the arts were built as articles, so the art filter hid nothing.
-    /// </summary>
-    [Fact]
-    public void BlackBook_TheArtFilterHidesTheArtsAndTheLastFilterStaysOn()
-    {
-        StartAtTheHub();
-        Run("press HUDMainMenu.ShowBlackBookZoomIn", "wait 2", "press HUDBlackBook.PressArtFilter", "wait 1");
-
-        Assert.Equal(4, Pages().Length);
-        Assert.All(UnityEngine.Object.FindObjectsOfType<HUDBlackBookArtElement>(), a => Assert.False(a.gameObject.activeSelf));
-
-        Run("press HUDBlackBook.PressPhotoFilter", "press HUDBlackBook.PressArticleFilter", "wait 1");
-        Assert.Equal(3, Pages().Length);
     }
 
     /// <summary>
@@ -280,7 +250,7 @@ public class MenuTests : MenuTest
     }
 
     [Fact]
-    public void Services_StartWithTheMenuFollowTheDeviceAndReportAGameOver()
+    public void Services_StartWithTheMenuAndFollowTheDevice()
     {
         string boot = Logged(() => StartAtTheHub());
         Assert.Contains("OnFacebookInit", boot);
@@ -294,6 +264,5 @@ public class MenuTests : MenuTest
         Run("load City_01", "wait 5");
         Assert.NotNull(GameObject.Find("FacebookManager"));
         Assert.NotNull(GameObject.Find("AppFlyersManager"));
-        Assert.Contains("[Analytics] CustomEvent gameOver {levelId=01-", Logged(() => Run("press GameManager.PlayerGetCaught", "wait 1")));
     }
 }

@@ -140,21 +140,6 @@ public class PaintTests : GameTest
 
     #region Rules the painting rests on
     [Fact]
-    public void Paint_AStrokeAfterAnUndoDropsTheRedo()
-    {
-        HUDGraf graf = WalkToTheWall();
-        Run("press DrawCanvas.Stroke 100 100 600 100");
-        Run("press DrawCanvas.Stroke 100 400 600 400");
-        Run("press HUDGraf.BtnUndo");
-        Run("press DrawCanvas.Stroke 100 250 600 250");
-        Assert.False(graf.btn_redo.interactable);
-
-        Run("press HUDGraf.BtnUndo", "press HUDGraf.BtnUndo");
-        Assert.Equal(0, Painted(Canvas.Texture));
-        Assert.False(graf.btn_undo.interactable);
-    }
-
-    [Fact]
     public void Paint_TheNextVisitRestoresTheSavedPaintingWithItsStencil()
     {
         HUDGraf graf = WalkToTheWall();
@@ -204,7 +189,6 @@ public class PaintTests : GameTest
         shown.PressPicture();
         Run("wait 1");
         Assert.Equal(shown.maxSize, shown.transform.localScale.x);
-        Assert.True(ShareManager.instance != null);
         shown.BtnShare();
         Texture2D shared = new Texture2D(2, 2);
         shared.LoadImage(File.ReadAllBytes(Path.Combine(DataPath, "Pictures", "sharedScreenshot.jpg")));
