@@ -15,17 +15,14 @@ using UnityEngine.UI;
 public class LevelBuilder
 {
     #region Fields
-    public readonly SceneBuilder B = new SceneBuilder();
+    private readonly SceneBuilder B = new SceneBuilder();
 
     private readonly Transform templates;
     private readonly Dictionary<(int, int), Square> squares = new Dictionary<(int, int), Square>();
     private readonly List<Action> afterBoard = new List<Action>();
 
-    public BoardManager BoardManager;
-    public Board Board;
-    public Player Player;
-    public ObjectivesManager Objectives;
-    public TutorialManager Tutorial;
+    private readonly Board Board;
+    private readonly ObjectivesManager Objectives;
 
     private GameObject arrowSightTemplate;
     private GameObject arrowFootTemplate;
@@ -76,8 +73,7 @@ public class LevelBuilder
 
         // The board: the level editor's BoardManager makes the board and its roots.
         GameObject boardManagerObject = B.Obj("BoardManager");
-        BoardManager = B.Add<BoardManager>(boardManagerObject);
-        Board = BoardManager.AddNewBoard();
+        Board = B.Add<BoardManager>(boardManagerObject).AddNewBoard();
     }
 
     private void MakeTemplates()
@@ -89,7 +85,7 @@ public class LevelBuilder
         glowTemplate = Template("Glow", typeof(MeshRenderer));
     }
 
-    public GameObject Template(string _name, params Type[] _components)
+    private GameObject Template(string _name, params Type[] _components)
     {
         return B.Obj(_name, templates, _components);
     }
@@ -173,19 +169,15 @@ public class LevelBuilder
 
     #region Board
     /// <summary>
-    /// Squares at X 0.._width-1 and Z 0.._depth-1 but the holes, linked to their neighbours.
+    /// Squares at X 0.._width-1 and Z 0.._depth-1, linked to their neighbours.
     /// </summary>
-    public void Squares(int _width, int _depth, params (int x, int z)[] _holes)
+    public void Squares(int _width, int _depth)
     {
         Board.size = new Vector2(_width, _depth);
         for (int x = 0; x < _width; x++)
         {
             for (int z = 0; z < _depth; z++)
             {
-                if (Array.IndexOf(_holes, (x, z)) >= 0)
-                {
-                    continue;
-                }
                 AddSquare(x, z);
             }
         }
@@ -274,7 +266,7 @@ public class LevelBuilder
         return B.Obj(_name, _link.transform, typeof(MeshRenderer));
     }
 
-    public SquareLink LinkOf(int _x1, int _z1, int _x2, int _z2)
+    private SquareLink LinkOf(int _x1, int _z1, int _x2, int _z2)
     {
         return Sq(_x1, _z1).GetLinkToSquare(Sq(_x2, _z2));
     }
@@ -299,7 +291,7 @@ public class LevelBuilder
     /// <summary>
     /// A square element on its own child of the square, listed in the square's actions.
     /// </summary>
-    public T Element<T>(int _x, int _z, bool _preventEndTurn = false, bool _listed = true) where T : SquareElement
+    private T Element<T>(int _x, int _z, bool _preventEndTurn = false, bool _listed = true) where T : SquareElement
     {
         Square square = Sq(_x, _z);
         GameObject elementObject = B.Obj(typeof(T).Name, square.transform);
@@ -549,14 +541,10 @@ public class LevelBuilder
     /// and the animation's end reports the arrival), its animator and animation events, the
     /// lure bottle in its hand and its glow.
     /// </summary>
-    public Player MakePlayer()
+    private Player MakePlayer()
     {
         GameObject playerObject = B.Obj("Player");
-        MoveOnBoard mov = B.Add<MoveOnBoard>(playerObject);
-        mov.rootMotion = true;
-        mov.moveCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        mov.climbUpHorizontalCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        mov.climbUpVerticalCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        RootMotionMover(playerObject);
 
         Animator animator = B.Add<Animator>(playerObject);
         animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/Player");
@@ -576,11 +564,22 @@ public class LevelBuilder
             ("hand", hand.transform),
             ("bottle", B.Obj("Bottle", lureObject.transform, typeof(MeshRenderer))));
 
-        Player = B.Add<Player>(playerObject,
+        return B.Add<Player>(playerObject,
             ("glow", glow),
             ("sprayFxParent", hand.transform),
             ("alertCircle", B.Obj("AlertCircle", playerObject.transform, typeof(MeshRenderer))));
-        return Player;
+    }
+
+    /// <summary>
+    /// Moves on the board with root motion, its moves and climbs along straight curves.
+    /// </summary>
+    private void RootMotionMover(GameObject _object)
+    {
+        MoveOnBoard mov = B.Add<MoveOnBoard>(_object);
+        mov.rootMotion = true;
+        mov.moveCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        mov.climbUpHorizontalCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        mov.climbUpVerticalCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
     }
     #endregion
 
@@ -589,17 +588,13 @@ public class LevelBuilder
     /// A guard, dog or camera under the board's enemies root, placed on its square and facing its
     /// direction: the board reads its square from its position.
     /// </summary>
-    public Enemy AddEnemy(string _name, int _x, int _z, SightDetect.Rotation _facing, Enemy.EnemyType _type, Enemy.EnemyVisual _visual, Enemy.MoveType _moveType, string _controller)
+    private Enemy AddEnemy(string _name, int _x, int _z, SightDetect.Rotation _facing, Enemy.EnemyType _type, Enemy.EnemyVisual _visual, Enemy.MoveType _moveType, string _controller)
     {
         GameObject enemyObject = B.Obj(_name, Board.EnemiesRoot.transform);
         enemyObject.transform.position = new Vector3(_x, 0f, _z);
         enemyObject.transform.rotation = Quaternion.Euler(0f, (int)_facing * 90f, 0f);
 
-        MoveOnBoard mov = B.Add<MoveOnBoard>(enemyObject);
-        mov.rootMotion = true;
-        mov.moveCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        mov.climbUpHorizontalCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        mov.climbUpVerticalCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        RootMotionMover(enemyObject);
 
         SightDetect sight = B.Add<SightDetect>(enemyObject,
             ("prefabArrowSight", arrowSightTemplate.transform),
@@ -714,18 +709,14 @@ public class LevelBuilder
         }
         Board.UpdateSquaresZones();
 
-        if (Player == null)
-        {
-            MakePlayer();
-        }
-        Player.transform.position = Board.startSquare.transform.position;
+        MakePlayer().transform.position = Board.startSquare.transform.position;
 
         B.Add<GameManager>(B.Obj("GameManager"));
 
-        Tutorial = B.Add<TutorialManager>(B.Obj("TutorialManager"),
+        TutorialManager tutorial = B.Add<TutorialManager>(B.Obj("TutorialManager"),
             ("usedActions", new List<TutorialManager.TutorialAction>(_tutorialActions)));
-        Tutorial.hideWhistleBtn = _hideWhistle;
-        Tutorial.hideThrowLureBtn = _hideLure;
+        tutorial.hideWhistleBtn = _hideWhistle;
+        tutorial.hideThrowLureBtn = _hideLure;
 
         B.Add<CameraManager>(B.Obj("CameraManager"));
 

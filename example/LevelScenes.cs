@@ -4,7 +4,7 @@ using ObjectiveType = ObjectivesManager.Objective.ObjectiveType;
 using OutActions = TutorialManager.TutorialAction.OutActions;
 
 /// <summary>
-/// The six level scenes of ChaptersManager.json, built as their scene files hold them (see
+/// The seven level scenes of ChaptersManager.json, built as their scene files hold them (see
 /// LevelBuilder). Coordinates are board squares: X to the right, Z away from the camera.
 /// </summary>
 public static partial class GameScenes
