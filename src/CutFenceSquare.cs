@@ -19,13 +19,7 @@ public class CutFenceSquare : SquareElement
             // Kept statically before the input press, so Player finds the fence to face.
             currentCutGrillingSquare = this;
             InputManager.Instance.PressCutGrilling();
-            SetActionVisible(false);
         }
-    }
-
-    public override bool IsActionAvailable()
-    {
-        return GameManager.Instance.ActionAvailable(ActionsPool.Action.ActionType.CutGrilling);
     }
 
     /// <summary>
