@@ -30,18 +30,18 @@ public class OptionsManager : MonoBehaviour
         }
     }
 
-    private const float DefaultMusicVolume = 1f;
-    private const float DefaultFxVolume = 1f;
-    private const float DefaultBrightness = 0.5f;
-    private const string DefaultPseudo = "Pseudo";
+    private const float DEFAULT_MUSIC_VOLUME = 1f;
+    private const float DEFAULT_FX_VOLUME = 1f;
+    private const float DEFAULT_BRIGHTNESS = 0.5f;
+    private const string DEFAULT_PSEUDO = "Pseudo";
 
-    private float musicVolume = DefaultMusicVolume;
-    private float fxVolume = DefaultFxVolume;
-    private float brightness = DefaultBrightness;
+    private float musicVolume = DEFAULT_MUSIC_VOLUME;
+    private float fxVolume = DEFAULT_FX_VOLUME;
+    private float brightness = DEFAULT_BRIGHTNESS;
     private bool postEffectsEnable = true;
     private bool leftHandModeEnable;
     private bool iCloudEnable;
-    private string pseudo = DefaultPseudo;
+    private string pseudo = DEFAULT_PSEUDO;
 
     public float MusicVolume
     {
@@ -87,13 +87,13 @@ public class OptionsManager : MonoBehaviour
     #region public functions
     public void Load()
     {
-        musicVolume = PlayerPrefs.GetFloat("musicVolume", DefaultMusicVolume);
-        fxVolume = PlayerPrefs.GetFloat("fxVolume", DefaultFxVolume);
-        brightness = PlayerPrefs.GetFloat("brightness", DefaultBrightness);
+        musicVolume = PlayerPrefs.GetFloat("musicVolume", DEFAULT_MUSIC_VOLUME);
+        fxVolume = PlayerPrefs.GetFloat("fxVolume", DEFAULT_FX_VOLUME);
+        brightness = PlayerPrefs.GetFloat("brightness", DEFAULT_BRIGHTNESS);
         postEffectsEnable = PlayerPrefs.GetInt("postEffects", 1) == 1;
         leftHandModeEnable = PlayerPrefs.GetInt("leftHandMode", 0) == 1;
         iCloudEnable = PlayerPrefs.GetInt("iCloud", 0) == 1;
-        pseudo = PlayerPrefs.GetString("pseudo", DefaultPseudo);
+        pseudo = PlayerPrefs.GetString("pseudo", DEFAULT_PSEUDO);
 
         if (OnEndLoad != null)
         {
@@ -120,13 +120,13 @@ public class OptionsManager : MonoBehaviour
 
     public void Reset()
     {
-        MusicVolume = DefaultMusicVolume;
-        FxVolume = DefaultFxVolume;
-        brightness = DefaultBrightness;
+        MusicVolume = DEFAULT_MUSIC_VOLUME;
+        FxVolume = DEFAULT_FX_VOLUME;
+        brightness = DEFAULT_BRIGHTNESS;
         postEffectsEnable = true;
         leftHandModeEnable = false;
         iCloudEnable = false;
-        pseudo = DefaultPseudo;
+        pseudo = DEFAULT_PSEUDO;
     }
     #endregion
 }
