@@ -738,7 +738,9 @@ public class Player : MonoBehaviour {
         get {
             return foundArticleFragment;
         }
-        set { foundArticleFragment = value; }
+        set {
+            foundArticleFragment = value;
+        }
     }
 
     BlackBookManager.BlackBookArticle unlockedArticle;
@@ -746,7 +748,9 @@ public class Player : MonoBehaviour {
         get {
             return unlockedArticle;
         }
-        set { unlockedArticle = value; }
+        set {
+            unlockedArticle = value;
+        }
     }
 
     public void DiscoverArticleFragment(ArticleFragmentSquare _articleSquare)
