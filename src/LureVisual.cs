@@ -8,7 +8,7 @@ public class LureVisual : MonoBehaviour
 {
     public delegate void VoidDelegate();
 
-    public enum LureVisualState
+    private enum LureVisualState
     {
         Hidden,
         InHand,
