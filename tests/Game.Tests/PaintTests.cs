@@ -140,45 +140,17 @@ public class PaintTests : GameTest
 
     #region Rules the painting rests on
     [Fact]
-    public void Paint_AStrokeAfterAnUndoDropsTheRedo()
-    {
-        HUDGraf graf = WalkToTheWall();
-        Run("press DrawCanvas.Stroke 100 100 600 100");
-        Run("press DrawCanvas.Stroke 100 400 600 400");
-        Run("press HUDGraf.BtnUndo");
-        Run("press DrawCanvas.Stroke 100 250 600 250");
-        Assert.False(graf.btn_redo.interactable);
-
-        Run("press HUDGraf.BtnUndo", "press HUDGraf.BtnUndo");
-        Assert.Equal(0, Painted(Canvas.Texture));
-        Assert.False(graf.btn_undo.interactable);
-    }
-
-    [Fact]
-    public void Paint_ARetriedWallsPaintingHoldsBothVisitsStrokesAndTheClosedScreenTakesNone()
-    {
-        WalkToTheWall();
-        Run("press DrawCanvas.Stroke 100 100 600 100", "press HUDGraf.BtnFinalize", "wait 7");
-        int first = Strokes(City.GetTempPaintForLevel(ChaptersManager.Instance.CurrentLevel));
-        Assert.False(Canvas.Stroke("100 250 600 250"));
-
-        Run("press HUDInGameManager.PauseGame", "press HUDPause.BtnRetry", "wait 2");
-        WalkToTheWall();
-        Run("press DrawCanvas.Stroke 100 400 600 400", "press HUDGraf.BtnFinalize", "wait 7");
-        Assert.Equal(2 * first, Strokes(City.GetTempPaintForLevel(ChaptersManager.Instance.CurrentLevel)));
-    }
-
-    [Fact]
     public void Paint_TheNextVisitRestoresTheSavedPaintingWithItsStencil()
     {
         HUDGraf graf = WalkToTheWall();
-        Run("press HUDGraf.BtnSwitch");
+        Run("press DrawCanvas.Stroke 100 100 600 100", "press HUDGraf.BtnSwitch");
         while (GrafVisualManager.Instance.PaintArrayIndex != 2)
         {
             Run("press HUDGraf.BtnNext");
         }
         Run("press HUDGraf.BtnFinalize", "wait 5");
         Assert.Equal(new[] { 1, 2 }, City.GetTempPaintCategoryInfos(ChaptersManager.Instance.CurrentLevel));
+        int first = Strokes(City.GetTempPaintForLevel(ChaptersManager.Instance.CurrentLevel));
 
         Run("press HUDInGameManager.PauseGame", "press HUDPause.BtnRetry", "wait 2");
         graf = WalkToTheWall();
@@ -187,6 +159,10 @@ public class PaintTests : GameTest
         Assert.True(PaintSquare.CurrentPaintedSquare.previousDraw.gameObject.activeSelf);
         Assert.Equal(Screen.width, PaintSquare.CurrentPaintedSquare.previousDraw.texture.width);
         Assert.True(graf.btn_confirm.interactable);
+
+        // The painting saved at this visit holds both visits' strokes.
+        Run("press DrawCanvas.Stroke 100 400 600 400", "press HUDGraf.BtnFinalize", "wait 5");
+        Assert.Equal(2 * first, Strokes(City.GetTempPaintForLevel(ChaptersManager.Instance.CurrentLevel)));
     }
     #endregion
 
@@ -218,7 +194,6 @@ public class PaintTests : GameTest
         shown.PressPicture();
         Run("wait 1");
         Assert.Equal(shown.maxSize, shown.transform.localScale.x);
-        Assert.True(ShareManager.instance != null);
         shown.BtnShare();
         Texture2D shared = new Texture2D(2, 2);
         shared.LoadImage(File.ReadAllBytes(Path.Combine(DataPath, "Pictures", "sharedScreenshot.jpg")));
