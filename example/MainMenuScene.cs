@@ -398,8 +398,8 @@ public static partial class GameScenes
 
     #region Level list
     /// <summary>
-    /// The level designers' list: LD_HUD loads the save; one button per level of the chapters,
-    /// labelled with its scene name, which is the scene it loads.
+    /// The level designers' list: LD_HUD loads the save and fills the grid with one button per level
+    /// of the chapters, labelled with its scene name, which is the scene it loads.
     /// </summary>
     private static void BuildLevelList()
     {
@@ -409,20 +409,7 @@ public static partial class GameScenes
         GameObject canvas = builder.UI("Canvas_LevelList", null, typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
         GridLayoutGroup grid = builder.UI("Grid", canvas.transform, typeof(GridLayoutGroup)).GetComponent<GridLayoutGroup>();
         grid.cellSize = new Vector2(240f, 80f);
-        LD_LevelButton prefab = Resources.Load<LD_LevelButton>("Menu/LD_LevelButton");
-        builder.Add<LD_HUD>(canvas, ("prefab", prefab), ("parent", grid));
-
-        foreach (ChaptersManager.Chapter chapter in ChaptersManager.Instance.Chapters)
-        {
-            foreach (ChaptersManager.Level level in chapter.levels)
-            {
-                LD_LevelButton button = UnityEngine.Object.Instantiate(prefab, grid.transform, false);
-                button.name = "Btn_" + level.sceneName;
-                button.lblName.text = level.sceneName;
-                LD_LevelButton pressed = button;
-                button.GetComponent<Button>().onClick.AddListener(pressed.PressBtn);
-            }
-        }
+        builder.Add<LD_HUD>(canvas, ("prefab", Resources.Load<LD_LevelButton>("Menu/LD_LevelButton")), ("parent", grid));
 
         builder.Activate();
     }

@@ -138,11 +138,10 @@ public class HUDBlackBook : MonoBehaviour {
     }
 
     /// <summary>
-    /// GetKey fires on every frame the key is held, so PressBtnCancel and its close sound can
-    /// repeat while Escape stays down.
+    /// Escape closes the book once per press.
     /// </summary>
     void Update () {
-        if (Input.GetKey(KeyCode.Escape)) {
+        if (Input.GetKeyDown(KeyCode.Escape)) {
             PressBtnCancel();
         }
     }
@@ -477,12 +476,11 @@ public class HUDBlackBook : MonoBehaviour {
     }
 
     public void SelectPreviousChapter() {
-        int indexCurrentChapter = ChaptersManager.Instance.Chapters.IndexOf(currentChapter);
+        int indexCurrentChapter = showChapters.IndexOf(currentChapter);
 
         indexCurrentChapter--;
-        // The check is > 0, so stepping back never reaches index 0.
-        if (indexCurrentChapter > 0 && indexCurrentChapter < ChaptersManager.Instance.Chapters.Count) {
-            SelectChapter(ChaptersManager.Instance.Chapters[indexCurrentChapter]);
+        if (indexCurrentChapter >= 0 && indexCurrentChapter < hudBBChaptersDict.Count) {
+            SelectChapter(showChapters[indexCurrentChapter]);
             hudBBChaptersDict[currentChapter].CenterOnFirst();
         }
     }

@@ -136,10 +136,11 @@ public class HUDBlackBookChapterElement : MonoBehaviour
 
     private void OnFocus(int _index)
     {
-        // Indices at or beyond the card count are ignored.
-        if (allHUDElements != null && allHUDElements.Count > _index)
+        // The index counts the shown cards; indices at or beyond their count are ignored.
+        List<HUDBlackBookElement> shownElements = GetActiveElements();
+        if (shownElements.Count > _index)
         {
-            allHUDElements[_index].IsFocus();
+            shownElements[_index].IsFocus();
         }
     }
 

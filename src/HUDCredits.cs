@@ -15,6 +15,7 @@ public class HUDCredits : MonoBehaviour
 	public void Show()
 	{
 		gameObject.SetActive(true);
+		enabled = true;
 		// Scrolling always restarts from startAnchorY, so reopening replays the credits from the
 		// top instead of resuming where the last Hide left them.
 		tempPos = new Vector2(0, startAnchorY);
@@ -43,10 +44,12 @@ public class HUDCredits : MonoBehaviour
 
 		rectCredits.anchoredPosition = tempPos;
 
-		// BtnClose never hides this object here, so once past endAnchorY it runs again every frame
-		// until something else deactivates the screen.
+		// Past endAnchorY the credits close once; Show starts the scroll again.
 		if (tempPos.y >= endAnchorY)
+		{
+			enabled = false;
 			BtnClose();
+		}
 	}
 
 	public void BtnClose()

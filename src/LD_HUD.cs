@@ -19,5 +19,15 @@ public class LD_HUD : MonoBehaviour
 	
 	void Start ()
     {
+        foreach (ChaptersManager.Chapter chapter in chapManager.Chapters)
+        {
+            foreach (ChaptersManager.Level level in chapter.levels)
+            {
+                LD_LevelButton button = Instantiate(prefab, parent.transform, false);
+                button.name = "Btn_" + level.sceneName;
+                button.Init(level);
+                button.GetComponent<Button>().onClick.AddListener(button.PressBtn);
+            }
+        }
     }
 }

@@ -209,7 +209,15 @@ public class LevelTests : GameTest
         Assert.NotSame(before, GameManager.Instance);
         Assert.Same(Sq(0, 0), PlayerSquare);
 
-        Run("press HUDInGameManager.PauseGame", "press HUDPause.BtnHome", "wait 3");
+        // The book opens from the pause; a held back key closes it (and the pause) once.
+        Run("press HUDInGameManager.PauseGame", "press HUDPause.BtnBook", "wait 2");
+        Assert.True(Active<HUDBlackBook>() != null);
+        Input.SetKey(KeyCode.Escape, true);
+        Run("wait 0.3");
+        Input.SetKey(KeyCode.Escape, false);
+        Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<AudioSource>().Count(_a => _a.isPlaying && _a.clip.name.Contains("menu_close")));
+
+        Run("wait 2", "press HUDInGameManager.PauseGame", "press HUDPause.BtnHome", "wait 3");
         Assert.Equal("01_MainMenu", SceneManager.GetActiveScene().name);
     }
 

@@ -178,6 +178,14 @@ public class MenuTests : MenuTest
         Run("press HUDCredits.BtnClose", "wait 2");
         Assert.True(Shown("HUDOptions"));
 
+        // At the end of the scroll the credits close once.
+        Run("press HUDOptions.BtnCredits", "wait 2");
+        SceneBuilder.Set(Active<HUDCredits>(), "tempPos", new Vector2(0f, 3199f));
+        Run("wait 0.5");
+        Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<AudioSource>().Count(_a => _a.isPlaying && _a.clip.name.Contains("whoosh_out")));
+        Run("wait 2");
+        Assert.True(Shown("HUDOptions"));
+
         Run("press HUDOptions.BtnCredits", "wait 2", "press CreditAnimationEvent.CreditsEnd", "wait 6");
         Assert.Equal("01_MainMenu", SceneManager.GetActiveScene().name);
         Assert.True(Shown("HUDChapterHUB"));
@@ -194,15 +202,20 @@ public class MenuTests : MenuTest
         // The City's pictures, three articles and two arts.
         Assert.Equal(6, Pages().Length);
 
-        // The second page is the City's first article: focused, it is read and saved.
-        Pages()[1].OnSelect();
-        Run("wait 1", "press HUDBlackBook.PressPhotoFilter", "wait 1");
+        // With the pictures filtered out, the first page is the City's first article: focused, it
+        // is read and saved.
+        Run("press HUDBlackBook.PressPhotoFilter", "wait 1");
         Assert.Equal(5, Pages().Length);
+        Pages()[0].OnSelect();
+        Run("wait 1");
 
         Run("press HUDBlackBookChapterToogle.SelectChapter", "wait 1");
         Assert.True(BookPageShown("Tutorial"));
         Run("press HUDBlackBook.SelectNextChapter", "wait 1");
         Assert.True(BookPageShown("City"));
+        Run("press HUDBlackBook.SelectPreviousChapter", "wait 1");
+        Assert.True(BookPageShown("Tutorial"));
+        Run("press HUDBlackBook.SelectNextChapter", "wait 1");
 
         Run("press HUDBlackBook.PressBtnCancel", "wait 2");
         Assert.True(Shown("HUDChapterHUB"));
@@ -247,13 +260,17 @@ public class MenuTests : MenuTest
     public void LevelList_LoadsTheSaveAndAButtonLoadsItsLevel()
     {
         Chapter(1).levels[0].EndLevel();
+        Chapter(1).levels[0].unlockedStarsCount = 2;
         SaveManager.Instance.Save("vandalsSavegame");
         Host.Reset();
         GameScenes.Register();
 
         Run("load LevelList", "wait 5");
         Assert.Equal("LevelList", SceneManager.GetActiveScene().name);
-        Assert.True(Chapter(1).levels[0].Ended);
+        // LD_HUD makes the buttons from the loaded save: a level with stars is marked green.
+        Assert.Equal(7, UnityEngine.Object.FindObjectsOfType<LD_LevelButton>().Length);
+        Assert.Equal(Color.green, GameObject.Find("Btn_City_01").GetComponent<Image>().color);
+        Assert.NotEqual(Color.green, GameObject.Find("Btn_City_02").GetComponent<Image>().color);
 
         Run("press LD_LevelButton@Btn_City_02.PressBtn", "wait 5");
         Assert.Equal("City_02", SceneManager.GetActiveScene().name);
