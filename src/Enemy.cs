@@ -1747,6 +1747,7 @@ public class Enemy : MonoBehaviour
             waitBeforeChase = false;
         }
         SetIAMode(IAMode.Chasing);
+        GameManager.Instance.ChasingEnemy(this);
     }
 
     public void CameraOffTarget(Square _origin)

@@ -85,8 +85,8 @@ public class InfosLayerManager : MonoBehaviour {
                 else
                 {
                     // The last square has no successor, so it reuses the previous step's
-                    // direction; a path of one square would read index -1.
-                    _direction = _square.transform.position - _path[i - 1].transform.position;
+                    // direction; a path of one square takes the enemy's facing.
+                    _direction = i > 0 ? _square.transform.position - _path[i - 1].transform.position : selectedEnemy.transform.forward;
                     _direction.y = 0;
                 }
 
@@ -117,9 +117,9 @@ public class InfosLayerManager : MonoBehaviour {
                 List<Square> _pathStep = AStar.FindPath(_path[_path.Count - 1], selectedEnemy.patrolSquares[i], AStar.PathUsed.Enemies);
 
                 // Skips steps with no path found, so the next step still starts from the last
-                // square reached.
+                // square reached; a step's first square is that last square, already in the path.
                 if(_pathStep != null && _pathStep.Count > 0)    
-                   _path.AddRange(_pathStep);
+                   _path.AddRange(_pathStep.GetRange(1, _pathStep.Count - 1));
             }
 
 
@@ -137,7 +137,7 @@ public class InfosLayerManager : MonoBehaviour {
                 }
                 else
                 {
-                    _direction = _square.transform.position - _path[i - 1].transform.position;
+                    _direction = i > 0 ? _square.transform.position - _path[i - 1].transform.position : selectedEnemy.transform.forward;
                     _direction.y = 0;
                 }
 

@@ -139,6 +139,7 @@ public class LevelTests : GameTest
         Taps("0 1, 1 1, 2 1, 2 2, 3 2");
         Assert.True(Enemy("Camera").SeePlayer);
         Assert.Equal(global::Enemy.IAMode.Chasing, Enemy("SecurityGuard").mode);
+        Assert.True(Player.Instance.IsChased);
         Taps("2 2");
         Assert.Same(Sq(4, 1), Enemy("SecurityGuard").Mov.currentSquare);
     }
@@ -404,7 +405,16 @@ public class LevelTests : GameTest
 
         Assert.Equal(new[] { 0f, 1f, 2f }, shown.Select(p => Mathf.Round(p.x)).Distinct().OrderBy(x => x));
         Assert.All(shown, p => Assert.Equal(4f, Mathf.Round(p.z)));
+        // Each step of the patrol starts where the last one ended: no square is marked twice.
+        Assert.Equal(shown.Count, shown.Distinct().Count());
         Assert.Empty(infos.usedFootprintList);
+
+        // A chasing guard on its target square: its path is that one square.
+        Enemy guard = Enemy("PatrolGuard");
+        guard.mode = global::Enemy.IAMode.Chasing;
+        guard.chaseLastSeenPlayerPos = guard.Mov.currentSquare;
+        Run("longtap 0 4 0.5");
+        Assert.Single(shown);
     }
 
     [Fact]
