@@ -60,9 +60,7 @@ public class OverHeadFeedback : MonoBehaviour
 
     public void ShowArrestFeedback(Enemy.EnemyType type)
     {
-        // Arrest sets SEARCH rather than ARREST, so an arrest after a search, or a second arrest,
-        // is ignored.
-        if (m_state == FeedbackState.SEARCH)
+        if (m_state == FeedbackState.ARREST)
             return;
 
 		if (type == Enemy.EnemyType.BaseGuard)
@@ -78,7 +76,7 @@ public class OverHeadFeedback : MonoBehaviour
 			}
 		}
 
-        m_state = FeedbackState.SEARCH;
+        m_state = FeedbackState.ARREST;
 
 		HUDInGameManager.Instance.ActionButtonsHUD.GetEmoteFromEnemy(this).ShowEmote(imgArrest);
     }

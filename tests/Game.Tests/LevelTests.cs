@@ -90,6 +90,12 @@ public class LevelTests : GameTest
     {
         Play("Tuto_02");
         Enemy guard = Enemy("RotatingGuard");
+        // The search emote of a chase given up doesn't keep the arrest's feedback and voice away.
+        OverHeadFeedback feedback = guard.GetComponent<OverHeadFeedback>();
+        feedback.ShowSearchFeedback(guard.enemyType);
+        feedback.ShowArrestFeedback(guard.enemyType);
+        Run("wait 0.1");
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), _a => _a.isPlaying && _a.clip.name.Contains("arrest"));
 
         Taps("1 0, 2 0, 2 1, 2 2");
         Assert.True(guard.SeePlayer);
