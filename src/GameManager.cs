@@ -318,6 +318,9 @@ public class GameManager : MonoBehaviour
             return;
         }
         Player.Instance.UpdateWhistleButtonState();
+        // The guards have moved: the reachable squares are shown anew.
+        currentBoard.ResetSquareAccessibilityVisual();
+        Player.Instance.ShowMoveAccessibleSquares();
         playerTurn = true;
     }
     #endregion

@@ -56,7 +56,10 @@ public class LevelTests : GameTest
         Taps("2 2, 1 1");
         Assert.Same(Sq(0, 0), PlayerSquare);
 
-        Taps("0 1, 0 2, 1 3");
+        // The guard has left 1 1 during the turn: it is shown reachable when the player's turn comes back.
+        Taps("0 1");
+        Assert.True(Sq(1, 1).transform.Find("Contour").gameObject.activeSelf);
+        Taps("0 2, 1 3");
         Assert.Same(Sq(0, 2), PlayerSquare);
         Assert.Equal("P", Run("board").Split('\n')[2].Substring(0, 1));
     }
