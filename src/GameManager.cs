@@ -28,6 +28,8 @@ public class GameManager : MonoBehaviour
     private bool paused = true;
     private bool gameEnd;
     private bool playerTurn = true;
+    // Set while the player's action is a move: the square he reaches may trigger its own action.
+    private bool playerMoving;
     private VoidDelegate pendingStep;
 
     private List<Enemy> chasingEnemies = new List<Enemy>();
@@ -141,8 +143,8 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Buttons and square triggers. Triggers arrive while the player stands on the square he just
-    /// reached, so only an action asked in the middle of a move is refused.
+    /// Buttons and square triggers. During an action, only the triggers of the square the player
+    /// has just reached get through: they arrive once his move has ended.
     /// </summary>
     private void ActionWanted(ActionsPool.Action.ActionType _actionType)
     {
@@ -150,11 +152,12 @@ public class GameManager : MonoBehaviour
         {
             return;
         }
-        if (Player.Instance.IsInAction && Player.Instance.Mov.CurrentState != MoveOnBoard.MoveState.Static)
+        if (Player.Instance.IsInAction && (!playerMoving || Player.Instance.Mov.CurrentState != MoveOnBoard.MoveState.Static))
         {
             return;
         }
 
+        playerMoving = false;
         Player.Instance.DoAction(new ActionsPool.Action(_actionType, null));
     }
 
@@ -186,6 +189,7 @@ public class GameManager : MonoBehaviour
 
         if (actionType != ActionsPool.Action.ActionType.None)
         {
+            playerMoving = actionType != ActionsPool.Action.ActionType.ThrowLure;
             Player.Instance.DoAction(new ActionsPool.Action(actionType, null));
         }
     }

@@ -349,7 +349,11 @@ public class LevelTests : GameTest
         SquareLink door = Sq(3, 2).GetLinkToSquare(Sq(3, 3));
         Assert.False(door.LinkedDoor.IsOpen);
 
-        Taps("1 0", 3f);
+        // A skip pressed while the switch is used starts no second action: the guards play one turn.
+        int turns = 0;
+        GameManager.Instance.OnEndOfTurn += () => turns++;
+        Run("tap 1 0", "wait 1", "press HUDActionButtons.PressSkipTurn", "wait 3");
+        Assert.Equal(1, turns);
         Assert.True(door.LinkedDoor.IsOpen);
         Assert.Equal(SquareLink.TraversabilityOptions.Everyone, door.Traversability);
         Taps("2 0, 3 0, 3 1, 3 2, 3 3");
