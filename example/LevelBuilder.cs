@@ -356,6 +356,18 @@ public class LevelBuilder
         return fragment;
     }
 
+    /// <summary>
+    /// A hidden art painted on the square at X, Z: a tap on it unlocks the art of that id.
+    /// </summary>
+    public HiddenArt Art(int _x, int _z, int _artId)
+    {
+        GameObject artObject = B.Obj("HiddenArt", Sq(_x, _z).transform, typeof(ParticleSystem));
+        HiddenArt art = artObject.AddComponent<HiddenArt>();
+        art.artId = _artId;
+        art.partSystem = artObject.GetComponent<ParticleSystem>();
+        return art;
+    }
+
     public LureDispenserSquare LureDispenser(int _x, int _z)
     {
         LureDispenserSquare dispenser = Element<LureDispenserSquare>(_x, _z, true);

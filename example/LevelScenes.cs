@@ -149,6 +149,7 @@ public static partial class GameScenes
         level.Manhole(5, 2);
         level.SkipTurn(5, 0);
         level.Fragment(3, 0, 1, false);
+        level.Art(3, 4, 1);
         level.StaticGuard("StaticGuard", 4, 1, Rotation.Left);
 
         level.Objective(ObjectiveType.Bonus, 1);

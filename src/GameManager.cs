@@ -171,6 +171,13 @@ public class GameManager : MonoBehaviour
             return;
         }
 
+        HiddenArt hiddenArt = GetHiddenArtFromScreenPosition(_screenPosition);
+        if (hiddenArt != null)
+        {
+            HiddenArtFound(hiddenArt);
+            return;
+        }
+
         Square square = GetSquareFromScreenPosition(_screenPosition);
         if (square == null)
         {
@@ -240,26 +247,58 @@ public class GameManager : MonoBehaviour
                 continue;
             }
 
-            Vector3 center = cam.WorldToScreenPoint(square.transform.position);
-            if (center.z <= 0f)
-            {
-                continue;
-            }
-            Vector2 screenCenter = new Vector2(center.x, center.y);
-
-            // Half a square on screen: the longer of its half widths along the board's x and z.
-            Vector3 edgeX = cam.WorldToScreenPoint(square.transform.position + Vector3.right * SQUARE_HALF_SIZE);
-            Vector3 edgeZ = cam.WorldToScreenPoint(square.transform.position + Vector3.forward * SQUARE_HALF_SIZE);
-            float halfSize = Mathf.Max((new Vector2(edgeX.x, edgeX.y) - screenCenter).magnitude, (new Vector2(edgeZ.x, edgeZ.y) - screenCenter).magnitude);
-
-            float distance = (_screenPosition - screenCenter).magnitude;
-            if (distance <= halfSize && (nearestSquare == null || distance < nearestDistance))
+            float distance = TouchDistance(cam, square.transform.position, _screenPosition);
+            if (distance >= 0f && (nearestSquare == null || distance < nearestDistance))
             {
                 nearestDistance = distance;
                 nearestSquare = square;
             }
         }
         return nearestSquare;
+    }
+
+    /// <summary>
+    /// A hidden art of the level whose screen point lies within half a square of the touch; null
+    /// when none does.
+    /// </summary>
+    private static HiddenArt GetHiddenArtFromScreenPosition(Vector2 _screenPosition)
+    {
+        Camera cam = Camera.main;
+        if (cam == null)
+        {
+            return null;
+        }
+
+        foreach (HiddenArt hiddenArt in FindObjectsOfType<HiddenArt>())
+        {
+            if (TouchDistance(cam, hiddenArt.transform.position, _screenPosition) >= 0f)
+            {
+                return hiddenArt;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Screen distance from the touch to _position through _cam, when the touch lies within half a
+    /// square of it; -1 otherwise.
+    /// </summary>
+    private static float TouchDistance(Camera _cam, Vector3 _position, Vector2 _screenPosition)
+    {
+        Vector3 center = _cam.WorldToScreenPoint(_position);
+        if (center.z <= 0f)
+        {
+            return -1f;
+        }
+        Vector2 screenCenter = new Vector2(center.x, center.y);
+
+        // Half a square on screen: the longer of its half widths along the board's x and z.
+        Vector3 edgeX = _cam.WorldToScreenPoint(_position + Vector3.right * SQUARE_HALF_SIZE);
+        Vector3 edgeZ = _cam.WorldToScreenPoint(_position + Vector3.forward * SQUARE_HALF_SIZE);
+        float halfSize = Mathf.Max((new Vector2(edgeX.x, edgeX.y) - screenCenter).magnitude, (new Vector2(edgeZ.x, edgeZ.y) - screenCenter).magnitude);
+
+        float distance = (_screenPosition - screenCenter).magnitude;
+        return distance <= halfSize ? distance : -1f;
     }
     #endregion
 
@@ -406,6 +445,27 @@ public class GameManager : MonoBehaviour
         }
 
         HUDInGameManager.Instance.NotificationHUD.ShowFragmentsProgress();
+    }
+    #endregion
+
+    #region Hidden art
+    /// <summary>
+    /// A hidden art found: its art is unlocked in the black book and saved, and shown, the game
+    /// paused until it is closed.
+    /// </summary>
+    private void HiddenArtFound(HiddenArt _hiddenArt)
+    {
+        BlackBookManager.BlackBookArticle art = BlackBookManager.Instance.GetArtById(_hiddenArt.artId);
+        if (art == null)
+        {
+            return;
+        }
+
+        art.unlocked = true;
+        SaveManager.Instance.Save("vandalsSavegame");
+        _hiddenArt.GetIt();
+        HUDInGameManager.Instance.GetComponentInChildren<HUDArt>(true).Show(art);
+        AchievementsManager.GetInstance().UpdateAchievement02();
     }
     #endregion
 

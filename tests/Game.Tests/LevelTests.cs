@@ -454,6 +454,30 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void HiddenArt_ATapUnlocksAndSavesItsArtShowsItAndReportsTheAchievement()
+    {
+        GameHost.Boot();
+        Play("City_02");
+        Run("tap 3 4", "wait 1");
+        Assert.True(BlackBookManager.Instance.GetArtById(1).unlocked);
+        Assert.True(GameManager.Instance.Paused);
+        Assert.Contains("Art/txt_title: Birds on the bridge", Run("texts"));
+        Assert.Null(Object.FindObjectOfType<HiddenArt>());
+        SocialManager.GetInstance().LoadAchievements();
+        Assert.NotNull(SocialManager.GetInstance().GetAchievement("achievement_02_influencer"));
+
+        Run("press HUDArt.ButtonClose", "wait 1");
+        Assert.False(GameManager.Instance.Paused);
+
+        // Kept at the next start: the level's hidden art is gone.
+        Host.Reset();
+        GameHost.Boot();
+        Assert.True(BlackBookManager.Instance.GetArtById(1).unlocked);
+        Play("City_02");
+        Assert.Null(Object.FindObjectOfType<HiddenArt>());
+    }
+
+    [Fact]
     public void TutorialCard_PickedUpShowsTheCardAndPausesUntilClosed()
     {
         Play("Tuto_01");
