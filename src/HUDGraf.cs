@@ -509,10 +509,9 @@ public class HUDGraf : MonoBehaviour
         colorsParent.childAlignment = s_childAlignment;
         colorsParent.constraint = s_constraint;
         colorsParent.GetComponent<RectTransform>().anchoredPosition = s_colorBarPos;
-        // sizeBarParent is given the undo-bar value and undoBarParent the size-bar value.
-        sizeBarParent.anchoredPosition = s_undoBarPos;
+        sizeBarParent.anchoredPosition = s_sizeBarPos;
         switchParent.anchoredPosition = s_switchPos;
-        undoBarParent.anchoredPosition = s_sizeBarPos;
+        undoBarParent.anchoredPosition = s_undoBarPos;
     }
     #endregion
 }

@@ -50,6 +50,9 @@ public class PaintTests : GameTest
         HUDGraf graf = WalkToTheWall();
         Assert.True(graf.innerPanel.activeInHierarchy);
         Assert.True(GameManager.Instance.Paused);
+        // Each tool bar at its own place.
+        Assert.Equal(new Vector2(-15f, -15f), SceneBuilder.Get<RectTransform>(graf, "sizeBarParent").anchoredPosition);
+        Assert.Equal(new Vector2(100f, -15f), SceneBuilder.Get<RectTransform>(graf, "undoBarParent").anchoredPosition);
 
         Run("press DrawCanvas.Stroke 100 100 600 100");
         int one = Painted(Canvas.Texture);
