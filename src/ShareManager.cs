@@ -36,9 +36,7 @@ public class ShareManager : MonoBehaviour {
 				// Straight alpha blend with the overlay on top: result = overlay * a + screenshot
 				// * (1 - a). For example a = 0.25 gives 25% overlay and 75% screenshot.
 				Color backgroundColorMultipliedByAlpha = tempVignetting.GetPixel(x, y) * tempVignetting.GetPixel(x, y).a;
-				// The alpha of the premultiplied color is a squared, so for a = 0.5 the screenshot
-				// weight is 1 - 0.25 = 0.75, not 0.5.
-				Color foregroundColorMultipliedByInversedAlpha = returnTexture.GetPixel(x, y) * (1 - backgroundColorMultipliedByAlpha.a);
+				Color foregroundColorMultipliedByInversedAlpha = returnTexture.GetPixel(x, y) * (1 - tempVignetting.GetPixel(x, y).a);
 				returnTexture.SetPixel(x, y, foregroundColorMultipliedByInversedAlpha + backgroundColorMultipliedByAlpha);
 			}
 		}

@@ -213,5 +213,17 @@ public class PaintTests : GameTest
         shared.LoadImage(File.ReadAllBytes(Path.Combine(DataPath, "Pictures", "sharedScreenshot.jpg")));
         Assert.Equal(320, shared.width);
     }
+
+    [Fact]
+    public void Share_TheVignetteIsLaidWithItsOwnAlpha()
+    {
+        Texture2D picture = new Texture2D(1, 1);
+        picture.SetPixel(0, 0, Color.white);
+        Texture2D vignette = new Texture2D(1, 1);
+        vignette.SetPixel(0, 0, new Color(0f, 0f, 0f, 0.5f));
+
+        Color shared = new GameObject().AddComponent<ShareManager>().CombineTextures(picture, vignette).GetPixel(0, 0);
+        Assert.Equal(0.5f, shared.r, 1);
+    }
     #endregion
 }
