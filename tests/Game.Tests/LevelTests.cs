@@ -454,6 +454,16 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void Audio_TheLastChapterHasItsOwnJingles()
+    {
+        Play("Harbor_01");
+        VandalsAudioManager.Instance.PlayJingleDefeat();
+        VandalsAudioManager.Instance.PlayJingleFragment();
+        Run("wait 0.5");
+        Assert.Equal(2, Object.FindObjectsOfType<AudioSource>().Count(_a => _a.isPlaying && _a.clip.name.EndsWith("_Harbor")));
+    }
+
+    [Fact]
     public void HiddenArt_ATapUnlocksAndSavesItsArtShowsItAndReportsTheAchievement()
     {
         GameHost.Boot();
