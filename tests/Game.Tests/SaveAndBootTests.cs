@@ -23,6 +23,9 @@ public class SaveAndBootTests : GameTest
 
         Assert.Equal(ChaptersManager.Instance.Chapters[0].levels[0].sceneName, SceneManager.GetActiveScene().name);
         Assert.True(SaveManager.Instance.Loaded);
+
+        Run("load 01_MainMenu", "wait 1");
+        Assert.Contains("SceneLoader/HUDLoader/TxtLoading: Loading...", Run("texts"));
     }
 
     [Fact]
