@@ -207,6 +207,7 @@ public static partial class GameScenes
         level.StartSquare(0, 0);
         level.Exit(4, 4);
         level.Hideout(4, 2);
+        level.Paint(4, 0, Vector3.right, true);
         level.LureDispenser(0, 1);
         level.PatrolGuard("PatrolGuard", Rotation.Right, false, (0, 3), (3, 3));
 

@@ -5,7 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The graffiti (City_01's wall at (1,4) opens its exit once painted) and the pictures it leaves.
+/// The graffiti (City_01's wall at (1,4) opens its exit once painted; Harbor_01's at (4,0) asks for
+/// the pseudo) and the pictures it leaves.
 /// </summary>
 public class PaintTests : GameTest
 {
@@ -13,10 +14,9 @@ public class PaintTests : GameTest
     /// <summary>
     /// City_01, the player walked up to the wall: the graffiti screen is open.
     /// </summary>
-    private static HUDGraf WalkToTheWall(bool _askForPseudo = false)
+    private static HUDGraf WalkToTheWall()
     {
         LoadScene("City_01");
-        Object.FindObjectOfType<PaintSquare>().askForPseudo = _askForPseudo;
         Run("wait 2", "tap 1 0", "wait 2", "tap 1 1", "wait 2", "tap 1 2", "wait 2", "tap 1 3", "wait 2", "tap 1 4", "wait 3");
         return HUDInGameManager.Instance.GrafHUD;
     }
@@ -105,7 +105,10 @@ public class PaintTests : GameTest
     [Fact]
     public void Paint_ThePseudoIsTypedWithoutDigitsOrHyphensAndKept()
     {
-        HUDGraf graf = WalkToTheWall(true);
+        // Harbor 1's wall asks for the pseudo.
+        LoadScene("Harbor_01");
+        Run("wait 2", "tap 1 0", "wait 2", "tap 2 0", "wait 2", "tap 3 0", "wait 2", "tap 4 0", "wait 3");
+        HUDGraf graf = HUDInGameManager.Instance.GrafHUD;
         Assert.True(graf.askPseudoPanel.activeSelf);
         Assert.Equal(PaintElement.GrafType.AskPseudo, GrafVisualManager.Instance.CurrentElement.Category);
         Assert.False(graf.btn_confirm.interactable);
