@@ -56,7 +56,10 @@ public class LevelTests : GameTest
         Taps("2 2, 1 1");
         Assert.Same(Sq(0, 0), PlayerSquare);
 
-        Taps("0 1, 0 2, 1 3");
+        // The guard has left 1 1 during the turn: it is shown reachable when the player's turn comes back.
+        Taps("0 1");
+        Assert.True(Sq(1, 1).transform.Find("Contour").gameObject.activeSelf);
+        Taps("0 2, 1 3");
         Assert.Same(Sq(0, 2), PlayerSquare);
         Assert.Equal("P", Run("board").Split('\n')[2].Substring(0, 1));
     }
@@ -90,6 +93,12 @@ public class LevelTests : GameTest
     {
         Play("Tuto_02");
         Enemy guard = Enemy("RotatingGuard");
+        // The search emote of a chase given up doesn't keep the arrest's feedback and voice away.
+        OverHeadFeedback feedback = guard.GetComponent<OverHeadFeedback>();
+        feedback.ShowSearchFeedback(guard.enemyType);
+        feedback.ShowArrestFeedback(guard.enemyType);
+        Run("wait 0.1");
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), _a => _a.isPlaying && _a.clip.name.Contains("arrest"));
 
         Taps("1 0, 2 0, 2 1, 2 2");
         Assert.True(guard.SeePlayer);
@@ -140,6 +149,7 @@ public class LevelTests : GameTest
         Taps("0 1, 1 1, 2 1, 2 2, 3 2");
         Assert.True(Enemy("Camera").SeePlayer);
         Assert.Equal(global::Enemy.IAMode.Chasing, Enemy("SecurityGuard").mode);
+        Assert.True(Player.Instance.IsChased);
         Taps("2 2");
         Assert.Same(Sq(4, 1), Enemy("SecurityGuard").Mov.currentSquare);
     }
@@ -210,7 +220,15 @@ public class LevelTests : GameTest
         Assert.NotSame(before, GameManager.Instance);
         Assert.Same(Sq(0, 0), PlayerSquare);
 
-        Run("press HUDInGameManager.PauseGame", "press HUDPause.BtnHome", "wait 3");
+        // The book opens from the pause; a held back key closes it (and the pause) once.
+        Run("press HUDInGameManager.PauseGame", "press HUDPause.BtnBook", "wait 2");
+        Assert.True(Active<HUDBlackBook>() != null);
+        Input.SetKey(KeyCode.Escape, true);
+        Run("wait 0.3");
+        Input.SetKey(KeyCode.Escape, false);
+        Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<AudioSource>().Count(_a => _a.isPlaying && _a.clip.name.Contains("menu_close")));
+
+        Run("wait 2", "press HUDInGameManager.PauseGame", "press HUDPause.BtnHome", "wait 3");
         Assert.Equal("01_MainMenu", SceneManager.GetActiveScene().name);
     }
 
@@ -332,7 +350,11 @@ public class LevelTests : GameTest
         SquareLink door = Sq(3, 2).GetLinkToSquare(Sq(3, 3));
         Assert.False(door.LinkedDoor.IsOpen);
 
-        Taps("1 0", 3f);
+        // A skip pressed while the switch is used starts no second action: the guards play one turn.
+        int turns = 0;
+        GameManager.Instance.OnEndOfTurn += () => turns++;
+        Run("tap 1 0", "wait 1", "press HUDActionButtons.PressSkipTurn", "wait 3");
+        Assert.Equal(1, turns);
         Assert.True(door.LinkedDoor.IsOpen);
         Assert.Equal(SquareLink.TraversabilityOptions.Everyone, door.Traversability);
         Taps("2 0, 3 0, 3 1, 3 2, 3 3");
@@ -397,7 +419,16 @@ public class LevelTests : GameTest
 
         Assert.Equal(new[] { 0f, 1f, 2f }, shown.Select(p => Mathf.Round(p.x)).Distinct().OrderBy(x => x));
         Assert.All(shown, p => Assert.Equal(4f, Mathf.Round(p.z)));
+        // Each step of the patrol starts where the last one ended: no square is marked twice.
+        Assert.Equal(shown.Count, shown.Distinct().Count());
         Assert.Empty(infos.usedFootprintList);
+
+        // A chasing guard on its target square: its path is that one square.
+        Enemy guard = Enemy("PatrolGuard");
+        guard.mode = global::Enemy.IAMode.Chasing;
+        guard.chaseLastSeenPlayerPos = guard.Mov.currentSquare;
+        Run("longtap 0 4 0.5");
+        Assert.Single(shown);
     }
 
     [Fact]
@@ -421,6 +452,40 @@ public class LevelTests : GameTest
         Run("wait 1");
         Assert.Equal(-80f, Layer(1));
         Assert.Equal(3, Playing());
+    }
+
+    [Fact]
+    public void Audio_TheLastChapterHasItsOwnJingles()
+    {
+        Play("Harbor_01");
+        VandalsAudioManager.Instance.PlayJingleDefeat();
+        VandalsAudioManager.Instance.PlayJingleFragment();
+        Run("wait 0.5");
+        Assert.Equal(2, Object.FindObjectsOfType<AudioSource>().Count(_a => _a.isPlaying && _a.clip.name.EndsWith("_Harbor")));
+    }
+
+    [Fact]
+    public void HiddenArt_ATapUnlocksAndSavesItsArtShowsItAndReportsTheAchievement()
+    {
+        GameHost.Boot();
+        Play("City_02");
+        Run("tap 3 4", "wait 1");
+        Assert.True(BlackBookManager.Instance.GetArtById(1).unlocked);
+        Assert.True(GameManager.Instance.Paused);
+        Assert.Contains("Art/txt_title: Birds on the bridge", Run("texts"));
+        Assert.Null(Object.FindObjectOfType<HiddenArt>());
+        SocialManager.GetInstance().LoadAchievements();
+        Assert.NotNull(SocialManager.GetInstance().GetAchievement("achievement_02_influencer"));
+
+        Run("press HUDArt.ButtonClose", "wait 1");
+        Assert.False(GameManager.Instance.Paused);
+
+        // Kept at the next start: the level's hidden art is gone.
+        Host.Reset();
+        GameHost.Boot();
+        Assert.True(BlackBookManager.Instance.GetArtById(1).unlocked);
+        Play("City_02");
+        Assert.Null(Object.FindObjectOfType<HiddenArt>());
     }
 
     [Fact]

@@ -5,7 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The graffiti (City_01's wall at (1,4) opens its exit once painted) and the pictures it leaves.
+/// The graffiti (City_01's wall at (1,4) opens its exit once painted; Harbor_01's at (4,0) asks for
+/// the pseudo) and the pictures it leaves.
 /// </summary>
 public class PaintTests : GameTest
 {
@@ -13,10 +14,9 @@ public class PaintTests : GameTest
     /// <summary>
     /// City_01, the player walked up to the wall: the graffiti screen is open.
     /// </summary>
-    private static HUDGraf WalkToTheWall(bool _askForPseudo = false)
+    private static HUDGraf WalkToTheWall()
     {
         LoadScene("City_01");
-        Object.FindObjectOfType<PaintSquare>().askForPseudo = _askForPseudo;
         Run("wait 2", "tap 1 0", "wait 2", "tap 1 1", "wait 2", "tap 1 2", "wait 2", "tap 1 3", "wait 2", "tap 1 4", "wait 3");
         return HUDInGameManager.Instance.GrafHUD;
     }
@@ -50,6 +50,9 @@ public class PaintTests : GameTest
         HUDGraf graf = WalkToTheWall();
         Assert.True(graf.innerPanel.activeInHierarchy);
         Assert.True(GameManager.Instance.Paused);
+        // Each tool bar at its own place.
+        Assert.Equal(new Vector2(-15f, -15f), SceneBuilder.Get<RectTransform>(graf, "sizeBarParent").anchoredPosition);
+        Assert.Equal(new Vector2(100f, -15f), SceneBuilder.Get<RectTransform>(graf, "undoBarParent").anchoredPosition);
 
         Run("press DrawCanvas.Stroke 100 100 600 100");
         int one = Painted(Canvas.Texture);
@@ -102,7 +105,10 @@ public class PaintTests : GameTest
     [Fact]
     public void Paint_ThePseudoIsTypedWithoutDigitsOrHyphensAndKept()
     {
-        HUDGraf graf = WalkToTheWall(true);
+        // Harbor 1's wall asks for the pseudo.
+        LoadScene("Harbor_01");
+        Run("wait 2", "tap 1 0", "wait 2", "tap 2 0", "wait 2", "tap 3 0", "wait 2", "tap 4 0", "wait 3");
+        HUDGraf graf = HUDInGameManager.Instance.GrafHUD;
         Assert.True(graf.askPseudoPanel.activeSelf);
         Assert.Equal(PaintElement.GrafType.AskPseudo, GrafVisualManager.Instance.CurrentElement.Category);
         Assert.False(graf.btn_confirm.interactable);
@@ -198,6 +204,18 @@ public class PaintTests : GameTest
         Texture2D shared = new Texture2D(2, 2);
         shared.LoadImage(File.ReadAllBytes(Path.Combine(DataPath, "Pictures", "sharedScreenshot.jpg")));
         Assert.Equal(320, shared.width);
+    }
+
+    [Fact]
+    public void Share_TheVignetteIsLaidWithItsOwnAlpha()
+    {
+        Texture2D picture = new Texture2D(1, 1);
+        picture.SetPixel(0, 0, Color.white);
+        Texture2D vignette = new Texture2D(1, 1);
+        vignette.SetPixel(0, 0, new Color(0f, 0f, 0f, 0.5f));
+
+        Color shared = new GameObject().AddComponent<ShareManager>().CombineTextures(picture, vignette).GetPixel(0, 0);
+        Assert.Equal(0.5f, shared.r, 1);
     }
     #endregion
 }
