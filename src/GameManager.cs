@@ -100,6 +100,8 @@ public class GameManager : MonoBehaviour
         currentBoard.CheckEnemiesSight();
         Player.Instance.UpdateWhistleButtonState();
         VandalsAudioManager.Instance.InitLevelSounds();
+        // The scene loader faded the effects and the ambience out: they come back to the options' level.
+        VandalsAudioManager.Instance.ResumeGameVolume();
 
         levelStartTime = Time.time;
     }

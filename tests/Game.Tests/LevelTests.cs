@@ -434,13 +434,18 @@ public class LevelTests : GameTest
     [Fact]
     public void Audio_ChaseLayersAndTheDefeatJingleThatEnds()
     {
-        Play("Tuto_03");
+        GameHost.Boot();
+        Run("load Tuto_03", "wait 4");
         UnityEngine.Audio.AudioMixer mixer = AudioManager.Instance.AudioMixers[0];
         float Layer(int _id) { float v; mixer.GetFloat("mus_layer" + _id + "_Vol", out v); return v; }
         Transform music = AudioManager.Instance.transform.Find("MUS");
         int Playing() => music.GetComponentsInChildren<AudioSource>().Count(a => a.isPlaying);
         Assert.Equal(-80f, Layer(2));
         Assert.Equal(3, Playing());
+        // The effects, faded out by the scene loader, are back at the options' level.
+        float sfx;
+        mixer.GetFloat("sfxVol", out sfx);
+        Assert.Equal(0f, sfx);
 
         Taps("1 0, 2 0, 2 1");
         Assert.True(Player.Instance.IsChased);
