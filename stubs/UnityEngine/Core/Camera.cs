@@ -123,11 +123,6 @@ namespace UnityEngine
             set { m_customProjection = value; }
         }
 
-        public void ResetProjectionMatrix()
-        {
-            m_customProjection = null;
-        }
-
         // World to camera space: looks down -Z, as Unity's.
         public Matrix4x4 worldToCameraMatrix
         {

@@ -116,16 +116,6 @@ namespace UnityEngine
             return InverseTransformPoint(new Vector3(_x, _y, _z));
         }
 
-        public Vector3 InverseTransformDirection(Vector3 _direction)
-        {
-            return Quaternion.Inverse(rotation) * _direction;
-        }
-
-        public Vector3 InverseTransformDirection(float _x, float _y, float _z)
-        {
-            return InverseTransformDirection(new Vector3(_x, _y, _z));
-        }
-
         private static Vector3 DivideScale(Vector3 _v, Vector3 _s)
         {
             return new Vector3(_s.x == 0f ? 0f : _v.x / _s.x, _s.y == 0f ? 0f : _v.y / _s.y, _s.z == 0f ? 0f : _v.z / _s.z);

@@ -79,13 +79,6 @@ namespace UnityEngine
             return _current + delta / dist * _maxDistanceDelta;
         }
 
-        public static Vector2 ClampMagnitude(Vector2 _vector, float _maxLength)
-        {
-            float sqr = _vector.sqrMagnitude;
-            if (sqr > _maxLength * _maxLength) return _vector / (float)Math.Sqrt(sqr) * _maxLength;
-            return _vector;
-        }
-
         public static Vector2 Min(Vector2 _a, Vector2 _b) { return new Vector2(Math.Min(_a.x, _b.x), Math.Min(_a.y, _b.y)); }
         public static Vector2 Max(Vector2 _a, Vector2 _b) { return new Vector2(Math.Max(_a.x, _b.x), Math.Max(_a.y, _b.y)); }
 

@@ -95,33 +95,6 @@ namespace UnityEngine
             return _current + delta / dist * _maxDistanceDelta;
         }
 
-        // Turns _current toward _target by at most _maxRadiansDelta, and moves its length by at most _maxMagnitudeDelta.
-        public static Vector3 RotateTowards(Vector3 _current, Vector3 _target, float _maxRadiansDelta, float _maxMagnitudeDelta)
-        {
-            float currentMag = _current.magnitude;
-            float targetMag = _target.magnitude;
-            if (currentMag < kEpsilon || targetMag < kEpsilon)
-            {
-                return MoveTowards(_current, _target, _maxMagnitudeDelta);
-            }
-            float angle = Angle(_current, _target) * Mathf.Deg2Rad;
-            float newMag = Mathf.MoveTowards(currentMag, targetMag, _maxMagnitudeDelta);
-            if (angle < kEpsilon) return _target / targetMag * newMag;
-            float t = Math.Min(1f, _maxRadiansDelta / angle);
-            Vector3 dir = Quaternion.SlerpUnclamped(Quaternion.identity, Quaternion.FromToRotation(_current, _target), t) * (_current / currentMag);
-            return dir * newMag;
-        }
-
-        public static Vector3 Slerp(Vector3 _a, Vector3 _b, float _t)
-        {
-            _t = Mathf.Clamp01(_t);
-            float magA = _a.magnitude;
-            float magB = _b.magnitude;
-            if (magA < kEpsilon || magB < kEpsilon) return LerpUnclamped(_a, _b, _t);
-            Vector3 dir = Quaternion.SlerpUnclamped(Quaternion.identity, Quaternion.FromToRotation(_a, _b), _t) * (_a / magA);
-            return dir * Mathf.LerpUnclamped(magA, magB, _t);
-        }
-
         public static Vector3 ClampMagnitude(Vector3 _vector, float _maxLength)
         {
             float sqr = _vector.sqrMagnitude;
@@ -137,31 +110,16 @@ namespace UnityEngine
             return SmoothDamp(_current, _target, ref _currentVelocity, _smoothTime, Mathf.Infinity, Time.deltaTime);
         }
 
-        public static Vector3 SmoothDamp(Vector3 _current, Vector3 _target, ref Vector3 _currentVelocity, float _smoothTime, float _maxSpeed)
-        {
-            return SmoothDamp(_current, _target, ref _currentVelocity, _smoothTime, _maxSpeed, Time.deltaTime);
-        }
-
-        // Critically damped spring on the whole vector (speed limit on its length); stops at the target.
+        // Eases _current toward _target as Mathf.SmoothDamp does, on the whole vector: each step
+        // closes a share of the gap (about 95% of it within _smoothTime), no longer than _maxSpeed
+        // allows; _currentVelocity gets the speed of the step taken.
         public static Vector3 SmoothDamp(Vector3 _current, Vector3 _target, ref Vector3 _currentVelocity, float _smoothTime, float _maxSpeed, float _deltaTime)
         {
             if (_deltaTime <= 0f) return _current;
-            _smoothTime = Math.Max(0.0001f, _smoothTime);
-            float omega = 2f / _smoothTime;
-            float x = omega * _deltaTime;
-            float decay = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            Vector3 offset = ClampMagnitude(_current - _target, _maxSpeed * _smoothTime);
-            Vector3 goal = _current - offset;
-            Vector3 step = (_currentVelocity + omega * offset) * _deltaTime;
-            _currentVelocity = (_currentVelocity - omega * step) * decay;
-            Vector3 result = goal + (offset + step) * decay;
-            // Passed the target: stop on it.
-            if (Dot(_target - _current, result - _target) > 0f)
-            {
-                result = _target;
-                _currentVelocity = zero;
-            }
-            return result;
+            float share = _smoothTime > 0f ? 1f - (float)Math.Exp(-3f * _deltaTime / _smoothTime) : 1f;
+            Vector3 step = ClampMagnitude((_target - _current) * share, _maxSpeed * _deltaTime);
+            _currentVelocity = step / _deltaTime;
+            return _current + step;
         }
         #endregion
 
