@@ -68,6 +68,14 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
+    /// How many sources are playing one of these clips.
+    /// </summary>
+    protected static int Playing(params string[] _clips)
+    {
+        return UnityEngine.Object.FindObjectsOfType<AudioSource>().Count(_a => _a.isPlaying && _clips.Contains(_a.clip.name));
+    }
+
+    /// <summary>
     /// What the game logs while _action runs.
     /// </summary>
     protected static string Logged(Action _action)

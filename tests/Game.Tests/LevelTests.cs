@@ -98,7 +98,7 @@ public class LevelTests : GameTest
         feedback.ShowSearchFeedback(guard.enemyType);
         feedback.ShowArrestFeedback(guard.enemyType);
         Run("wait 0.1");
-        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), _a => _a.isPlaying && _a.clip.name.Contains("arrest"));
+        Assert.Equal(1, Playing("guard_female_arrest"));
 
         Taps("1 0, 2 0, 2 1, 2 2");
         Assert.True(guard.SeePlayer);
@@ -226,7 +226,7 @@ public class LevelTests : GameTest
         Input.SetKey(KeyCode.Escape, true);
         Run("wait 0.3");
         Input.SetKey(KeyCode.Escape, false);
-        Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<AudioSource>().Count(_a => _a.isPlaying && _a.clip.name.Contains("menu_close")));
+        Assert.Equal(1, Playing("ui_blackbook_menu_close"));
 
         Run("wait 2", "press HUDInGameManager.PauseGame", "press HUDPause.BtnHome", "wait 3");
         Assert.Equal("01_MainMenu", SceneManager.GetActiveScene().name);
@@ -439,9 +439,9 @@ public class LevelTests : GameTest
         UnityEngine.Audio.AudioMixer mixer = AudioManager.Instance.AudioMixers[0];
         float Layer(int _id) { float v; mixer.GetFloat("mus_layer" + _id + "_Vol", out v); return v; }
         Transform music = AudioManager.Instance.transform.Find("MUS");
-        int Playing() => music.GetComponentsInChildren<AudioSource>().Count(a => a.isPlaying);
+        int MusicPlaying() => music.GetComponentsInChildren<AudioSource>().Count(a => a.isPlaying);
         Assert.Equal(-80f, Layer(2));
-        Assert.Equal(3, Playing());
+        Assert.Equal(3, MusicPlaying());
         // The effects, faded out by the scene loader, are back at the options' level.
         float sfx;
         mixer.GetFloat("sfxVol", out sfx);
@@ -453,10 +453,10 @@ public class LevelTests : GameTest
 
         Run("press HUDActionButtons.PressSkipTurn", "wait 2", "press HUDActionButtons.PressSkipTurn", "wait 0.5");
         Assert.True(GameManager.Instance.GameEnd);
-        Assert.Equal(4, Playing());
+        Assert.Equal(4, MusicPlaying());
         Run("wait 1");
         Assert.Equal(-80f, Layer(1));
-        Assert.Equal(3, Playing());
+        Assert.Equal(3, MusicPlaying());
     }
 
     [Fact]
@@ -466,7 +466,7 @@ public class LevelTests : GameTest
         VandalsAudioManager.Instance.PlayJingleDefeat();
         VandalsAudioManager.Instance.PlayJingleFragment();
         Run("wait 0.5");
-        Assert.Equal(2, Object.FindObjectsOfType<AudioSource>().Count(_a => _a.isPlaying && _a.clip.name.EndsWith("_Harbor")));
+        Assert.Equal(2, Playing("mus_jingle_defeat_Harbor", "jingle_fragment_Harbor"));
     }
 
     [Fact]

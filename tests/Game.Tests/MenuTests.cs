@@ -162,7 +162,7 @@ public class MenuTests : MenuTest
         Run("press HUDOptions.BtnCredits", "wait 2");
         SceneBuilder.Set(Active<HUDCredits>(), "tempPos", new Vector2(0f, 3199f));
         Run("wait 0.5");
-        Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<AudioSource>().Count(_a => _a.isPlaying && _a.clip.name.Contains("whoosh_out")));
+        Assert.Equal(1, Playing("sfx_ui_whoosh_out"));
         Run("wait 2");
         Assert.True(Shown("HUDOptions"));
 
