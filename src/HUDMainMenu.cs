@@ -169,6 +169,7 @@ public class HUDMainMenu : MonoBehaviour
         if (firstLoad)
         {
             HUDLoader.Instance.FadeLoading(false, 1f);
+            VandalsAudioManager.Instance.ResumeGameVolume();
 
             cameraAnimator.SetTrigger("playUsual");
 

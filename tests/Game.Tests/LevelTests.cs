@@ -457,6 +457,13 @@ public class LevelTests : GameTest
         Run("wait 1");
         Assert.Equal(-80f, Layer(1));
         Assert.Equal(3, MusicPlaying());
+
+        // A new game's first return to the menu shows its title screen: the menu's sounds are back too.
+        ChaptersManager.Instance.Chapters[0].levels[0].EndLevel();
+        Run("press HUDInGameManager.PauseGame", "press HUDPause.BtnHome", "wait 4");
+        Assert.Equal("01_MainMenu", SceneManager.GetActiveScene().name);
+        mixer.GetFloat("sfxVol", out sfx);
+        Assert.Equal(0f, sfx);
     }
 
     [Fact]
