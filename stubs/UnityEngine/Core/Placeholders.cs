@@ -127,6 +127,12 @@ namespace UnityEngine
                 Component c = holder.AddComponent(concrete);
                 return _type.IsInstanceOfType(c) ? c : null;
             }
+            return NewAsset(_type, _name);
+        }
+
+        // A blank asset of that type, or of the stand-in that fits an abstract one; null when none can be made.
+        internal static Object NewAsset(Type _type, string _name)
+        {
             Type asset = Concrete(_type);
             if (asset == null)
             {

@@ -197,21 +197,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            Type concrete = Placeholders.Concrete(_type);
-            if (concrete == null)
-            {
-                return null;
-            }
-            try
-            {
-                Object o = (Object)Activator.CreateInstance(concrete, true);
-                o.name = _name;
-                return o;
-            }
-            catch (Exception)
-            {
-                return null;
-            }
+            return Placeholders.NewAsset(_type, _name);
         }
 
         internal static void Clear()
