@@ -127,6 +127,13 @@ public class HUDActionButtons : MonoBehaviour
 
 		foreach (FoeEmote emoteFoe in _emotes) 
 		{
+			// Emotes without a foe (freed, or the foe destroyed) are kept hidden, like icons.
+			if(emoteFoe._targetFoe == null)
+			{
+				emoteFoe._targetEmote.SetActive(false);
+				continue;
+			}
+
 			PositionToUI(canvasRect, emoteFoe._targetFoe.transform.position + Vector3.up * _emoteVerticalOffset + emoteFoe.Offset, emoteFoe._targetEmote.transform as RectTransform);
 		}
 	}
@@ -224,9 +231,12 @@ public class HUDActionButtons : MonoBehaviour
 		iconButton._targetSquare = target;
 		
 		iconButton._targetButton.SetActive(true);
-		// Pointer callbacks left from earlier use are dropped; onClick listeners added in
-		// SetActionIconListener are not removed here.
+		// Pointer callbacks, onClick listeners and the button and occupation state left from
+		// earlier use are dropped.
 		iconButton.ClearButtonCallback();
+		iconButton.Button.onClick.RemoveAllListeners();
+		iconButton._isIconButton = false;
+		iconButton._occupation = 0;
 	}
 	
 	public IconButton GetIconFromSquare(Square target)

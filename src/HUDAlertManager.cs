@@ -15,7 +15,8 @@ public class HUDAlertManager : MonoBehaviour
         HIDDEN
     }
 
-    private AlertState m_currentState;
+    // No state until Start's first change, so that change fades the outline in.
+    private AlertState? m_currentState;
 
     public ValueMovementColor _alertScreenOutlineFade;
 

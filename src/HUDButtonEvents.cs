@@ -29,6 +29,8 @@ public class HUDButtonEvents : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 
     public void OnPointerUp(PointerEventData eventData)
     {
+        // A pointer that left the button has already counted as up.
+        if (!m_pointerDown) return;
         m_pointerDown = false;
 
         if (stayPressedCoroutine != null)
@@ -55,6 +57,7 @@ public class HUDButtonEvents : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 
         // pointer exit has to count as pointer up
         if (PointerUpCallback != null && m_pointerDown ) PointerUpCallback(this.gameObject);
+        m_pointerDown = false;
     }
 
     IEnumerator OnPointerStayDown()

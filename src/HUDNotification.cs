@@ -55,6 +55,7 @@ public class HUDNotification : MonoBehaviour
     //--------------------
 	public void ShowTuto(int _tutoId)
 	{
+        notificationGlow.SetActive(false);
         type = notifType.Tutorial;
         imgNotification.vectorGraphics = tutoSVG;
 		txtNotificationTitle.text = LanguageManager.Localize("Tutorial").ToUpper();

@@ -93,6 +93,8 @@ public class LevelTests : GameTest
     {
         Play("Tuto_02");
         Enemy guard = Enemy("RotatingGuard");
+        // The screen's outline has faded in at the start.
+        Assert.Equal(1f, HUDInGameManager.Instance.AlertHUD._alertScreenOutlineFade._current.a);
         // The search emote of a chase given up doesn't keep the arrest's feedback and voice away.
         OverHeadFeedback feedback = guard.GetComponent<OverHeadFeedback>();
         feedback.ShowSearchFeedback(guard.enemyType);
