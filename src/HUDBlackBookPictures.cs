@@ -17,6 +17,7 @@ public class HUDBlackBookPictures : HUDBlackBookElement
     private List<HUDPictureElement> gridElements = new List<HUDPictureElement>();
 
     private Coroutine waitAndDeselectCo = null;
+    private Coroutine moveCo = null;
 
     /// <summary>
     /// Normal to Selecting to Selected to Deselecting and back to Normal; clicks and quit act only
@@ -180,7 +181,7 @@ public class HUDBlackBookPictures : HUDBlackBookElement
         RectTransform rectTransform = gridParent.GetComponent<RectTransform>();
         // Centre in the grid's own space with y downward; a 800x600 grid gives (400, -300).
         Vector2 centerPos = new Vector2(rectTransform.rect.width / 2f, -rectTransform.rect.height / 2f);
-        StartCoroutine(_element.MovePictureToCenter(centerPos, EndSelect));
+        moveCo = StartCoroutine(_element.MovePictureToCenter(centerPos, EndSelect));
     }
 
     private void EndSelect()
@@ -193,17 +194,22 @@ public class HUDBlackBookPictures : HUDBlackBookElement
         if (selectedPicture != null)
         {
             currentState = AnimState.Deselecting;
-            StartCoroutine(selectedPicture.BackToNormal(EndDeselect));
+            moveCo = StartCoroutine(selectedPicture.BackToNormal(EndDeselect));
         }
     }
     /// <summary>
-    /// Snaps the picture back without animation, for leaving the screen mid-zoom.
+    /// Snaps the picture back without animation, for leaving the screen mid-zoom; the zoom under
+    /// way is stopped.
     /// </summary>
     public void ForceDeselectPicture()
     {
         if (selectedPicture == null)
         {
             return;
+        }
+        if (moveCo != null)
+        {
+            StopCoroutine(moveCo);
         }
 		selectedPicture.ForceNormalPos();
 		EndDeselect();

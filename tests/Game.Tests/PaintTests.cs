@@ -206,6 +206,37 @@ public class PaintTests : GameTest
         Assert.Equal(320, shared.width);
     }
 
+    /// <summary>
+    /// In a level the book closes over its hide animation: a picture still zooming in or out then
+    /// is put back for good and zooms again at the next opening.
+    /// </summary>
+    [Fact]
+    public void Pictures_ABookClosedInALevelWhileAPictureZoomsLeavesItToZoomAgain()
+    {
+        ChaptersManager.Chapter city = ChaptersManager.Instance.Chapters[1];
+        city.levels[0].EndLevel();
+        city.SavePictureForLevel(new Texture2D(64, 64), city.levels[0]);
+        LoadScene("City_02");
+        Run("wait 0.5", "press HUDInGameManager.PauseGame", "press HUDPause.BtnBook", "wait 2");
+        HUDPictureElement picture = Object.FindObjectsOfType<HUDPictureElement>().First(e => e.isActiveAndEnabled);
+
+        picture.PressPicture();
+        Run("wait 0.1", "press HUDBlackBook.PressBtnCancel", "wait 1", "press HUDPause.BtnBook", "wait 2");
+        Assert.Equal(1f, picture.transform.localScale.x);
+        picture.PressPicture();
+        Run("wait 1");
+        Assert.Equal(picture.maxSize, picture.transform.localScale.x);
+
+        // A touch zooms it out; the book is closed on the way.
+        Input.SetKey(KeyCode.Mouse0, true);
+        Run("wait 0.1");
+        Input.SetKey(KeyCode.Mouse0, false);
+        Run("wait 0.1");
+        string log = Logged(() => Run("press HUDBlackBook.PressBtnCancel", "wait 1"));
+        Assert.DoesNotContain("Exception", log);
+        Assert.Equal(1f, picture.transform.localScale.x);
+    }
+
     [Fact]
     public void Share_TheVignetteIsLaidWithItsOwnAlpha()
     {
