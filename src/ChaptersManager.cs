@@ -137,10 +137,7 @@ public class ChaptersManager : MonoBehaviour
             else
         {
             Debug.LogError ("Aucun chapitre pour ce niveau !");
-            // When no chapter contains the level, this falls back to the chapter at index 1
-            // instead of null. The null checks in GetNextLevel and GetPreviousLevel therefore
-            // never fire for unknown levels, and this throws when fewer than two chapters exist.
-            return chaps [1];
+            return null;
         }
     }
     public Chapter GetChapterById (int _chapterId)

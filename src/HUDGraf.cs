@@ -109,6 +109,7 @@ public class HUDGraf : MonoBehaviour
 
         // Savoir pour la confirmation par le joueur.
         askPseudo = _askPseudo;
+        backgroundLoaded = false;
 
         StartCoroutine(FadeInToShow());
 

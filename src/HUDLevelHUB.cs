@@ -121,6 +121,8 @@ public class HUDLevelHUB : MonoBehaviour
             if (levelMapButton == null)
             {
                 Debug.LogError("No child for level " + (i + 1));
+                // Keeps the link states at their levels' indices.
+                levelsLinksState.Add(HUDMapButton.LinkState.Locked);
             }
             else
             {
