@@ -73,14 +73,15 @@ public class AudioSourcePool : MonoBehaviour {
 		if (!_loop) {
 			tmpAudioSource.MyAudioSource.PlayOneShot(_clip, _volume);
 			// A one-shot returns to the pool after its length scaled by pitch. Example: a 2 s clip
-			// at pitch 0.5 frees after 4 s.
-			StartCoroutine(AutoRelease(tmpAudioSource, _clip.length/_pitch));
+			// at pitch 0.5 frees after 4 s. Its timers run on the source, so they end when it is
+			// released sooner.
+			tmpAudioSource.StartCoroutine(AutoRelease(tmpAudioSource, _clip.length/_pitch));
 			DebugLog("PlayAudioSource [one shot] " + _clip.name + " Source: " + tmpAudioSource.name + " Volume:" + _volume + " Pitch: " + _pitch + " Duration: " + _clip.length/_pitch);
 		} else {
 			tmpAudioSource.MyAudioSource.Play();
 			// A loop with a positive duration fades out after that time. Otherwise it plays until
 			// stopped.
-			if (_duration > 0f) StartCoroutine(AutoFadeOutAndRelease(tmpAudioSource, _duration));
+			if (_duration > 0f) tmpAudioSource.StartCoroutine(AutoFadeOutAndRelease(tmpAudioSource, _duration));
 			DebugLog("PlayAudioSource [loop] " + _clip.name + " Source: " + tmpAudioSource.name + " Volume:" + _volume + " Pitch: " + _pitch + " Duration: " + _duration);
 		}
 		AddAudioSourceToOwner(tmpAudioSource, _owner);
@@ -110,7 +111,7 @@ public class AudioSourcePool : MonoBehaviour {
 	}
 
 	public void FadeOutAndReleaseAudioSource (AudioSourceElement _as) {
-		StartCoroutine(FadeOutAndReleaseAudioSourceCoroutine(_as));
+		_as.StartCoroutine(FadeOutAndReleaseAudioSourceCoroutine(_as));
 	}
 
 	/// <summary>

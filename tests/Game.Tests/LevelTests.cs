@@ -467,6 +467,25 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void Audio_ASoundStoppedEarlyLeavesItsSourceWholeToTheNextSound()
+    {
+        Play("Tuto_01");
+        AudioManager audio = AudioManager.Instance;
+        AudioSourceElement first = audio.PlaySound2D("sfx_ui_default");
+        audio.StopAllSfx(0f);
+        Run("wait 0.5");
+        // The pool hands its sources out in turn, until the first one's comes back.
+        AudioSourceElement next = null;
+        for (int i = 0; i < 12 && next != first; i++)
+        {
+            next = audio.PlaySound2D("sfx_ui_default");
+        }
+        Assert.Same(first, next);
+        Run("wait 0.6");
+        Assert.True(next.MyAudioSource.isPlaying);
+    }
+
+    [Fact]
     public void Audio_TheLastChapterHasItsOwnJingles()
     {
         Play("Harbor_01");
