@@ -71,7 +71,7 @@ public class AudioSourcePool : MonoBehaviour {
 		
 
 		if (!_loop) {
-			tmpAudioSource.MyAudioSource.PlayOneShot(_clip, _volume);
+			tmpAudioSource.MyAudioSource.PlayOneShot(_clip);
 			// A one-shot returns to the pool after its length scaled by pitch. Example: a 2 s clip
 			// at pitch 0.5 frees after 4 s. Its timers run on the source, so they end when it is
 			// released sooner.
