@@ -234,7 +234,7 @@ public abstract class AudioSubManager : MonoBehaviour
         {
             if (!sourcesDict[_name].sources.Contains(_soundName))
             {
-                StopSound(playedASEDict[_soundName]);
+                StopSound(_soundName);
             }
             else
             {
