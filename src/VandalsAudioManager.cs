@@ -121,16 +121,17 @@ public class VandalsAudioManager : MonoBehaviour
     public void PauseGameVolume()
     {
         // Pausing lowers each group 10 dB under its option level over 0.4 seconds;
-        // ResumeGameVolume fades back to the option level.
+        // ResumeGameVolume fades back to the option level. The effects' option level is on
+        // sfxGlobal, so sfxVol moves between -10 dB and 0 dB.
         audioManager.FadeVolume(audioManager.AudioMixers[0], "ambGlobal", audioManager.GetDecibelVolume(OptionsManager.Instance.FxVolume) - 10f, 0.4f);
-        audioManager.FadeVolume(audioManager.AudioMixers[0], "sfxVol", audioManager.GetDecibelVolume(OptionsManager.Instance.FxVolume) - 10f, 0.4f);
+        audioManager.FadeVolume(audioManager.AudioMixers[0], "sfxVol", -10f, 0.4f);
         audioManager.FadeVolume(audioManager.AudioMixers[0], "musicGlobal", audioManager.GetDecibelVolume(OptionsManager.Instance.MusicVolume) - 10f, 0.4f);
     }
 
     public void ResumeGameVolume()
     {
         audioManager.FadeVolume(audioManager.AudioMixers[0], "ambGlobal", audioManager.GetDecibelVolume(OptionsManager.Instance.FxVolume), 0.4f);
-        audioManager.FadeVolume(audioManager.AudioMixers[0], "sfxVol", audioManager.GetDecibelVolume(OptionsManager.Instance.FxVolume), 0.4f);
+        audioManager.FadeVolume(audioManager.AudioMixers[0], "sfxVol", 0f, 0.4f);
         audioManager.FadeVolume(audioManager.AudioMixers[0], "musicGlobal", audioManager.GetDecibelVolume(OptionsManager.Instance.MusicVolume), 0.4f);
     }
 

@@ -435,6 +435,7 @@ public class LevelTests : GameTest
     public void Audio_ChaseLayersAndTheDefeatJingleThatEnds()
     {
         GameHost.Boot();
+        OptionsManager.Instance.FxVolume = 0.5f;
         Run("load Tuto_03", "wait 4");
         UnityEngine.Audio.AudioMixer mixer = AudioManager.Instance.AudioMixers[0];
         float Layer(int _id) { float v; mixer.GetFloat("mus_layer" + _id + "_Vol", out v); return v; }
@@ -442,7 +443,9 @@ public class LevelTests : GameTest
         int MusicPlaying() => music.GetComponentsInChildren<AudioSource>().Count(a => a.isPlaying);
         Assert.Equal(-80f, Layer(2));
         Assert.Equal(3, MusicPlaying());
-        // The effects, faded out by the scene loader, are back at the options' level.
+        // The effects, faded out by the scene loader, then by a pause, are back at the options' level,
+        // which sfxGlobal holds.
+        Run("press HUDInGameManager.PauseGame", "wait 1", "press HUDPause.BtnResume", "wait 1");
         float sfx;
         mixer.GetFloat("sfxVol", out sfx);
         Assert.Equal(0f, sfx);
