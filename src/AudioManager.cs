@@ -168,10 +168,10 @@ public class AudioManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Uses the natural log, the same as FadeVolume. 1 gives 0 dB, and 0.5 gives about -13.9 dB. 0
-	/// gives negative infinity, which is clamped to the mixer floor of -80.
+	/// Uses the base-10 log. 1 gives 0 dB, and 0.5 gives about -6 dB. 0 gives negative infinity,
+	/// which is clamped to the mixer floor of -80.
 	/// </summary>
 	public float GetDecibelVolume (float _percent) {
-		return Mathf.Clamp(20*Mathf.Log(_percent), -80f, 20f);
+		return Mathf.Clamp(20*Mathf.Log10(_percent), -80f, 20f);
 	}
 }
