@@ -437,6 +437,7 @@ public class LevelTests : GameTest
     public void Audio_ChaseLayersAndTheDefeatJingleThatEnds()
     {
         GameHost.Boot();
+        OptionsManager.Instance.FxVolume = 0.5f;
         Run("load Tuto_03", "wait 4");
         UnityEngine.Audio.AudioMixer mixer = AudioManager.Instance.AudioMixers[0];
         float Layer(int _id) { float v; mixer.GetFloat("mus_layer" + _id + "_Vol", out v); return v; }
@@ -444,7 +445,9 @@ public class LevelTests : GameTest
         int MusicPlaying() => music.GetComponentsInChildren<AudioSource>().Count(a => a.isPlaying);
         Assert.Equal(-80f, Layer(2));
         Assert.Equal(3, MusicPlaying());
-        // The effects, faded out by the scene loader, are back at the options' level.
+        // The effects, faded out by the scene loader, then by a pause, are back at the options' level,
+        // which sfxGlobal holds.
+        Run("press HUDInGameManager.PauseGame", "wait 1", "press HUDPause.BtnResume", "wait 1");
         float sfx;
         mixer.GetFloat("sfxVol", out sfx);
         Assert.Equal(0f, sfx);
@@ -466,6 +469,25 @@ public class LevelTests : GameTest
         Assert.Equal("01_MainMenu", SceneManager.GetActiveScene().name);
         mixer.GetFloat("sfxVol", out sfx);
         Assert.Equal(0f, sfx);
+    }
+
+    [Fact]
+    public void Audio_ASoundStoppedEarlyLeavesItsSourceWholeToTheNextSound()
+    {
+        Play("Tuto_01");
+        AudioManager audio = AudioManager.Instance;
+        AudioSourceElement first = audio.PlaySound2D("sfx_ui_default");
+        audio.StopAllSfx(0f);
+        Run("wait 0.5");
+        // The pool hands its sources out in turn, until the first one's comes back.
+        AudioSourceElement next = null;
+        for (int i = 0; i < 12 && next != first; i++)
+        {
+            next = audio.PlaySound2D("sfx_ui_default");
+        }
+        Assert.Same(first, next);
+        Run("wait 0.6");
+        Assert.True(next.MyAudioSource.isPlaying);
     }
 
     [Fact]
