@@ -128,11 +128,12 @@ public class LanguageManager : MonoBehaviour
 
     /// <summary>
     /// The first instance keeps itself and survives scene loads; any later copy destroys its whole
-    /// GameObject.
+    /// GameObject. The scene's instance may already be stored by the Instance getter, read by
+    /// another object's Awake before this one.
     /// </summary>
     void Awake()
     {
-        if (m_instance == null)
+        if (m_instance == null || m_instance == this)
         {
             m_instance = this;
             DontDestroyOnLoad(this);

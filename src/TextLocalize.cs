@@ -34,12 +34,13 @@ public class TextLocalize : MonoBehaviour
 
 	private void Start()
 	{
-		// A non-empty _key takes priority over _StandaloneKey.
-		if(_key != string.Empty)
+		// A key already given by ChangeKey is kept. A non-empty _key takes priority over
+		// _StandaloneKey.
+		if(usedKey == null && _key != string.Empty)
 		{
 			usedKey = _key;
 		}
-		else
+		else if (usedKey == null)
 		{
 			usedKey = _StandaloneKey;
 		}

@@ -29,6 +29,7 @@ public class TextSequence : ScriptableObject
     {
         // Cleared at the start so that a Stop issued before this run does not end it early.
         m_stopSequence = false;
+        // An empty sequence never waits, so it is not looped.
         do
         {
             foreach (TextKey txtKey in _textSequence)
@@ -36,7 +37,7 @@ public class TextSequence : ScriptableObject
                 textTarget.ChangeKey(txtKey.key, true);
                 yield return new WaitForSeconds(txtKey.lenght);
             }
-        } while (loop && !m_stopSequence);
+        } while (loop && !m_stopSequence && _textSequence.Length > 0);
 
         m_stopSequence = false;
         // The text is cleared with an empty key once the sequence ends.
