@@ -250,6 +250,8 @@ public abstract class ValueMovement<T> : MonoBehaviour
 
     string ParseShaderField(string key, Renderer target, bool requireMovementType)
     {
+        if (target == null)
+            return "A component, or 'Shader', must come before the last key.";
         // Accessing material gives this renderer its own material instance.
         bool parsedFieldCheck = target.material.HasProperty(key);
         if (!parsedFieldCheck)
@@ -265,7 +267,7 @@ public abstract class ValueMovement<T> : MonoBehaviour
             case "Single":
                 parsedFieldCheck = true;
                 break;
-            case "int":
+            case "Int32":
                 parsedFieldCheck = true;
                 break;
             case "Vector3":
@@ -306,6 +308,8 @@ public abstract class ValueMovement<T> : MonoBehaviour
                 m_forward = !m_forward;
         }
         m_activated = false;
+        // A delayed Move still waiting is dropped too.
+        CancelInvoke("Move");
     }
 
     #region Public MoveTo
@@ -336,12 +340,15 @@ public abstract class ValueMovement<T> : MonoBehaviour
         // and ratio.
         if (startType == ValueStartType.START_W_A)
         {
+            // Stopped first, so a running REVERSIBLE move doesn't turn the new direction around.
+            Stop();
             _current = _valueA;
             m_forward = true;
             m_ratio = 0;
         }
         else if (startType == ValueStartType.START_W_B)
         {
+            Stop();
             _current = _valueB;
             m_forward = false;
             m_ratio = 1;
@@ -458,6 +465,8 @@ public abstract class ValueMovement<T> : MonoBehaviour
                     _current = _valueB;
                 else
                     _current = _valueA;
+                m_ratio = m_forward ? 1 : 0;
+                SetParsedValue();
             }
             else
             {
