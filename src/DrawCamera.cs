@@ -25,6 +25,7 @@ public class DrawCamera : MonoBehaviour
 		{
 			outPutRenderTexture.DiscardContents();
 			outPutRenderTexture.Release();
+			Destroy(outPutRenderTexture);
 		}
 		// Sized to the current screen, so it must be rebuilt after a resolution change to match.
 		outPutRenderTexture = new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.ARGB32);
@@ -34,6 +35,8 @@ public class DrawCamera : MonoBehaviour
 
 	void OnDestroy()
 	{
+		if (outPutRenderTexture == null)
+			return;
 		outPutRenderTexture.DiscardContents();
 		outPutRenderTexture.Release();
 		Destroy(outPutRenderTexture);

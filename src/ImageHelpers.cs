@@ -28,7 +28,8 @@ public static class ImageHelpers
 			var srcF = T.a;
 			var destF = 1f - T.a;
 			var alpha = srcF + destF * B.a;
-			var R = (T * srcF + B * B.a * destF) / alpha;
+			// Where both are fully transparent the result is transparent black.
+			var R = (T * srcF + B * B.a * destF) / (alpha > 0f ? alpha : 1f);
 			R.a = alpha;
 			rData[i] = R;
 		}

@@ -57,6 +57,8 @@ public class ShareManager : MonoBehaviour {
 			// Encode texture into JPG
             Texture2D combinedTexture = CombineTextures(_screenshot, img_vignetting);
 			byte[] dataToSave = combinedTexture.EncodeToJPG();
+			Destroy(combinedTexture);
+			Destroy(tempVignetting);
 			File.WriteAllBytes (imagePath, dataToSave);
 			// Text to share
 			string ShareMsgText = LanguageManager.Localize ("ShareText");
@@ -70,7 +72,7 @@ public class ShareManager : MonoBehaviour {
 			AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
 			AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + imagePath);
 			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
-			intentObject.Call<AndroidJavaObject>("setType", "image/png");
+			intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
 
 			// Add text and then Title of image as Extra and then create Unity Object of that intent for ACTION_SEND
 			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), ShareMsgText);

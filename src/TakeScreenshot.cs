@@ -53,7 +53,8 @@ public class TakeScreenshot : MonoBehaviour
             RenderTexture rederTexture = new RenderTexture(width, height, 24);
             ownCamera.targetTexture = rederTexture;
 
-            //Create a new texture
+            //Create a new texture, in place of the previous capture
+            Destroy(screenShot);
             screenShot = new Texture2D(width, height, TextureFormat.RGB24, false);
 
             //Render the image
