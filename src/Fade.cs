@@ -24,6 +24,8 @@ public class Fade : MonoBehaviour {
 	public void FadeBlack(bool _fadeIn, float _duration=3.0f){
         fadeBackground.gameObject.SetActive(true);
         graphicTarget.raycastTarget = true;
+        // A fade still running is replaced, so its end can't hide the new one.
+        StopAllCoroutines();
         StartCoroutine(FadeBlackCoroutine(_fadeIn, _duration));
     }
 

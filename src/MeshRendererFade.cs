@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-[RequireComponent(typeof(Sprite))]
+[RequireComponent(typeof(MeshRenderer))]
 public class MeshRendererFade : MonoBehaviour
 {
 

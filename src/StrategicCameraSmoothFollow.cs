@@ -89,6 +89,7 @@ public class StrategicCameraSmoothFollow : MonoBehaviour
     public void Zoom(float _delta)
     {
         resetZoom = false;
+        CancelInvoke("ResetZoomImmediatly");
 
         destDistance += _delta * zoomFactor;
         destDistance = Mathf.Clamp(destDistance, minDist, maxDist);
