@@ -313,6 +313,7 @@ public class InfiltrationCamera : MonoBehaviour
 		// New zoom input cancels release damping. E.g. delta 50 * 0.1 adds 5, clamped to
 		// [minOffsetDist, maxOffsetDist].
 		resetZoom = false;
+		CancelInvoke ("ResetZoomImmediatly");
 		offsetDistance += _delta * zoomFactor;
 		offsetDistance = Mathf.Clamp(offsetDistance, minOffsetDist, maxOffsetDist);
 	}
@@ -321,7 +322,7 @@ public class InfiltrationCamera : MonoBehaviour
 	public void ResetZoom()
 	{
 		// Called by method name after 0.3 s, so renaming ResetZoomImmediatly stops it. A Zoom call
-		// in that window doesn't cancel it.
+		// in that window cancels it.
 		Invoke ("ResetZoomImmediatly", 0.3f);
 	}
 
