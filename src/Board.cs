@@ -655,7 +655,7 @@ public class Board : MonoBehaviour
             }
             // A step of more than 0.6 blocks sight only when the viewer is lower than the higher
             // side. Example: a viewer at 1.0 sees across a step from 0 to 0.8.
-            if (curSquare == null || !previousSquare.GetLinkToSquare(curSquare).IsTransparent || (Mathf.Abs(previousSquare.transform.position.y - curSquare.transform.position.y) > 0.6f && _startSquare.transform.position.y < Mathf.Max(previousSquare.transform.position.y, curSquare.transform.position.y)))
+            if (curSquare == null || previousSquare.GetLinkToSquare(curSquare) == null || !previousSquare.GetLinkToSquare(curSquare).IsTransparent || (Mathf.Abs(previousSquare.transform.position.y - curSquare.transform.position.y) > 0.6f && _startSquare.transform.position.y < Mathf.Max(previousSquare.transform.position.y, curSquare.transform.position.y)))
                 return false;
             previousSquare = curSquare;
         }

@@ -55,4 +55,13 @@ public class PathfindingTests : GameTest
         Assert.Equal(new[] { "0,1", "1,1", "1,2", "0,2" }, Path(0, 1, 0, 2, AStar.PathUsed.Player));
         Assert.Equal(new[] { "0,1", "0,2" }, Path(0, 1, 0, 2, AStar.PathUsed.Sight));
     }
+
+    [Fact]
+    public void Sight_DoesNotCrossTwoNeighboursWithNoLinkBetweenThem()
+    {
+        SquareLink link = level.Sq(1, 0).GetLinkToSquare(level.Sq(1, 1));
+        level.Sq(1, 0).neighbours.Remove(link);
+        level.Sq(1, 1).neighbours.Remove(link);
+        Assert.False(Object.FindObjectOfType<Board>().AreSquaresAlignedAndVisibles(level.Sq(1, 0), level.Sq(1, 2)));
+    }
 }
