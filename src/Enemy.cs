@@ -323,12 +323,11 @@ public class Enemy : MonoBehaviour
         List<Square> path = GetPathToDestinationUsingOrientation(_dest);
         Square destSquare = null;
 
-        // A null path skips this branch and reads path[1] below, so callers must pass a reachable
-        // destination.
-        if (path != null && path.Count <= 1)
+        // No path (a null destination) or no next step ends the action in place.
+        if (path == null || path.Count <= 1)
         {
             EndAction();
-            DebugLog(name + " MoveTo => " + _dest.name + " => No path found");
+            DebugLog(name + " MoveTo => " + (_dest != null ? _dest.name : "null") + " => No path found");
             return null;
         }
         else
@@ -1125,11 +1124,10 @@ public class Enemy : MonoBehaviour
         }
         else
         {
-            // During the turn the enemy faces its next path square and ends the turn itself, going
-            // straight to the board.
             if (LookAtNextSquare())
             {
-                mov.currentBoard.EnemyActionEnd(this);
+                // The turn ends from OnDirectionChange once the enemy faces its next path square,
+                // because actionDone is already set.
             }
             else
             {

@@ -89,6 +89,30 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void Turn_TheGuardsTurnEndsOnceAGuardHasTurnedToItsNextStep()
+    {
+        // A patrol round a corner: at 2 0 the guard turns towards 2 1.
+        Host.Scenes["Corner"] = () =>
+        {
+            LevelBuilder level = new LevelBuilder("Corner");
+            level.Squares(4, 4);
+            level.StartSquare(0, 3);
+            level.PatrolGuard("PatrolGuard", SightDetect.Rotation.Right, false, (0, 0), (2, 2));
+            level.Finish();
+        };
+        SceneManager.LoadScene("Corner");
+        Run("wait 1");
+        Enemy guard = Enemy("PatrolGuard");
+        List<bool> turned = new List<bool>();
+        Board board = GameManager.Instance.currentBoard;
+        board.OnEnemiesActionsEnd = (() => turned.Add(guard.Mov.RotationManager.IsRotationDone())) + board.OnEnemiesActionsEnd;
+
+        Run("press HUDActionButtons.PressSkipTurn", "wait 2", "press HUDActionButtons.PressSkipTurn", "wait 2");
+        Assert.Same(Sq(2, 0), guard.Mov.currentSquare);
+        Assert.Equal(new[] { true, true }, turned);
+    }
+
+    [Fact]
     public void Guard_SeesChasesAndCatchesThePlayer_GameOverThenTheLevelReloads()
     {
         Play("Tuto_02");
