@@ -141,6 +141,8 @@ public class MoveOnBoard : MonoBehaviour
 		}
 
 		path = AStar.FindPath (currentSquare, _destSquare, _pathUsed);
+		if(path.Count == 0)
+			return null ;
 		return MoveAlongPath(path) ;
 	}
 
