@@ -561,16 +561,19 @@ public class Square : MonoBehaviour {
     }
 
     /// <summary>
-    /// Waits for the hide animation before returning the marker to the pool and freeing the slot.
+    /// Frees the slot at once, so the square focused again takes a new marker, and waits for the
+    /// hide animation before returning the marker to the pool.
     /// </summary>
     private IEnumerator HiddingTarget()
     {
+        // This local shadows the field, which is freed before the wait.
+        GameObject currentIAWarning = this.currentIAWarning;
+        this.currentIAWarning = null;
         currentIAWarning.GetComponent<Animator>().SetTrigger("Hide"); ;
 
         yield return new WaitForSeconds(1f);
 
         IAWarningPool.instance.PushBackIAWarning(currentIAWarning);
-        currentIAWarning = null;
     }
     #endregion
 
@@ -597,6 +600,7 @@ public class Square : MonoBehaviour {
         if (!_squareList.Contains(_centralSquare))
         {
             neighbouringSquares.Add(_centralSquare);
+            _squareList.Add(_centralSquare);
         }
 
         foreach (SquareLink link in _centralSquare.neighbours)

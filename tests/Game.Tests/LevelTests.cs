@@ -160,6 +160,20 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void Guard_AChaseTargetLeftAndTakenAgainWithinASecondKeepsItsMarker()
+    {
+        Play("Tuto_02");
+        Enemy guard = Enemy("RotatingGuard");
+        guard.SetChaseDestinationSquare(Sq(2, 2));
+        guard.SetChaseDestinationSquare(Sq(2, 3));
+        Run("wait 0.5");
+        guard.SetChaseDestinationSquare(Sq(2, 2));
+        Run("wait 1");
+        GameObject marker = Sq(2, 2).currentIAWarning;
+        Assert.True(marker != null && marker.activeSelf);
+    }
+
+    [Fact]
     public void DogAndCamera_TheBarkLuresTheGuardAndTheCameraAlertsTheSecurityGuard()
     {
         Play("Tuto_03");
