@@ -79,7 +79,7 @@ public class PlayerGlow : MonoBehaviour
 		{
 			// Progress can pass 1 on the last frame; Color.Lerp clamps to 1, so the fade ends
 			// exactly on the target.
-			progress = (Time.time-startTime)/switchColorDuration;
+			progress = switchColorDuration > 0 ? (Time.time-startTime)/switchColorDuration : 1f;
 			ownRenderer.material.color = Color.Lerp(startColor, _destColor, progress);
 			yield return null;
 		}
@@ -94,9 +94,8 @@ public class PlayerGlow : MonoBehaviour
 		
 		while (progress<1)
 		{
-			// With a duration of 0 the first step is infinite and Mathf.Lerp clamps it to the
-			// target, so the change is immediate.
-			progress = (Time.time-startTime)/switchPowerDuration;
+			// With a duration of 0 the progress is 1 at once, so the change is immediate.
+			progress = switchPowerDuration > 0 ? (Time.time-startTime)/switchPowerDuration : 1f;
 			ownRenderer.material.SetFloat("_Power", Mathf.Lerp(startPower, _destPower, progress));
 			yield return null;
 		}

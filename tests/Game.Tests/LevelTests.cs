@@ -342,9 +342,13 @@ public class LevelTests : GameTest
     public void Manholes_GoDownOneComeUpAtAnotherAndRestATurnBeforeGoingBack()
     {
         Play("City_02");
+        // A glow switched in no time is at its level at once.
+        PlayerGlow glow = Player.Instance.glow;
+        glow.switchPowerDuration = 0f;
         Taps("0 1, 0 2, 0 3, 0 4");
         Run("icon 5 2", "wait 3");
         Assert.Same(Sq(5, 2), PlayerSquare);
+        Assert.Equal(glow.normalPower, glow.ownRenderer.material.GetFloat("_Power"));
 
         // The manhole just used is not offered again at once: the player leaves it and comes back.
         Assert.Contains("no icon to press at 0 4", Run("icon 0 4"));
