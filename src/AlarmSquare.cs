@@ -56,6 +56,7 @@ public class AlarmSquare : SquareElement
     {
         Debug.Log("EndAlarm");
         alarmActivated = false;
+        alarmTurningOff = false;
         turnOffRemainingTurns = 0;
         parentSquare.squareEnemiesAction = null;
     }

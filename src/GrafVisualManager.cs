@@ -235,7 +235,8 @@ public class GrafVisualManager : MonoBehaviour {
 			if (currentTools != null)
 				Destroy(currentTools.gameObject);
 
-			// Resets the type so the next SetGrafType(Normal) call is not skipped as unchanged.
+			// Back to the first visit's type: the next SetGrafType(Normal) is skipped as unchanged,
+			// so the next visit opens in draw mode with no element, as the first one does.
 			currentType = GrafType.Normal;
 		}
 

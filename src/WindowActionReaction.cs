@@ -49,6 +49,10 @@ public class WindowActionReaction : MonoBehaviour {
 	}
 
 	private void OnEnable() {
+		// Awake's Destroy waits for the end of the frame: without a light, nothing is done meanwhile.
+		if (windowLightGo == null) {
+			return;
+		}
 		player = Player.Instance;
 		// Player.Instance must exist before this object is enabled.
 		player.OnEndAction += EndAction;
