@@ -89,6 +89,30 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void Turn_TheGuardsTurnEndsOnceAGuardHasTurnedToItsNextStep()
+    {
+        // A patrol round a corner: at 2 0 the guard turns towards 2 1.
+        Host.Scenes["Corner"] = () =>
+        {
+            LevelBuilder level = new LevelBuilder("Corner");
+            level.Squares(4, 4);
+            level.StartSquare(0, 3);
+            level.PatrolGuard("PatrolGuard", SightDetect.Rotation.Right, false, (0, 0), (2, 2));
+            level.Finish();
+        };
+        SceneManager.LoadScene("Corner");
+        Run("wait 1");
+        Enemy guard = Enemy("PatrolGuard");
+        List<bool> turned = new List<bool>();
+        Board board = GameManager.Instance.currentBoard;
+        board.OnEnemiesActionsEnd = (() => turned.Add(guard.Mov.RotationManager.IsRotationDone())) + board.OnEnemiesActionsEnd;
+
+        Run("press HUDActionButtons.PressSkipTurn", "wait 2", "press HUDActionButtons.PressSkipTurn", "wait 2");
+        Assert.Same(Sq(2, 0), guard.Mov.currentSquare);
+        Assert.Equal(new[] { true, true }, turned);
+    }
+
+    [Fact]
     public void Guard_SeesChasesAndCatchesThePlayer_GameOverThenTheLevelReloads()
     {
         Play("Tuto_02");
@@ -135,6 +159,20 @@ public class LevelTests : GameTest
         Assert.Same(Sq(4, 2), guard.Mov.currentSquare);
         Assert.Equal(global::Enemy.IAMode.Base, guard.mode);
         Assert.False(Player.Instance.IsChased);
+    }
+
+    [Fact]
+    public void Guard_AChaseTargetLeftAndTakenAgainWithinASecondKeepsItsMarker()
+    {
+        Play("Tuto_02");
+        Enemy guard = Enemy("RotatingGuard");
+        guard.SetChaseDestinationSquare(Sq(2, 2));
+        guard.SetChaseDestinationSquare(Sq(2, 3));
+        Run("wait 0.5");
+        guard.SetChaseDestinationSquare(Sq(2, 2));
+        Run("wait 1");
+        GameObject marker = Sq(2, 2).currentIAWarning;
+        Assert.True(marker != null && marker.activeSelf);
     }
 
     [Fact]
@@ -306,9 +344,13 @@ public class LevelTests : GameTest
     public void Manholes_GoDownOneComeUpAtAnotherAndRestATurnBeforeGoingBack()
     {
         Play("City_02");
+        // A glow switched in no time is at its level at once.
+        PlayerGlow glow = Player.Instance.glow;
+        glow.switchPowerDuration = 0f;
         Taps("0 1, 0 2, 0 3, 0 4");
         Run("icon 5 2", "wait 3");
         Assert.Same(Sq(5, 2), PlayerSquare);
+        Assert.Equal(glow.normalPower, glow.ownRenderer.material.GetFloat("_Power"));
 
         // The manhole just used is not offered again at once: the player leaves it and comes back.
         Assert.Contains("no icon to press at 0 4", Run("icon 0 4"));
