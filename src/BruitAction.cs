@@ -15,10 +15,10 @@ public class BruitAction : SquareElement
 
     public override void DoActionEnter()
     {
-        StartCoroutine(TeleportToDestinationManhole());
+        StartCoroutine(BarkAfterDelay());
     }
 
-    public IEnumerator TeleportToDestinationManhole()
+    public IEnumerator BarkAfterDelay()
     {
         // Short pause before the bark, after which the player's action is closed.
         yield return new WaitForSeconds(0.2f);
