@@ -1226,8 +1226,6 @@ public class Enemy : MonoBehaviour
         DebugLog("StartChaseMode => " + _waitBeforeChase + " => " + mode);
         aggroByLure = false;
 
-        IAMode previousMode = mode;
-
         // Chasing again cancels any waiting, while a new chase keeps the caller's wait request and
         // can bark once.
         if (mode == IAMode.Chasing)
@@ -1430,7 +1428,7 @@ public class Enemy : MonoBehaviour
         List<Square> path = GetPathToDestinationUsingOrientation(_chaseDest);
         chasingException = _chaseException;
 
-        Square previousSquare = chaseLastSeenPlayerPos;
+        Square previousChaseSquare = chaseLastSeenPlayerPos;
 
         if (_vanish)
         {
@@ -1468,9 +1466,9 @@ public class Enemy : MonoBehaviour
         }
         // Releases the focus mark on the previous chase square only when the destination really
         // changed, so a square is never released and then marked again.
-        if (previousSquare != null && previousSquare != chaseLastSeenPlayerPos)
+        if (previousChaseSquare != null && previousChaseSquare != chaseLastSeenPlayerPos)
         {
-            previousSquare.NoMoreFocusedByEnemy(this);
+            previousChaseSquare.NoMoreFocusedByEnemy(this);
         }
     }
 
