@@ -270,10 +270,10 @@ public class Player : MonoBehaviour {
         mov.currentSquare.PlayerComeOut();
         // Height above the old square is taken before moving, so _keepYOffset can keep it on the
         // new square, e.g. 0.5 above stays 0.5 above.
-        float temp = transform.position.y - previousSquare.transform.position.y;
+        float yOffset = transform.position.y - previousSquare.transform.position.y;
         transform.position = _dest.transform.position;
         if (_keepYOffset) {
-            transform.position += Vector3.up * temp;
+            transform.position += Vector3.up * yOffset;
         }
         CameraManager.Instance.CheckCameraState();
 
@@ -708,8 +708,6 @@ public class Player : MonoBehaviour {
 
     public bool ForcePlayerLocalization(Square _destSquare)
     {
-        bool IsOk = true;
-
         // The watcher list is copied before the loop, so StartChaseMode can change WatchingEnemies
         // while it runs.
         List<Enemy> watchingEnemies = mov.currentSquare.WatchingEnemies.Select(w => w.Enemy).ToList();
@@ -723,7 +721,7 @@ public class Player : MonoBehaviour {
             }
         }
         
-        return IsOk;
+        return true;
     }
 
     /// <summary>
