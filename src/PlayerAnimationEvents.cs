@@ -110,8 +110,7 @@ public class PlayerAnimationEvents : MonoBehaviour {
 
             ParticleSystem.MainModule main = sprayFx.main;
             // Only the colour of the current tool content is used for the particles.
-            Color temp = DrawManager.instance.CurrentToolContent.value;
-            main.startColor = new ParticleSystem.MinMaxGradient(temp);
+            main.startColor = new ParticleSystem.MinMaxGradient(DrawManager.instance.CurrentToolContent.value);
         }
     }
 
@@ -125,14 +124,12 @@ public class PlayerAnimationEvents : MonoBehaviour {
 
 	#region Manhole
 	public void PlayJumpInManholeFxEvent() {
-        ParticleSystem temp;
-        temp = FxsManager.instance.PlayFx("JumpInManhole", player.Mov.currentSquare.transform.position, true);
+        FxsManager.instance.PlayFx("JumpInManhole", player.Mov.currentSquare.transform.position, true);
         AudioManager.Instance.PlaySound2D("manhole_in_fx");
     }
 
     public void PlayJumpOutManholeFxEvent() {
-        ParticleSystem temp;
-        temp = FxsManager.instance.PlayFx("JumpOutManhole", player.Mov.currentSquare.transform.position, true);
+        FxsManager.instance.PlayFx("JumpOutManhole", player.Mov.currentSquare.transform.position, true);
         AudioManager.Instance.PlaySound2D("manhole_out_fx");
     }
 
