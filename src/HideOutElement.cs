@@ -48,7 +48,7 @@ public class HideOutElement : SquareElement
 		Player.Instance.LeaveHiddingSquare();
 		skipTurnContextual.SetActionVisible(false);
 
-		ParticleSystem effect = FxsManager.instance.PlayFx("FallingLeaves", transform.position, true);
+		FxsManager.instance.PlayFx("FallingLeaves", transform.position, true);
 		AudioManager.Instance.PlaySound2D("player_hiding_out");
 		HUDInGameManager.Instance.HideHiddingHUD();
 	}
