@@ -23,7 +23,7 @@ public class IAWarningPool : MonoBehaviour {
 	{
 		for(int i = 0; i < poolQuantity; i++) 
 		{
-			GameObject warning = (Instantiate(IAWarningPrefab)) as GameObject;
+			GameObject warning = Instantiate(IAWarningPrefab);
 			warning.SetActive(false);
 			warning.transform.parent = this.transform;
 			poolWarningList.Add(warning);

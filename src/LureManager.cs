@@ -200,11 +200,11 @@ public class LureManager : MonoBehaviour {
 		int idx = 0;
 		foreach ( Square square in m_lureSquareTargets ) {
 			if (idx >= m_lureTargets.Count) {
-				m_lureTargets.Add(((GameObject)Instantiate(lureTargetCircle)).GetComponent<Animator>());
+				m_lureTargets.Add(Instantiate(lureTargetCircle).GetComponent<Animator>());
 				m_lureTargets[idx].transform.parent = this.transform;
 			}
 			m_lureTargets[idx].transform.position = square.transform.position + lureTargetCircle.transform.localPosition;
-			((Component)m_lureTargets[idx]).gameObject.SetActive(true);
+			m_lureTargets[idx].gameObject.SetActive(true);
 			m_lureTargets[idx].SetTrigger("show");
 			idx++;
 		}
@@ -230,7 +230,7 @@ public class LureManager : MonoBehaviour {
         CameraManager.Instance.MainCamera.ChangeCameraMode(InfiltrationCamera.CameraModeParameters.CameraMode.Normal);
 
 		foreach (Animator squareTarget in m_lureTargets) {
-			((Component)squareTarget).gameObject.SetActive(false);
+			squareTarget.gameObject.SetActive(false);
 		}
 
 		m_lureSquareTargets.Clear();
