@@ -100,7 +100,7 @@ public class AStarNode : IComparable
     {
         // Straight-line grid distance to the goal, rounded to the nearest whole number; a step of
         // 3 in X and 4 in Z gives 5.
-        int heuristic = Mathf.RoundToInt(Mathf.Sqrt((float)Math.Pow((double)(Goal.Tile.X - Tile.X), 2) + (float)Math.Pow((double)(Goal.Tile.Z - Tile.Z), 2)));
+        int heuristic = Mathf.RoundToInt(Mathf.Sqrt((float)Math.Pow(Goal.Tile.X - Tile.X, 2) + (float)Math.Pow(Goal.Tile.Z - Tile.Z, 2)));
         return heuristic + Cost;
     }
 
