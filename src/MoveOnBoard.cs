@@ -174,8 +174,7 @@ public class MoveOnBoard : MonoBehaviour
 			path.RemoveAt(0);
 
 			// Compute orientation direction
-			Vector3 fromVector = path[0].transform.position - trans.position ;
-			toVectorInXZPlane = fromVector;	
+			toVectorInXZPlane = path[0].transform.position - trans.position ;
 			// Only the horizontal heading matters, so a step onto a higher square does not tilt
 			// the facing test.
 			toVectorInXZPlane.y = 0;
@@ -253,9 +252,7 @@ public class MoveOnBoard : MonoBehaviour
 			return null ;
 		}
 			
-		List<Square> path = AStar.FindPath (currentSquare, _destSquare , _pathUsed);
-
-		return path ; 
+		return AStar.FindPath (currentSquare, _destSquare , _pathUsed);
 	}	
 
 	void Update () 
