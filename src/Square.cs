@@ -540,15 +540,15 @@ public class Square : MonoBehaviour {
     {
         if (currentIAWarning == null)
         {
-            // This local shadows the field, which is assigned after the marker has been set up.
-            GameObject currentIAWarning = IAWarningPool.instance.GetIAWarning();
+            // The field is assigned after the marker has been set up.
+            GameObject warning = IAWarningPool.instance.GetIAWarning();
 
             // Raised slightly above the tile so the marker draws over its surface.
-            currentIAWarning.transform.position = transform.position + new Vector3(0, 0.01f, 0);
+            warning.transform.position = transform.position + new Vector3(0, 0.01f, 0);
 
-            currentIAWarning.GetComponent<Animator>().SetTrigger("Show");
+            warning.GetComponent<Animator>().SetTrigger("Show");
 
-            this.currentIAWarning = currentIAWarning;
+            currentIAWarning = warning;
         }
     }
 
@@ -566,14 +566,14 @@ public class Square : MonoBehaviour {
     /// </summary>
     private IEnumerator HiddingTarget()
     {
-        // This local shadows the field, which is freed before the wait.
-        GameObject currentIAWarning = this.currentIAWarning;
-        this.currentIAWarning = null;
-        currentIAWarning.GetComponent<Animator>().SetTrigger("Hide"); ;
+        // The field is freed before the wait.
+        GameObject warning = currentIAWarning;
+        currentIAWarning = null;
+        warning.GetComponent<Animator>().SetTrigger("Hide");
 
         yield return new WaitForSeconds(1f);
 
-        IAWarningPool.instance.PushBackIAWarning(currentIAWarning);
+        IAWarningPool.instance.PushBackIAWarning(warning);
     }
     #endregion
 
