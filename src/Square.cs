@@ -716,14 +716,14 @@ public class Square : MonoBehaviour {
     {
         // Number of units once _mov is counted, new or already present; a lone unit stands at the
         // centre.
-        int tempIndex = dicPositionnement.Count;
+        int unitCount = dicPositionnement.Count;
 
         if (!dicPositionnement.Keys.Contains(_mov))
         {
-            tempIndex += 1;
+            unitCount += 1;
         }
 
-        if (tempIndex == 1)
+        if (unitCount == 1)
         {
             AddUnitPosition(_mov, transform.position);
         }
@@ -731,7 +731,7 @@ public class Square : MonoBehaviour {
         {
             // Integer division: for 3 units it gives 120°, but for 7 it gives 51°, which yields 8
             // slots; the extra slot finds no unit left and is skipped.
-            float angleInDegree = 360 / tempIndex;
+            float angleInDegree = 360 / unitCount;
 
             List<Vector3> listPos = new List<Vector3>();
 
