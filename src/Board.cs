@@ -608,7 +608,7 @@ public class Board : MonoBehaviour
         }
 
         // Squares appear more than once where two enemies' areas overlap.
-        return new List<Square>(resultList);
+        return resultList;
     }
 
     /// <summary>
