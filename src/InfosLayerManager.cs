@@ -67,9 +67,6 @@ public class InfosLayerManager : MonoBehaviour {
             // on chope le chemin de l'ennemi jusqu'au joueur
             List<Square> _path = AStar.FindPath(selectedEnemy.Mov.currentSquare, selectedEnemy.chaseLastSeenPlayerPos, AStar.PathUsed.Enemies);
 
-            // liste de rotation pour chaque empreinte
-            List<Vector3> _listRotation = new List<Vector3>();
-
             for (int i = 0; i < _path.Count; i++)
             {
                 Square _square = _path[i];
@@ -122,8 +119,6 @@ public class InfosLayerManager : MonoBehaviour {
                    _path.AddRange(_pathStep.GetRange(1, _pathStep.Count - 1));
             }
 
-
-            List<Vector3> _listRotation = new List<Vector3>();
 
             for (int i = 0; i < _path.Count; i++)
             {
