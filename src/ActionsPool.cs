@@ -92,8 +92,7 @@ public class ActionsPool
 		// None is never queued.
 		if(_type == Action.ActionType.None)
 			return;
-        Action a = new Action(_type, _destSquare);
-        actionsList.Add(a);
+        actionsList.Add(new Action(_type, _destSquare));
     }
 
     /// <summary>
@@ -103,8 +102,7 @@ public class ActionsPool
         if(actionsList.Count <= _index)
             return;
 
-        Action a = new Action(_type, _destSquare);
-        actionsList[_index] = a;
+        actionsList[_index] = new Action(_type, _destSquare);
     }
 
     public void ClearActions(){
