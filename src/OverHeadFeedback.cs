@@ -65,8 +65,8 @@ public class OverHeadFeedback : MonoBehaviour
 
 		if (type == Enemy.EnemyType.BaseGuard)
 		{
-			// The default visual uses the male voice; visuals not listed play no sound.
-			if (m_enemyVisual == default(Enemy.EnemyVisual) || m_enemyVisual == Enemy.EnemyVisual.SecurityGuard || m_enemyVisual == Enemy.EnemyVisual.Static)
+			// Distracted, security and static guards use the male voice; visuals not listed play no sound.
+			if (m_enemyVisual == Enemy.EnemyVisual.Distracted || m_enemyVisual == Enemy.EnemyVisual.SecurityGuard || m_enemyVisual == Enemy.EnemyVisual.Static)
 			{
 				AudioManager.Instance.PlaySound3D("guard_male_arrest", transform.position);
 			}
@@ -117,7 +117,7 @@ public class OverHeadFeedback : MonoBehaviour
 
 			case Enemy.EnemyType.BaseGuard:
 			{
-				if(m_enemyVisual == default(Enemy.EnemyVisual) || m_enemyVisual== Enemy.EnemyVisual.SecurityGuard || m_enemyVisual == Enemy.EnemyVisual.Static)
+				if(m_enemyVisual == Enemy.EnemyVisual.Distracted || m_enemyVisual== Enemy.EnemyVisual.SecurityGuard || m_enemyVisual == Enemy.EnemyVisual.Static)
 				{		
 					AudioManager.Instance.PlaySound3D("guard_male_alerted", transform.position);	
 				}
