@@ -187,7 +187,7 @@ public class Board : MonoBehaviour
         Debug.Log("ThrowCameraEscapeAlert");
         foreach (Enemy security in securityGuardList)
         {
-            security.GetCameraEscapeTarget(_position);
+            security.CameraEscapeTarget(_position);
         }
     }
 

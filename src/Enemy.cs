@@ -1752,7 +1752,7 @@ public class Enemy : MonoBehaviour
         ImpactedByLure(_origin, LureManager.LureType.Alarm);
     }
 
-    public void GetCameraEscapeTarget(Square _origin)
+    public void CameraEscapeTarget(Square _origin)
     {
         chaseLastDirectionSquare = Player.Instance.Mov.currentSquare;
     }
