@@ -463,8 +463,8 @@ public class Player : MonoBehaviour {
     public void DoWhistle() {
         LureManager.Instance.Whistle(mov.currentSquare);
 
-        // Private overload: it only raises OnEndAction and does not end the turn.
-        EndAction(ActionsPool.Action.ActionType.Whistle);
+        // It only raises OnEndAction and does not end the turn.
+        NotifyEndAction(ActionsPool.Action.ActionType.Whistle);
     }
 
     private void LookAtPaintedWall() {
@@ -497,7 +497,7 @@ public class Player : MonoBehaviour {
     public void EndPaintAction() {
         LureManager.Instance.Graf(mov.currentSquare);
 
-        EndAction(ActionsPool.Action.ActionType.Paint);
+        NotifyEndAction(ActionsPool.Action.ActionType.Paint);
     }
 
     /// <summary>
@@ -524,7 +524,7 @@ public class Player : MonoBehaviour {
     public void DoDisruptCameras() {
         CameraSwitchSquare.currentCameraDisruptorSquare.SwitchCamera();
 
-        EndAction(ActionsPool.Action.ActionType.DisruptCameras);
+        NotifyEndAction(ActionsPool.Action.ActionType.DisruptCameras);
     }
 
     private void LookAtDoorSwitch() {
@@ -539,7 +539,7 @@ public class Player : MonoBehaviour {
     public void DoUseSecurityDoorSwitch() {
         SecurityDoorSwitchSquare.currentSecurityDoorSwitchSquare.UseSwitch();
 
-        EndAction(ActionsPool.Action.ActionType.UseDoorSwitch);
+        NotifyEndAction(ActionsPool.Action.ActionType.UseDoorSwitch);
     }
 
     private void LookAtCutGrilling() {
@@ -557,7 +557,7 @@ public class Player : MonoBehaviour {
         // We fake a 'CutFence' event;  inventing a new event probably wouldn't serve any other gameplay cases
         LureManager.Instance.CutFence(mov.currentSquare);
 
-        EndAction(ActionsPool.Action.ActionType.CutGrilling);
+        NotifyEndAction(ActionsPool.Action.ActionType.CutGrilling);
     }
 
     public void DoWaitTurn() {
@@ -569,7 +569,7 @@ public class Player : MonoBehaviour {
         }
 
         ObjectivesManager.GetInstance().IncrementObjective(ObjectivesManager.Objective.ObjectiveType.DontWait);
-        EndAction(ActionsPool.Action.ActionType.Wait);
+        NotifyEndAction(ActionsPool.Action.ActionType.Wait);
     }
 
     public void GetLure() {
@@ -582,7 +582,7 @@ public class Player : MonoBehaviour {
         LureManager.Instance.LureCurrentState = LureManager.LureState.OBTAINED;
         // Ends the turn first, then raises OnEndAction for GetLure.
         EndAction(true);
-        EndAction(ActionsPool.Action.ActionType.GetLure);
+        NotifyEndAction(ActionsPool.Action.ActionType.GetLure);
     }
 
     public void PrepareToThrowLure() {
@@ -610,7 +610,7 @@ public class Player : MonoBehaviour {
 
         // The turn ends only after the distraction delay, but OnEndAction fires straight away.
         EndActionDelayed(LureManager.Instance.distractReactionDelay);
-        EndAction(ActionsPool.Action.ActionType.ThrowLure);
+        NotifyEndAction(ActionsPool.Action.ActionType.ThrowLure);
     }
 
     public void OnPassiveAnimReach(string _stateName, bool _actionDone) {
@@ -647,10 +647,10 @@ public class Player : MonoBehaviour {
         TeleportTo(ManholeManager.Instance.DestinationManhole.ParentSquare, true);
         ManholeManager.Instance.PlayerUseManhole();
         playerAnim.JumpOutManhole();
-        EndAction(ActionsPool.Action.ActionType.UseManhole);
+        NotifyEndAction(ActionsPool.Action.ActionType.UseManhole);
     }
 
-    private void EndAction(ActionsPool.Action.ActionType _action) {
+    private void NotifyEndAction(ActionsPool.Action.ActionType _action) {
         if (OnEndAction != null) {
             OnEndAction(_action);
         }
