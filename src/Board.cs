@@ -187,7 +187,7 @@ public class Board : MonoBehaviour
         Debug.Log("ThrowCameraEscapeAlert");
         foreach (Enemy security in securityGuardList)
         {
-            security.GetCameraEscapeTarget(_position);
+            security.CameraEscapeTarget(_position);
         }
     }
 
@@ -608,7 +608,7 @@ public class Board : MonoBehaviour
         }
 
         // Squares appear more than once where two enemies' areas overlap.
-        return new List<Square>(resultList);
+        return resultList;
     }
 
     /// <summary>

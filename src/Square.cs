@@ -540,15 +540,15 @@ public class Square : MonoBehaviour {
     {
         if (currentIAWarning == null)
         {
-            // This local shadows the field, which is assigned after the marker has been set up.
-            GameObject currentIAWarning = IAWarningPool.instance.GetIAWarning();
+            // The field is assigned after the marker has been set up.
+            GameObject warning = IAWarningPool.instance.GetIAWarning();
 
             // Raised slightly above the tile so the marker draws over its surface.
-            currentIAWarning.transform.position = transform.position + new Vector3(0, 0.01f, 0);
+            warning.transform.position = transform.position + new Vector3(0, 0.01f, 0);
 
-            currentIAWarning.GetComponent<Animator>().SetTrigger("Show");
+            warning.GetComponent<Animator>().SetTrigger("Show");
 
-            this.currentIAWarning = currentIAWarning;
+            currentIAWarning = warning;
         }
     }
 
@@ -566,14 +566,14 @@ public class Square : MonoBehaviour {
     /// </summary>
     private IEnumerator HiddingTarget()
     {
-        // This local shadows the field, which is freed before the wait.
-        GameObject currentIAWarning = this.currentIAWarning;
-        this.currentIAWarning = null;
-        currentIAWarning.GetComponent<Animator>().SetTrigger("Hide"); ;
+        // The field is freed before the wait.
+        GameObject warning = currentIAWarning;
+        currentIAWarning = null;
+        warning.GetComponent<Animator>().SetTrigger("Hide");
 
         yield return new WaitForSeconds(1f);
 
-        IAWarningPool.instance.PushBackIAWarning(currentIAWarning);
+        IAWarningPool.instance.PushBackIAWarning(warning);
     }
     #endregion
 
@@ -716,14 +716,14 @@ public class Square : MonoBehaviour {
     {
         // Number of units once _mov is counted, new or already present; a lone unit stands at the
         // centre.
-        int tempIndex = dicPositionnement.Count;
+        int unitCount = dicPositionnement.Count;
 
         if (!dicPositionnement.Keys.Contains(_mov))
         {
-            tempIndex += 1;
+            unitCount += 1;
         }
 
-        if (tempIndex == 1)
+        if (unitCount == 1)
         {
             AddUnitPosition(_mov, transform.position);
         }
@@ -731,7 +731,7 @@ public class Square : MonoBehaviour {
         {
             // Integer division: for 3 units it gives 120°, but for 7 it gives 51°, which yields 8
             // slots; the extra slot finds no unit left and is skipped.
-            float angleInDegree = 360 / tempIndex;
+            float angleInDegree = 360 / unitCount;
 
             List<Vector3> listPos = new List<Vector3>();
 
