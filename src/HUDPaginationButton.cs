@@ -42,7 +42,7 @@ public class HUDPaginationButton : MonoBehaviour
 
 	public void OnSelect()
 	{
-		Debug.Log("OnSelect : " + base.name);
+		Debug.Log("OnSelect : " + name);
 		// The callback is optional, so a button that was never initialised logs and does nothing.
 		if (OnSelectToggle != null)
 		{

@@ -38,12 +38,12 @@ public class HUDPictures : MonoBehaviour
 		currentChapter = _chapter;
 		txt_chapterName.text = LanguageManager.Localize(_chapter.name).ToUpper();
 		InitGrid();
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 	}
 
 	public void Hide()
 	{
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	private void InitGrid()
@@ -59,17 +59,17 @@ public class HUDPictures : MonoBehaviour
 
 	private void GeneratePictureElement(ChaptersManager.Level _level)
 	{
-		HUDPictureElement hUDPictureElement = Object.Instantiate(pictureElementPrefab);
-		hUDPictureElement.Init(currentChapter, _level, SelectPictureElement, null);
-		hUDPictureElement.transform.SetParent(gridParent.transform, false);
-		gridElements.Add(hUDPictureElement);
+		HUDPictureElement element = Instantiate(pictureElementPrefab);
+		element.Init(currentChapter, _level, SelectPictureElement, null);
+		element.transform.SetParent(gridParent.transform, false);
+		gridElements.Add(element);
 	}
 
 	private void DestroyGrid()
 	{
 		foreach (HUDPictureElement gridElement in gridElements)
 		{
-			Object.Destroy(gridElement.gameObject);
+			Destroy(gridElement.gameObject);
 		}
 		gridElements.Clear();
 	}
@@ -115,10 +115,10 @@ public class HUDPictures : MonoBehaviour
 		gridParent.enabled = false;
 		// Made the last sibling so it draws above the other pictures while enlarged.
 		selectedPicture.GetComponent<RectTransform>().SetAsLastSibling();
-		RectTransform component = gridParent.GetComponent<RectTransform>();
+		RectTransform rectTransform = gridParent.GetComponent<RectTransform>();
 		// Centre of the grid rect, for example 800 by 600 gives (400, -300); y is negative because
 		// it points down from the top edge.
-		Vector2 rectPos = new Vector2(component.rect.width / 2f, (0f - component.rect.height) / 2f);
+		Vector2 rectPos = new Vector2(rectTransform.rect.width / 2f, -rectTransform.rect.height / 2f);
 		StartCoroutine(_element.MovePictureToCenter(rectPos, EndSelect));
 	}
 

@@ -32,7 +32,7 @@ public class HUDPopup : MonoBehaviour
 		txt_message.text = _message;
 		yesCallback = _yesCallback;
 		noCallback = _noCallback;
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		myAnimator.SetTrigger("show");
 	}
 
@@ -75,6 +75,6 @@ public class HUDPopup : MonoBehaviour
 
 	public void ForceHide()
 	{
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 }
