@@ -438,8 +438,8 @@ public class HUDOptions : MonoBehaviour
 
 	public void BtnReset()
 	{
-		// ResetSvg is passed to the popup as its callback, and nothing is erased in this method.
-		HUDMainMenu.instance.ShowPopup(languageManager.Get("Warning").ToUpper(), languageManager.Get("ResetProgress").ToUpper(), ResetSvg, null);
+		// ResetSave is passed to the popup as its callback, and nothing is erased in this method.
+		HUDMainMenu.instance.ShowPopup(languageManager.Get("Warning").ToUpper(), languageManager.Get("ResetProgress").ToUpper(), ResetSave, null);
 		AudioManager.Instance.PlaySound2D("ui_reset_start");
 	}
 
@@ -448,7 +448,7 @@ public class HUDOptions : MonoBehaviour
 	/// options, write the save file, then load the main scene. The scene load comes last so every
 	/// store is written before this scene goes away.
 	/// </summary>
-	private void ResetSvg()
+	private void ResetSave()
 	{
 		AudioManager.Instance.PlaySound2D("ui_reset_end");
 
