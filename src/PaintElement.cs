@@ -94,7 +94,6 @@ public class PaintElement : MonoBehaviour
         }
 
         MeshRenderer drawColliderMr = PaintSquare.CurrentPaintedSquare.drawCollider.GetComponent<MeshRenderer>();
-        Vector3 squareDrawPosInCamViewport = PaintSquare.CurrentPaintedSquare.grafViewCamera.WorldToViewportPoint(PaintSquare.CurrentPaintedSquare.drawCollider.transform.position);
 
         Vector3 squareMinPos = PaintSquare.CurrentPaintedSquare.grafViewCamera.WorldToViewportPoint(drawColliderMr.bounds.min);
         Vector3 squareMaxPos = PaintSquare.CurrentPaintedSquare.grafViewCamera.WorldToViewportPoint(drawColliderMr.bounds.max);
@@ -108,13 +107,12 @@ public class PaintElement : MonoBehaviour
         {
             if (applyRectTransformAutoResize)
             {
-                Vector2 localPos = mainImageRectTransform.localScale;
-                float realSize = localPos.x / localPos.y;
+                Vector2 localScale = mainImageRectTransform.localScale;
 
                 // The x scale is matched to y divided by the screen aspect. On a 1920x1080 screen
                 // with y at 1, x becomes 0.5625.
-                localPos.x = localPos.y / ((float)Screen.width / (float)Screen.height);
-                mainImageRectTransform.localScale = localPos;
+                localScale.x = localScale.y / ((float)Screen.width / (float)Screen.height);
+                mainImageRectTransform.localScale = localScale;
             }
         }
 
@@ -127,13 +125,12 @@ public class PaintElement : MonoBehaviour
         {
 			foreach (TextMeshProUGUI txt in txt_used)
 			{
-                Vector3 localPos = txt.rectTransform.anchoredPosition;
-                localPos = txt.rectTransform.sizeDelta;
+                Vector3 sizeDelta = txt.rectTransform.sizeDelta;
                 // The existing sizeDelta is multiplied, so calling Init twice compounds it. For
                 // example, x 2 with width 0.5 and max side 1920 gives 1920.
-                localPos.x = localPos.x * width * maxScreenSize;
-                localPos.y = localPos.y * height * minScreenSize;
-                txt.rectTransform.sizeDelta = localPos;
+                sizeDelta.x = sizeDelta.x * width * maxScreenSize;
+                sizeDelta.y = sizeDelta.y * height * minScreenSize;
+                txt.rectTransform.sizeDelta = sizeDelta;
 			}
         }
     }
