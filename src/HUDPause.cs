@@ -20,7 +20,7 @@ public class HUDPause : MonoBehaviour
     /// <summary>
     /// One view per objective, reused each time the pause screen opens.
     /// </summary>
-    Dictionary<ObjectivesManager.Objective, HUDPauseObjective> currentVictoryObjDict = new Dictionary<ObjectivesManager.Objective, HUDPauseObjective>();
+    Dictionary<ObjectivesManager.Objective, HUDPauseObjective> currentObjDict = new Dictionary<ObjectivesManager.Objective, HUDPauseObjective>();
     public TextMeshProUGUI txt_mapNumber;
 
     public Transform btnsParent;
@@ -99,20 +99,20 @@ public class HUDPause : MonoBehaviour
 
         foreach(ObjectivesManager.Objective obj in objManager.usedObjectives)
         {
-            if (!currentVictoryObjDict.ContainsKey(obj))
+            if (!currentObjDict.ContainsKey(obj))
             {
                 HUDPauseObjective newObjView = Instantiate(objectivePrefab);
                 newObjView.transform.SetParent(objectivesParent.transform, false);
 
-                currentVictoryObjDict.Add(obj, newObjView);
+                currentObjDict.Add(obj, newObjView);
             }
 
             // Recheck each objective so its star matches its current state.
             ObjectivesManager.GetInstance().CheckObjective(obj, false);
             // Init resets to the off look before SetSuccess, so a view reused from an earlier
             // pause cannot stay lit.
-            currentVictoryObjDict[obj].Init(obj);
-            currentVictoryObjDict[obj].SetSuccess();
+            currentObjDict[obj].Init(obj);
+            currentObjDict[obj].SetSuccess();
         }
     }
 
