@@ -280,8 +280,8 @@ public class HUDLevelHUB : MonoBehaviour
             CanvasScaler canvasScaler = transform.GetComponentInParent<CanvasScaler>();
             // Horizontal pan limit. A 1080x1920 portrait screen with a 1920x1080 reference gives
             // 1.778 * 150 / 1.778 = 150.
-            float xMault = (float)Screen.height / (float)Screen.width * 150 / (canvasScaler.referenceResolution.x / canvasScaler.referenceResolution.y);
-            float bounds = xMault;
+            float xLimit = (float)Screen.height / (float)Screen.width * 150 / (canvasScaler.referenceResolution.x / canvasScaler.referenceResolution.y);
+            float bounds = xLimit;
             if (btnCurrentLevel.gameObject.activeSelf)
             {
                 // Shifts the content opposite the marker to bring the marker toward the centre,
@@ -290,7 +290,7 @@ public class HUDLevelHUB : MonoBehaviour
                 bounds = -btnCurrentLevel.anchoredPosition.x;
             }
 
-            contentAnchorPos.x = Mathf.Clamp(bounds, -xMault, xMault);
+            contentAnchorPos.x = Mathf.Clamp(bounds, -xLimit, xLimit);
 		}
 
         content.anchoredPosition = contentAnchorPos;
