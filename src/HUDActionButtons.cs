@@ -241,11 +241,11 @@ public class HUDActionButtons : MonoBehaviour
 	
 	public IconButton GetIconFromSquare(Square target)
 	{	
-		foreach (IconButton per in _icons) 
+		foreach (IconButton icon in _icons) 
 		{
-			if(per._targetSquare == target)
+			if(icon._targetSquare == target)
 			{
-				return per;
+				return icon;
 			}
 		}
 		return null;
@@ -277,11 +277,11 @@ public class HUDActionButtons : MonoBehaviour
 	
 	public FoeEmote GetEmoteFromEnemy(OverHeadFeedback target)
 	{	
-		foreach (FoeEmote per in _emotes) 
+		foreach (FoeEmote emote in _emotes) 
 		{
-			if(per._targetFoe == target)
+			if(emote._targetFoe == target)
 			{
-				return per;
+				return emote;
 			}
 		}
 		return null;

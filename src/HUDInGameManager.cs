@@ -219,10 +219,10 @@ public class HUDInGameManager : MonoBehaviour
         eventDataCurrentPosition.position = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
         List<RaycastResult> results = new List<RaycastResult>();
         EventSystem.current.RaycastAll(eventDataCurrentPosition, results);
-        foreach (RaycastResult curRaysastResult in results)
+        foreach (RaycastResult raycastResult in results)
         {
             int noTouchableLayer = LayerMask.NameToLayer("UINoTouch");
-            if (curRaysastResult.gameObject.layer != noTouchableLayer)
+            if (raycastResult.gameObject.layer != noTouchableLayer)
             {
                 return true;
             }
