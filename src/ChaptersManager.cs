@@ -421,9 +421,9 @@ public class ChaptersManager : MonoBehaviour
             return;
         }
 
-        Chapter lvl2 = chaps [id2];
+        Chapter chap2 = chaps [id2];
         chaps [id2] = _city;
-        chaps [id1] = lvl2;
+        chaps [id1] = chap2;
     }
     #endregion
 
