@@ -177,7 +177,7 @@ public class BlackBookManager : MonoBehaviour
     /// Returns the id, not the list position, of the first unlocked unread article in list order.
     /// Returns 0 when there is none.
     /// </summary>
-    public int GetFirstNotReadArticleIndex()
+    public int GetFirstNotReadArticleId()
     {
         foreach (BlackBookArticle _article in articlesList)
         {
