@@ -333,7 +333,7 @@ public class GrafVisualManager : MonoBehaviour {
 		if (currentElement != null)
 			Destroy(currentElement.gameObject);
 
-		currentElement = Instantiate<PaintElement>(_elementPrefab, paintedSquare.drawCanvas.transform, false) as PaintElement;
+		currentElement = Instantiate<PaintElement>(_elementPrefab, paintedSquare.drawCanvas.transform, false);
 		currentElement.Init();
 
 		if (currentElement.usedMask != null)

@@ -178,7 +178,7 @@ namespace UnityEngine.UI.Extensions
 		{
 			// Inverse of GetPositionFromIndex, rounded to the nearest cell; the result can be
 			// negative or beyond the child count when overscrolled.
-			return (int)Math.Round((double)(((container.rect.width - (containerGrid.padding.left + containerGrid.padding.right) - containerGrid.cellSize.x) / 2f - _xPos) / containerGrid.cellSize.x));
+			return (int)Math.Round(((container.rect.width - (containerGrid.padding.left + containerGrid.padding.right) - containerGrid.cellSize.x) / 2f - _xPos) / containerGrid.cellSize.x);
 		}
 
 		public void UpdatePagination()
