@@ -40,9 +40,8 @@ public class ChaptersManager : MonoBehaviour
                 GameObject go = GameObject.Find("ChaptersManager");
                 if(go == null)
                 {
-                    string pName = "ChaptersManager" ;
                     // If Resources.Load finds nothing, Instantiate fails before go.name is set.
-                    go = Instantiate(Resources.Load(pName)) as GameObject;
+                    go = Instantiate(Resources.Load("ChaptersManager")) as GameObject;
                     go.name = "ChaptersManager";
                 }
 

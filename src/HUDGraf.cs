@@ -152,7 +152,6 @@ public class HUDGraf : MonoBehaviour
             // we need to have the correct screen format to aply the captured texture
             if (loadedTexture.width == Screen.width && loadedTexture.height == Screen.height)
             {
-                ScreenCapture cap = PaintSquare.CurrentPaintedSquare.grafViewCamera.GetComponent<ScreenCapture>();
                 PaintSquare.CurrentPaintedSquare.previousDraw.texture = loadedTexture;
                 loadedTexture = null;
 
