@@ -28,7 +28,7 @@ public class HUDBlackBookChapterToogle : MonoBehaviour
         if (OnSelectChapter != null)
         {
             OnSelectChapter(linkedChapter);
-            AudioManager.Instance.PlaySound2D("blackbook_fragment", false, -1f, null);
+            AudioManager.Instance.PlaySound2D("blackbook_fragment");
         }
     }
 }

@@ -45,7 +45,7 @@ public class HUDPopup : MonoBehaviour
 
 	public void Confirm()
 	{
-		AudioManager.Instance.PlaySound2D("sfx_ui_default", false, -1f);
+		AudioManager.Instance.PlaySound2D("sfx_ui_default");
 		selectedCallback = yesCallback;
 		Hide();
 	}
@@ -54,7 +54,7 @@ public class HUDPopup : MonoBehaviour
 	{
 		selectedCallback = noCallback;
 		Hide();
-		AudioManager.Instance.PlaySound2D("sfx_ui_default", false, -1f);
+		AudioManager.Instance.PlaySound2D("sfx_ui_default");
 	}
 
 	public void Hide()

@@ -24,6 +24,6 @@ public class SprayTransition : MonoBehaviour
 
     private void PlaySprayTransitionSfx()
     {
-        AudioManager.Instance.PlaySound2D("endlevel_next_level_whoosh", false);
+        AudioManager.Instance.PlaySound2D("endlevel_next_level_whoosh");
     }
 }
