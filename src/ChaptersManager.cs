@@ -444,7 +444,7 @@ public class ChaptersManager : MonoBehaviour
         // Assumes 12 levels of 3 stars per counted chapter and leaves two chapters out of the
         // count. With 6 chapters, (6 - 2) * 12 * 3 = 144. Fewer than 2 chapters gives a negative
         // value.
-        return (chaps.Count - 2) * 12 * 3;
+        return (chaps.Count - 2) * 12 * ObjectivesManager.MAX_STARS;
     }
 
 
@@ -563,7 +563,7 @@ public class ChaptersManager : MonoBehaviour
 
         public int GetTotalStarsCount ()
         {
-            return levels.Count * 3;
+            return levels.Count * ObjectivesManager.MAX_STARS;
         }
 
         public bool IsLevelSpecial (Level _level)
@@ -799,9 +799,7 @@ public class ChaptersManager : MonoBehaviour
         }
         public bool IsTotalyCompleted ()
         {
-            // Three stars is the maximum, matching the levels.Count * 3 total in
-            // GetTotalStarsCount.
-            return unlockedStarsCount == 3;
+            return unlockedStarsCount == ObjectivesManager.MAX_STARS;
         }
         public bool IsPartiallyCompleted ()
         {

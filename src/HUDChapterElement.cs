@@ -81,7 +81,7 @@ public class HUDChapterElement : MonoBehaviour
 					img_Background.sprite = linkedChapter.menuSprite;
                     // Shows unlocked stars over the maximum of three per level, so a chapter with
                     // 5 levels and 7 stars reads "7-15".
-                    txt_starsNbr.text = _linkedChapter.GetUnlockedStarsCount() + "-" + _linkedChapter.levels.Count * 3;
+                    txt_starsNbr.text = _linkedChapter.GetUnlockedStarsCount() + "-" + _linkedChapter.levels.Count * ObjectivesManager.MAX_STARS;
                     img_Star.gameObject.SetActive(false);
 
                     if (IsLocked)

@@ -82,7 +82,7 @@ public class HUDLevelHUB : MonoBehaviour
 			txt_chapterYear.text = string.Empty;
 		}
         img_chapterLogo.vectorGraphics = _chapter.logo;
-		txt_starsCount.text = _chapter.GetUnlockedStarsCount() + " / " + _chapter.levels.Count * 3;
+		txt_starsCount.text = _chapter.GetUnlockedStarsCount() + " / " + _chapter.levels.Count * ObjectivesManager.MAX_STARS;
 		// One fragment per level, so 2 fragments out of 5 levels reads "2-5".
 		txt_fragmentsCount.text = _chapter.GetUnlockedFragmentsCount() + "-" + _chapter.levels.Count;
         btnCurrentLevel.gameObject.SetActive(false);
