@@ -40,9 +40,8 @@ public class ChaptersManager : MonoBehaviour
                 GameObject go = GameObject.Find("ChaptersManager");
                 if(go == null)
                 {
-                    string pName = "ChaptersManager" ;
                     // If Resources.Load finds nothing, Instantiate fails before go.name is set.
-                    go = Instantiate(Resources.Load(pName)) as GameObject;
+                    go = Instantiate(Resources.Load("ChaptersManager")) as GameObject;
                     go.name = "ChaptersManager";
                 }
 
@@ -421,9 +420,9 @@ public class ChaptersManager : MonoBehaviour
             return;
         }
 
-        Chapter lvl2 = chaps [id2];
+        Chapter chap2 = chaps [id2];
         chaps [id2] = _city;
-        chaps [id1] = lvl2;
+        chaps [id1] = chap2;
     }
     #endregion
 
@@ -445,7 +444,7 @@ public class ChaptersManager : MonoBehaviour
         // Assumes 12 levels of 3 stars per counted chapter and leaves two chapters out of the
         // count. With 6 chapters, (6 - 2) * 12 * 3 = 144. Fewer than 2 chapters gives a negative
         // value.
-        return (chaps.Count - 2) * 12 * 3;
+        return (chaps.Count - 2) * 12 * ObjectivesManager.MAX_STARS;
     }
 
 
@@ -564,7 +563,7 @@ public class ChaptersManager : MonoBehaviour
 
         public int GetTotalStarsCount ()
         {
-            return levels.Count * 3;
+            return levels.Count * ObjectivesManager.MAX_STARS;
         }
 
         public bool IsLevelSpecial (Level _level)
@@ -800,9 +799,7 @@ public class ChaptersManager : MonoBehaviour
         }
         public bool IsTotalyCompleted ()
         {
-            // Three stars is the maximum, matching the levels.Count * 3 total in
-            // GetTotalStarsCount.
-            return unlockedStarsCount == 3;
+            return unlockedStarsCount == ObjectivesManager.MAX_STARS;
         }
         public bool IsPartiallyCompleted ()
         {
