@@ -35,9 +35,9 @@ public class ShareManager : MonoBehaviour {
 			for(int x = 0; x < tempVignetting.width; x++) {
 				// Straight alpha blend with the overlay on top: result = overlay * a + screenshot
 				// * (1 - a). For example a = 0.25 gives 25% overlay and 75% screenshot.
-				Color backgroundColorMultipliedByAlpha = tempVignetting.GetPixel(x, y) * tempVignetting.GetPixel(x, y).a;
-				Color foregroundColorMultipliedByInversedAlpha = returnTexture.GetPixel(x, y) * (1 - tempVignetting.GetPixel(x, y).a);
-				returnTexture.SetPixel(x, y, foregroundColorMultipliedByInversedAlpha + backgroundColorMultipliedByAlpha);
+				Color foregroundColorMultipliedByAlpha = tempVignetting.GetPixel(x, y) * tempVignetting.GetPixel(x, y).a;
+				Color backgroundColorMultipliedByInversedAlpha = returnTexture.GetPixel(x, y) * (1 - tempVignetting.GetPixel(x, y).a);
+				returnTexture.SetPixel(x, y, backgroundColorMultipliedByInversedAlpha + foregroundColorMultipliedByAlpha);
 			}
 		}
 		// Apply uploads the SetPixel changes; EncodeToJPG reads the CPU pixel data.
