@@ -66,9 +66,8 @@ public class TextLocalize : MonoBehaviour
 		TextMeshPro textmeshPro = GetComponent<TextMeshPro>();
 		TextMeshProUGUI textmeshProUGUI = GetComponent<TextMeshProUGUI>();
 
-		string translated = string.Empty;
 		// An empty or null key writes an empty text without a lookup.
-		translated = (string.IsNullOrEmpty(usedKey)) ? string.Empty : loc.Get(usedKey);
+		string translated = (string.IsNullOrEmpty(usedKey)) ? string.Empty : loc.Get(usedKey);
 
 		if (upperCase && !string.IsNullOrEmpty(translated))
 		{
