@@ -81,8 +81,7 @@ public abstract class ValueMovement<T> : MonoBehaviour
         string[] keys = _targetProperty.Split('/');
         if (keys.Length <= 1)
         {
-            if (keys.Length <= 1)
-                ParseFailed("[ValueMovement] Wrong string format for target parsing, did you forget slashs '/' ?");
+            ParseFailed("[ValueMovement] Wrong string format for target parsing, did you forget slashs '/' ?");
             return;
         }
         string errorCheck;
