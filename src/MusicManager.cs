@@ -19,13 +19,13 @@ public class MusicManager : AudioSubManager {
             {
                 // Reuses a scene object named "MusicManager" first; only if none exists is the
                 // Resources prefab instantiated and renamed, so later lookups by name find it.
-                GameObject prefab = GameObject.Find("MusicManager");
-                if (prefab == null)
+                GameObject go = GameObject.Find("MusicManager");
+                if (go == null)
                 {
-                    prefab = Instantiate(Resources.Load("MusicManager")) as GameObject;
-                    prefab.name = "MusicManager";
+                    go = Instantiate(Resources.Load("MusicManager")) as GameObject;
+                    go.name = "MusicManager";
                 }
-                instance = prefab.GetComponent<MusicManager>();
+                instance = go.GetComponent<MusicManager>();
             }
             return instance;
         }

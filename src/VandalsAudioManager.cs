@@ -26,13 +26,13 @@ public class VandalsAudioManager : MonoBehaviour
             // from the Resources prefab, renamed so a later Find by name matches it.
             if (instance == null)
             {
-                GameObject gameobject = GameObject.Find("VandalsAudioManager");
-                if (gameobject == null)
+                GameObject go = GameObject.Find("VandalsAudioManager");
+                if (go == null)
                 {
-                    gameobject = Instantiate(Resources.Load("VandalsAudioManager")) as GameObject;
-                    gameobject.name = "VandalsAudioManager";
+                    go = Instantiate(Resources.Load("VandalsAudioManager")) as GameObject;
+                    go.name = "VandalsAudioManager";
                 }
-                instance = gameobject.GetComponent<VandalsAudioManager>();
+                instance = go.GetComponent<VandalsAudioManager>();
             }
             return instance;
         }
