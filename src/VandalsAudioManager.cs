@@ -113,8 +113,7 @@ public class VandalsAudioManager : MonoBehaviour
     //chapter "adaptation system" related functions --------------------------------------------
     string GetCurrentChapterForAudio()
     {
-        string chapterForAudio = ChaptersManager.Instance.GetCurrentChapter().name;
-        return chapterForAudio;
+        return ChaptersManager.Instance.GetCurrentChapter().name;
     }
 
     // pause game related functions ---------------------------------
