@@ -74,27 +74,27 @@ public class WhistleFx : MonoBehaviour
 			// factor, so the ring widens without thicker particles: at z 2.0 scale is 2 and
 			// startSize 0.025.
 			float zoomScale = 1.0f * Mathf.Abs(curVec.z);
-			float sizy = 0.05f / zoomScale;
+			float particleSize = 0.05f / zoomScale;
 			forwardFx.transform.localScale = new Vector3(zoomScale, zoomScale, zoomScale);
-			forwardFx.startSize = sizy;
+			forwardFx.startSize = particleSize;
 
 			curVec = backwardFx.transform.localPosition;
 			curVec = Vector3.SmoothDamp(curVec, new Vector3(0.0f, 0.0f, -destSize), ref backwardVelocity, Time.deltaTime * smoothTime);
 			backwardFx.transform.localPosition = curVec;
 			backwardFx.transform.localScale = new Vector3(zoomScale, zoomScale, zoomScale);
-			backwardFx.startSize = sizy;
+			backwardFx.startSize = particleSize;
 
 			curVec = rightFx.transform.localPosition;
 			curVec = Vector3.SmoothDamp(curVec, new Vector3(destSize, 0.0f, 0.0f), ref rightVelocity, Time.deltaTime * smoothTime);
 			rightFx.transform.localPosition = curVec;
 			rightFx.transform.localScale = new Vector3(zoomScale, zoomScale, zoomScale);
-			rightFx.startSize = sizy;
+			rightFx.startSize = particleSize;
 
 			curVec = leftFx.transform.localPosition;
 			curVec = Vector3.SmoothDamp(curVec, new Vector3(-destSize, 0.0f, 0.0f), ref leftVelocity, Time.deltaTime * smoothTime);
 			leftFx.transform.localPosition = curVec;
 			leftFx.transform.localScale = new Vector3(zoomScale, zoomScale, zoomScale);
-			leftFx.startSize = sizy;
+			leftFx.startSize = particleSize;
 		}
 	}
 
