@@ -36,15 +36,15 @@ public class AudioSourcePool : MonoBehaviour {
 	}
 
 	AudioSourceElement GenerateAudioSource (int _id) {
-		AudioSourceElement _go = Instantiate(audioSourcePrefab);
+		AudioSourceElement _ase = Instantiate(audioSourcePrefab);
 		// Two-digit suffix, e.g. id 3 gives "AudioSource_03". Sources start inactive under the
 		// pool.
-		_go.name = "AudioSource_" + _id.ToString("00");
-		_go.transform.SetParent(transform);
-		_go.gameObject.SetActive(false);
-		_go.Init(this);
-		audioSourcePool.Add(_go);
-		return _go;
+		_ase.name = "AudioSource_" + _id.ToString("00");
+		_ase.transform.SetParent(transform);
+		_ase.gameObject.SetActive(false);
+		_ase.Init(this);
+		audioSourcePool.Add(_ase);
+		return _ase;
 	}
 
 	public AudioSourceElement PlayAudioSource (AudioClip _clip, float _volume, float _pitch, Vector3 _position, AudioMixerGroup _usedMixerGroup = null, bool _loop = false, float _duration = 0, GameObject _owner = null) {
