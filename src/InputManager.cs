@@ -93,7 +93,7 @@ public class InputManager : MonoBehaviour {
 	void SwipeEnd(Gesture _gesture) {
 		DebugLog ("SwipeEnd => " + _gesture.swipeVector + " / " + Screen.dpi + " => " + (_gesture.swipeVector.magnitude / Screen.dpi));
 
-		if (HUDInGameManager.Instance.IsPositionOverUIObject((Vector3)_gesture.position))
+		if (HUDInGameManager.Instance.IsPositionOverUIObject(_gesture.position))
 		{
 			DebugLog("UI Canceled the touch !");
 			return;
@@ -134,7 +134,7 @@ public class InputManager : MonoBehaviour {
 
 	void TouchStart(Gesture _gesture) {
 		DebugLog("TouchStart");
-		if (HUDInGameManager.Instance.IsPositionOverUIObject((Vector3)_gesture.position))
+		if (HUDInGameManager.Instance.IsPositionOverUIObject(_gesture.position))
 		{
 			DebugLog("UI Canceled the touch !");
 			return;
