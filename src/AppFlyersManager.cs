@@ -12,14 +12,14 @@ public class AppFlyersManager : MonoBehaviour
 	{
 		if (instance == null)
 		{
-			GameObject facebookInstance = GameObject.Find ("AppFlyersManager");
-			if (facebookInstance == null)
+			GameObject appFlyersInstance = GameObject.Find ("AppFlyersManager");
+			if (appFlyersInstance == null)
 			{
-				facebookInstance = new GameObject ("AppFlyersManager");
-				facebookInstance.AddComponent<AppFlyersManager> ();
+				appFlyersInstance = new GameObject ("AppFlyersManager");
+				appFlyersInstance.AddComponent<AppFlyersManager> ();
 			}
 
-			instance = facebookInstance.GetComponent<AppFlyersManager> ();
+			instance = appFlyersInstance.GetComponent<AppFlyersManager> ();
 		}
         return instance;
     }
