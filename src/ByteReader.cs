@@ -12,16 +12,12 @@ public class ByteReader
 	int mOffset = 0;
 
 	/// <summary>
-	/// Helper function that replaces the line termination symbols with a line break.
+	/// Helper function that decodes count bytes of the buffer from start as UTF-8 text.
 	/// </summary>
 
 	static string ReadLine (byte[] buffer, int start, int count)
 	{
-#if STANDALONE
-		return System.Text.Encoding.UTF8.GetString(buffer, start, count);
-#else
 		return Encoding.UTF8.GetString(buffer, start, count);
-#endif
 	}
 
 	/// <summary>
