@@ -15,14 +15,14 @@ using UnityEngine.UI;
 public class LevelBuilder
 {
     #region Fields
-    private readonly SceneBuilder B = new SceneBuilder();
+    private readonly SceneBuilder builder = new SceneBuilder();
 
     private readonly Transform templates;
     private readonly Dictionary<(int, int), Square> squares = new Dictionary<(int, int), Square>();
     private readonly List<Action> afterBoard = new List<Action>();
 
-    private readonly Board Board;
-    private readonly ObjectivesManager Objectives;
+    private readonly Board board;
+    private readonly ObjectivesManager objectives;
 
     private GameObject arrowSightTemplate;
     private GameObject arrowFootTemplate;
@@ -42,52 +42,52 @@ public class LevelBuilder
         templates = templatesObject.transform;
         MakeTemplates();
 
-        BoardVisualsManager boardVisuals = B.Add<BoardVisualsManager>(B.Obj("BoardVisualsManager"));
+        BoardVisualsManager boardVisuals = builder.Add<BoardVisualsManager>(builder.Obj("BoardVisualsManager"));
         boardVisuals.showMovePossibilities = true;
 
         BuildFxsManager();
 
         // The scene's light, audio settings and share tool.
-        GameObject sun = B.Obj("Directional Light", null, typeof(Light));
+        GameObject sun = builder.Obj("Directional Light", null, typeof(Light));
         sun.transform.rotation = Quaternion.Euler(50f, -30f, 0f);
-        B.Add<LightsManager>(B.Obj("LightsManager"));
-        B.Add<VandalsAudioSceneParameters>(B.Obj("VandalsAudioSceneParameters"));
-        GameObject ambiance = B.Obj("AudioAmbiantEventsManager");
-        B.Add<AudioAmbiantEventsManager>(ambiance).ambiantTargets.Add(B.Obj("AmbiantTarget", ambiance.transform).transform);
-        B.Add<ShareManager>(B.Obj("ShareManager"));
+        builder.Add<LightsManager>(builder.Obj("LightsManager"));
+        builder.Add<VandalsAudioSceneParameters>(builder.Obj("VandalsAudioSceneParameters"));
+        GameObject ambiance = builder.Obj("AudioAmbiantEventsManager");
+        builder.Add<AudioAmbiantEventsManager>(ambiance).ambiantTargets.Add(builder.Obj("AmbiantTarget", ambiance.transform).transform);
+        builder.Add<ShareManager>(builder.Obj("ShareManager"));
 
-        Objectives = B.Add<ObjectivesManager>(B.Obj("ObjectivesManager"));
+        objectives = builder.Add<ObjectivesManager>(builder.Obj("ObjectivesManager"));
 
-        B.Add<InputManager>(B.Obj("InputManager"));
+        builder.Add<InputManager>(builder.Obj("InputManager"));
         BuildLureManager();
 
-        IAWarningPool warnings = B.Add<IAWarningPool>(B.Obj("IAWarningPool"));
+        IAWarningPool warnings = builder.Add<IAWarningPool>(builder.Obj("IAWarningPool"));
         warnings.IAWarningPrefab = Template("IAWarning", typeof(MeshRenderer), typeof(Animator));
 
-        B.Add<ManholeManager>(B.Obj("ManholeManager"));
+        builder.Add<ManholeManager>(builder.Obj("ManholeManager"));
 
-        InfosLayerManager infosLayer = B.Add<InfosLayerManager>(B.Obj("InfosLayerManager"));
+        InfosLayerManager infosLayer = builder.Add<InfosLayerManager>(builder.Obj("InfosLayerManager"));
         infosLayer.footprintPrefab = Template("Footprint", typeof(MeshRenderer));
 
         BuildGrafVisualManager();
 
         // The board: the level editor's BoardManager makes the board and its roots.
-        GameObject boardManagerObject = B.Obj("BoardManager");
-        Board = B.Add<BoardManager>(boardManagerObject).AddNewBoard();
+        GameObject boardManagerObject = builder.Obj("BoardManager");
+        board = builder.Add<BoardManager>(boardManagerObject).AddNewBoard();
     }
 
     private void MakeTemplates()
     {
         arrowSightTemplate = Template("ArrowSight");
-        B.Obj("Mesh", arrowSightTemplate.transform, typeof(MeshRenderer));
+        builder.Obj("Mesh", arrowSightTemplate.transform, typeof(MeshRenderer));
         arrowFootTemplate = Template("ArrowFoot");
-        B.Obj("Mesh", arrowFootTemplate.transform, typeof(MeshRenderer));
+        builder.Obj("Mesh", arrowFootTemplate.transform, typeof(MeshRenderer));
         glowTemplate = Template("Glow", typeof(MeshRenderer));
     }
 
     private GameObject Template(string _name, params Type[] _components)
     {
-        return B.Obj(_name, templates, _components);
+        return builder.Obj(_name, templates, _components);
     }
 
     private ParticleSystem FxTemplate(string _name)
@@ -112,17 +112,17 @@ public class LevelBuilder
             element.poolQuantity = 4;
             elements.Add(element);
         }
-        B.Add<FxsManager>(B.Obj("FxsManager"), ("fxsArray", elements.ToArray()));
+        builder.Add<FxsManager>(builder.Obj("FxsManager"), ("fxsArray", elements.ToArray()));
     }
 
     private void BuildLureManager()
     {
-        GameObject lureObject = B.Obj("LureManager");
-        GameObject areaEffect = B.Obj("LureAreaEffect", lureObject.transform, typeof(Projector));
+        GameObject lureObject = builder.Obj("LureManager");
+        GameObject areaEffect = builder.Obj("LureAreaEffect", lureObject.transform, typeof(Projector));
         GameObject targetCircle = Template("LureTargetCircle", typeof(MeshRenderer), typeof(Animator));
         targetCircle.transform.localPosition = new Vector3(0f, 0.02f, 0f);
 
-        B.Add<LureManager>(lureObject,
+        builder.Add<LureManager>(lureObject,
             ("lureAreaEffect", areaEffect),
             ("lureTargetCircle", targetCircle),
             ("whistleFx", WhistleFx("WhistleFx", lureObject.transform)),
@@ -132,12 +132,12 @@ public class LevelBuilder
 
     private WhistleFx WhistleFx(string _name, Transform _parent)
     {
-        GameObject fx = B.Obj(_name, _parent);
-        return B.Add<WhistleFx>(fx,
-            ("forwardFx", B.Obj("Forward", fx.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()),
-            ("backwardFx", B.Obj("Backward", fx.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()),
-            ("rightFx", B.Obj("Right", fx.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()),
-            ("leftFx", B.Obj("Left", fx.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()));
+        GameObject fx = builder.Obj(_name, _parent);
+        return builder.Add<WhistleFx>(fx,
+            ("forwardFx", builder.Obj("Forward", fx.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()),
+            ("backwardFx", builder.Obj("Backward", fx.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()),
+            ("rightFx", builder.Obj("Right", fx.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()),
+            ("leftFx", builder.Obj("Left", fx.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()));
     }
 
     /// <summary>
@@ -154,7 +154,7 @@ public class LevelBuilder
                 designs.Add(design);
             }
         }
-        B.Add<GrafVisualManager>(B.Obj("GrafVisualManager"),
+        builder.Add<GrafVisualManager>(builder.Obj("GrafVisualManager"),
             ("paintElementPrefabsArray", designs.ToArray()),
             ("askForPseudoPrefab", PaintElementPrefab("AskPseudo")),
             ("normalPrefab", PaintElementPrefab("Normal")));
@@ -173,7 +173,7 @@ public class LevelBuilder
     /// </summary>
     public void Squares(int _width, int _depth)
     {
-        Board.size = new Vector2(_width, _depth);
+        board.size = new Vector2(_width, _depth);
         for (int x = 0; x < _width; x++)
         {
             for (int z = 0; z < _depth; z++)
@@ -199,20 +199,20 @@ public class LevelBuilder
 
     private Square AddSquare(int _x, int _z)
     {
-        GameObject squareObject = B.Obj("Square_" + _x + "_" + _z, Board.SquaresRoot.transform);
+        GameObject squareObject = builder.Obj("Square_" + _x + "_" + _z, board.SquaresRoot.transform);
         squareObject.transform.position = new Vector3(_x, 0f, _z);
         Square square = squareObject.AddComponent<Square>();
         square.Initialize(_x, _z);
         square.neighbours = new List<SquareLink>();
         square.squareActions = new SquareElement[0];
-        square.visualGO = B.Obj("Visual", squareObject.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        square.visualGO = builder.Obj("Visual", squareObject.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
         // No warning marker at first: the scene holds a missing reference, not a blank object.
         square.currentIAWarning = MissingObject();
         // The move highlight is off until the player's reachable squares are shown.
-        GameObject contour = B.Obj("Contour", squareObject.transform, typeof(MeshRenderer));
+        GameObject contour = builder.Obj("Contour", squareObject.transform, typeof(MeshRenderer));
         contour.SetActive(false);
         SceneBuilder.Set(square, "contourGO", contour.GetComponent<MeshRenderer>());
-        Board.squaresList.Add(square);
+        board.squaresList.Add(square);
         squares[(_x, _z)] = square;
         return square;
     }
@@ -238,7 +238,7 @@ public class LevelBuilder
     /// </summary>
     private SquareLink Link(Square _a, Square _b)
     {
-        GameObject linkObject = B.Obj("Link_" + _a.X + "_" + _a.Z + "__" + _b.X + "_" + _b.Z, Board.LinksRoot.transform);
+        GameObject linkObject = builder.Obj("Link_" + _a.X + "_" + _a.Z + "__" + _b.X + "_" + _b.Z, board.LinksRoot.transform);
         SquareLink link = linkObject.AddComponent<SquareLink>();
         link.meshRenderers = new MeshRenderer[0];
         link.hor_Normal_Visual = LinkVisual(linkObject, "Hor_Normal");
@@ -257,13 +257,13 @@ public class LevelBuilder
         link.IsTransparent = true;
         _a.neighbours.Add(link);
         _b.neighbours.Add(link);
-        Board.linksList.Add(link);
+        board.linksList.Add(link);
         return link;
     }
 
     private GameObject LinkVisual(GameObject _link, string _name)
     {
-        return B.Obj(_name, _link.transform, typeof(MeshRenderer));
+        return builder.Obj(_name, _link.transform, typeof(MeshRenderer));
     }
 
     private SquareLink LinkOf(int _x1, int _z1, int _x2, int _z2)
@@ -283,7 +283,7 @@ public class LevelBuilder
 
     public void StartSquare(int _x, int _z)
     {
-        Board.startSquare = Sq(_x, _z);
+        board.startSquare = Sq(_x, _z);
     }
     #endregion
 
@@ -294,7 +294,7 @@ public class LevelBuilder
     private T Element<T>(int _x, int _z, bool _preventEndTurn = false, bool _listed = true) where T : SquareElement
     {
         Square square = Sq(_x, _z);
-        GameObject elementObject = B.Obj(typeof(T).Name, square.transform);
+        GameObject elementObject = builder.Obj(typeof(T).Name, square.transform);
         T element = elementObject.AddComponent<T>();
         SceneBuilder.Set(element, "preventEndTurn", _preventEndTurn);
         if (_listed)
@@ -330,14 +330,14 @@ public class LevelBuilder
     /// </summary>
     public TextMeshFade BoardText(string _name, int _x, int _z, string _key)
     {
-        GameObject textObject = B.Obj(_name, null, typeof(TextMeshPro));
+        GameObject textObject = builder.Obj(_name, null, typeof(TextMeshPro));
         textObject.transform.position = new Vector3(_x, 0.05f, _z);
         textObject.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-        B.Add<TextLocalize>(textObject, ("_key", _key));
+        builder.Add<TextLocalize>(textObject, ("_key", _key));
         // Hidden until a tutorial step fades it in.
         TextMeshPro text = textObject.GetComponent<TextMeshPro>();
         text.color = new Color(text.color.r, text.color.g, text.color.b, 0f);
-        return B.Add<TextMeshFade>(textObject);
+        return builder.Add<TextMeshFade>(textObject);
     }
 
     public ArticleFragmentSquare Fragment(int _x, int _z, int _articleIndex, bool _tutorial)
@@ -353,7 +353,7 @@ public class LevelBuilder
     /// </summary>
     public HiddenArt Art(int _x, int _z, int _artId)
     {
-        GameObject artObject = B.Obj("HiddenArt", Sq(_x, _z).transform, typeof(ParticleSystem));
+        GameObject artObject = builder.Obj("HiddenArt", Sq(_x, _z).transform, typeof(ParticleSystem));
         HiddenArt art = artObject.AddComponent<HiddenArt>();
         art.artId = _artId;
         art.partSystem = artObject.GetComponent<ParticleSystem>();
@@ -363,7 +363,7 @@ public class LevelBuilder
     public LureDispenserSquare LureDispenser(int _x, int _z)
     {
         LureDispenserSquare dispenser = Element<LureDispenserSquare>(_x, _z, true);
-        dispenser._visualObject = B.Obj("Bottle", dispenser.transform, typeof(MeshRenderer)).transform;
+        dispenser._visualObject = builder.Obj("Bottle", dispenser.transform, typeof(MeshRenderer)).transform;
         dispenser._cooldownOnConsumed = 3;
         return dispenser;
     }
@@ -371,7 +371,7 @@ public class LevelBuilder
     public LureThrowSquare LureThrow(int _x, int _z)
     {
         LureThrowSquare throwSquare = Element<LureThrowSquare>(_x, _z);
-        throwSquare._visualObject = B.Obj("Bottle", throwSquare.transform, typeof(MeshRenderer)).transform;
+        throwSquare._visualObject = builder.Obj("Bottle", throwSquare.transform, typeof(MeshRenderer)).transform;
         throwSquare._cooldownOnConsumed = 3;
         return throwSquare;
     }
@@ -379,7 +379,7 @@ public class LevelBuilder
     public ManholeAction Manhole(int _x, int _z)
     {
         ManholeAction manhole = Element<ManholeAction>(_x, _z);
-        Animator lid = B.Obj("Lid", manhole.transform, typeof(MeshRenderer), typeof(Animator)).GetComponent<Animator>();
+        Animator lid = builder.Obj("Lid", manhole.transform, typeof(MeshRenderer), typeof(Animator)).GetComponent<Animator>();
         lid.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/Manhole");
         manhole.manholeAnim = lid;
         return manhole;
@@ -392,12 +392,12 @@ public class LevelBuilder
     public HideOutElement Hideout(int _x, int _z)
     {
         HideOutElement hideout = Element<HideOutElement>(_x, _z);
-        hideout._hidingPlace = B.Obj("HidingPlace", hideout.transform).transform;
-        hideout.visualElementRenderer = B.Obj("Bush", hideout.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        hideout._hidingPlace = builder.Obj("HidingPlace", hideout.transform).transform;
+        hideout.visualElementRenderer = builder.Obj("Bush", hideout.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
 
         ContextualActionSquare contextual = Element<ContextualActionSquare>(_x, _z, false, false);
         contextual.name = "SkipTurnContextual";
-        SkipTurnSquare skipTurn = B.Obj("SkipTurn", contextual.transform).AddComponent<SkipTurnSquare>();
+        SkipTurnSquare skipTurn = builder.Obj("SkipTurn", contextual.transform).AddComponent<SkipTurnSquare>();
         skipTurn.parentContextual = contextual;
         SceneBuilder.Set(skipTurn, "preventEndTurn", true);
         SceneBuilder.Set(hideout, "skipTurnContextual", contextual);
@@ -419,9 +419,9 @@ public class LevelBuilder
     public LaserSquare Laser(int _x, int _z)
     {
         LaserSquare laser = Element<LaserSquare>(_x, _z);
-        laser.alarmSwitchTrans = B.Obj("AlarmSwitch", laser.transform).transform;
+        laser.alarmSwitchTrans = builder.Obj("AlarmSwitch", laser.transform).transform;
         laser.alarmSwitchTrans.position = Sq(_x, _z).transform.position + new Vector3(0.5f, 0.5f, 0f);
-        MeshRenderer light = B.Obj("AlarmLight", laser.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        MeshRenderer light = builder.Obj("AlarmLight", laser.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
         light.sharedMaterials = new[] { new Material((Shader)null), new Material((Shader)null) };
         laser.alarmLight = light;
         laser.alarmOffColor = Color.green;
@@ -446,7 +446,7 @@ public class LevelBuilder
 
     private Transform SwitchBox(Transform _parent, Vector3 _position)
     {
-        GameObject box = B.Obj("SwitchBox", _parent, typeof(MeshRenderer));
+        GameObject box = builder.Obj("SwitchBox", _parent, typeof(MeshRenderer));
         box.transform.position = _position;
         box.GetComponent<MeshRenderer>().sharedMaterials = new[] { new Material((Shader)null), new Material((Shader)null) };
         return box.transform;
@@ -459,11 +459,11 @@ public class LevelBuilder
     public SecurityDoorSwitchSquare SecurityDoor(int _switchX, int _switchZ, Vector3 _switchOffset, int _x1, int _z1, int _x2, int _z2, bool _startOpen)
     {
         SquareLink link = LinkOf(_x1, _z1, _x2, _z2);
-        GameObject doorObject = B.Obj("SecurityDoor", link.transform);
-        GameObject doorMesh = B.Obj("Door", doorObject.transform, typeof(MeshRenderer), typeof(Animator), typeof(SecurityDoorAnimatorEvents));
+        GameObject doorObject = builder.Obj("SecurityDoor", link.transform);
+        GameObject doorMesh = builder.Obj("Door", doorObject.transform, typeof(MeshRenderer), typeof(Animator), typeof(SecurityDoorAnimatorEvents));
         Animator doorAnimator = doorMesh.GetComponent<Animator>();
         doorAnimator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/SecurityDoor");
-        SecurityDoorSquareLink door = B.Add<SecurityDoorSquareLink>(doorObject, ("animDoorParent", doorAnimator));
+        SecurityDoorSquareLink door = builder.Add<SecurityDoorSquareLink>(doorObject, ("animDoorParent", doorAnimator));
         door.startOpen = _startOpen;
         door.transparentDoor = false;
         door.Init(link);
@@ -481,10 +481,10 @@ public class LevelBuilder
     public CutFenceSquare Fence(int _x1, int _z1, int _x2, int _z2)
     {
         SquareLink link = LinkOf(_x1, _z1, _x2, _z2);
-        GameObject fenceObject = B.Obj("Fence", link.transform);
-        FenceSquareLink fence = B.Add<FenceSquareLink>(fenceObject,
-            ("fenceVisual", B.Obj("FenceVisual", fenceObject.transform, typeof(MeshRenderer))),
-            ("cutFenceVisual", B.Obj("CutFenceVisual", fenceObject.transform, typeof(MeshRenderer))));
+        GameObject fenceObject = builder.Obj("Fence", link.transform);
+        FenceSquareLink fence = builder.Add<FenceSquareLink>(fenceObject,
+            ("fenceVisual", builder.Obj("FenceVisual", fenceObject.transform, typeof(MeshRenderer))),
+            ("cutFenceVisual", builder.Obj("CutFenceVisual", fenceObject.transform, typeof(MeshRenderer))));
         fence.transform.Find("CutFenceVisual").gameObject.SetActive(false);
         link.LinkedFence = fence;
         link.SetTraversability(SquareLink.TraversabilityOptions.Fenced);
@@ -504,44 +504,44 @@ public class LevelBuilder
         Vector3 wall = Sq(_x, _z).transform.position + _wallDirection * 0.5f + Vector3.up * 0.6f;
         root.rotation = Quaternion.LookRotation(_wallDirection);
 
-        paint.grafPosition = B.Obj("GrafPosition", root).transform;
+        paint.grafPosition = builder.Obj("GrafPosition", root).transform;
         paint.grafPosition.position = wall;
-        paint.itemsPosition = B.Obj("ItemsPosition", root).transform;
+        paint.itemsPosition = builder.Obj("ItemsPosition", root).transform;
         paint.itemsPosition.position = Sq(_x, _z).transform.position;
         // The wall's area to paint: a one-unit quad facing the graf view camera.
-        GameObject drawArea = B.Obj("DrawCollider", root, typeof(BoxCollider), typeof(MeshFilter), typeof(MeshRenderer));
+        GameObject drawArea = builder.Obj("DrawCollider", root, typeof(BoxCollider), typeof(MeshFilter), typeof(MeshRenderer));
         drawArea.transform.position = wall;
         drawArea.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(0.5f, 0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f) } };
         paint.drawCollider = drawArea.GetComponent<BoxCollider>();
 
-        GameObject viewCamera = B.Obj("GrafViewCamera", root, typeof(Camera), typeof(ScreenCapture));
+        GameObject viewCamera = builder.Obj("GrafViewCamera", root, typeof(Camera), typeof(ScreenCapture));
         viewCamera.transform.position = wall - _wallDirection * 1.5f;
         viewCamera.transform.rotation = Quaternion.LookRotation(_wallDirection);
         paint.grafViewCamera = viewCamera.GetComponent<Camera>();
 
-        GameObject pictureCamera = B.Obj("PictureCamera", root, typeof(Camera), typeof(TakeScreenshot));
+        GameObject pictureCamera = builder.Obj("PictureCamera", root, typeof(Camera), typeof(TakeScreenshot));
         pictureCamera.transform.position = viewCamera.transform.position;
         pictureCamera.transform.rotation = viewCamera.transform.rotation;
         paint.pictureCamera = pictureCamera.GetComponent<TakeScreenshot>();
 
-        GameObject drawCamera = B.Obj("DrawCamera", root, typeof(Camera), typeof(DrawCamera));
+        GameObject drawCamera = builder.Obj("DrawCamera", root, typeof(Camera), typeof(DrawCamera));
         paint.drawCamera = drawCamera.GetComponent<DrawCamera>();
 
-        GameObject canvas = B.UI("DrawCanvas", root, typeof(Canvas), typeof(DrawCanvas), typeof(CanvasWorldSpaceScreenScaler));
+        GameObject canvas = builder.UI("DrawCanvas", root, typeof(Canvas), typeof(DrawCanvas), typeof(CanvasWorldSpaceScreenScaler));
         canvas.transform.position = wall;
         canvas.GetComponent<CanvasWorldSpaceScreenScaler>().cameraReference = paint.grafViewCamera;
         paint.drawCanvas = canvas.GetComponent<DrawCanvas>();
-        paint.grafDrawArea = B.UI("DrawArea", canvas.transform, typeof(Image)).transform;
-        paint.currentDraw = B.UI("CurrentDraw", canvas.transform, typeof(RawImage)).GetComponent<RawImage>();
-        paint.previousDraw = B.UI("PreviousDraw", canvas.transform, typeof(RawImage)).GetComponent<RawImage>();
-        GameObject finalDraw = B.UI("FinalDraw", canvas.transform, typeof(RawImage), typeof(ValueMovementFloat));
+        paint.grafDrawArea = builder.UI("DrawArea", canvas.transform, typeof(Image)).transform;
+        paint.currentDraw = builder.UI("CurrentDraw", canvas.transform, typeof(RawImage)).GetComponent<RawImage>();
+        paint.previousDraw = builder.UI("PreviousDraw", canvas.transform, typeof(RawImage)).GetComponent<RawImage>();
+        GameObject finalDraw = builder.UI("FinalDraw", canvas.transform, typeof(RawImage), typeof(ValueMovementFloat));
         paint.finalDraw = finalDraw.GetComponent<RawImage>();
 
-        GameObject mask = B.Obj("Mask", root, typeof(MeshRenderer), typeof(ToJ.Mask));
+        GameObject mask = builder.Obj("Mask", root, typeof(MeshRenderer), typeof(ToJ.Mask));
         mask.transform.position = wall;
         paint.mask = mask.GetComponent<ToJ.Mask>();
 
-        paint.indicator = B.Obj("Indicator", root, typeof(MeshRenderer), typeof(ObjectiveIndicator)).GetComponent<ObjectiveIndicator>();
+        paint.indicator = builder.Obj("Indicator", root, typeof(MeshRenderer), typeof(ObjectiveIndicator)).GetComponent<ObjectiveIndicator>();
         paint.askForPseudo = _askForPseudo;
         return paint;
     }
@@ -555,31 +555,31 @@ public class LevelBuilder
     /// </summary>
     private Player MakePlayer()
     {
-        GameObject playerObject = B.Obj("Player");
+        GameObject playerObject = builder.Obj("Player");
         RootMotionMover(playerObject);
 
-        Animator animator = B.Add<Animator>(playerObject);
+        Animator animator = builder.Add<Animator>(playerObject);
         animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/Player");
-        B.Add<PlayerAnimator>(playerObject, ("animator", animator));
+        builder.Add<PlayerAnimator>(playerObject, ("animator", animator));
 
-        GameObject hand = B.Obj("Hand", playerObject.transform);
+        GameObject hand = builder.Obj("Hand", playerObject.transform);
         hand.transform.localPosition = new Vector3(0.2f, 1f, 0.1f);
-        B.Add<PlayerAnimationEvents>(playerObject, ("spray", B.Obj("Spray", hand.transform, typeof(MeshRenderer))));
+        builder.Add<PlayerAnimationEvents>(playerObject, ("spray", builder.Obj("Spray", hand.transform, typeof(MeshRenderer))));
 
-        GameObject glowObject = B.Obj("Glow", playerObject.transform, typeof(MeshRenderer));
-        PlayerGlow glow = B.Add<PlayerGlow>(glowObject, ("ownRenderer", glowObject.GetComponent<MeshRenderer>()));
+        GameObject glowObject = builder.Obj("Glow", playerObject.transform, typeof(MeshRenderer));
+        PlayerGlow glow = builder.Add<PlayerGlow>(glowObject, ("ownRenderer", glowObject.GetComponent<MeshRenderer>()));
         glow.normalColor = Color.white;
         glow.spottedColor = Color.red;
 
-        GameObject lureObject = B.Obj("LureVisual", playerObject.transform);
-        B.Add<LureVisual>(lureObject,
+        GameObject lureObject = builder.Obj("LureVisual", playerObject.transform);
+        builder.Add<LureVisual>(lureObject,
             ("hand", hand.transform),
-            ("bottle", B.Obj("Bottle", lureObject.transform, typeof(MeshRenderer))));
+            ("bottle", builder.Obj("Bottle", lureObject.transform, typeof(MeshRenderer))));
 
-        return B.Add<Player>(playerObject,
+        return builder.Add<Player>(playerObject,
             ("glow", glow),
             ("sprayFxParent", hand.transform),
-            ("alertCircle", B.Obj("AlertCircle", playerObject.transform, typeof(MeshRenderer))));
+            ("alertCircle", builder.Obj("AlertCircle", playerObject.transform, typeof(MeshRenderer))));
     }
 
     /// <summary>
@@ -587,7 +587,7 @@ public class LevelBuilder
     /// </summary>
     private void RootMotionMover(GameObject _object)
     {
-        MoveOnBoard mov = B.Add<MoveOnBoard>(_object);
+        MoveOnBoard mov = builder.Add<MoveOnBoard>(_object);
         mov.rootMotion = true;
         mov.moveCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
         mov.climbUpHorizontalCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
@@ -602,13 +602,13 @@ public class LevelBuilder
     /// </summary>
     private Enemy AddEnemy(string _name, int _x, int _z, SightDetect.Rotation _facing, Enemy.EnemyType _type, Enemy.EnemyVisual _visual, Enemy.MoveType _moveType, string _controller)
     {
-        GameObject enemyObject = B.Obj(_name, Board.EnemiesRoot.transform);
+        GameObject enemyObject = builder.Obj(_name, board.EnemiesRoot.transform);
         enemyObject.transform.position = new Vector3(_x, 0f, _z);
         enemyObject.transform.rotation = Quaternion.Euler(0f, (int)_facing * 90f, 0f);
 
         RootMotionMover(enemyObject);
 
-        SightDetect sight = B.Add<SightDetect>(enemyObject,
+        SightDetect sight = builder.Add<SightDetect>(enemyObject,
             ("prefabArrowSight", arrowSightTemplate.transform),
             ("prefabArrowFoot", arrowFootTemplate.transform),
             ("prefabGlow", glowTemplate.transform));
@@ -618,9 +618,9 @@ public class LevelBuilder
         sight.sleepingVision = Vision(0, 0, 0, 0);
         sight.disruptedGlowPower = 0.1f;
 
-        Animator animator = B.Add<Animator>(enemyObject);
+        Animator animator = builder.Add<Animator>(enemyObject);
         animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/" + _controller);
-        B.Add<EnemyAnimator>(enemyObject);
+        builder.Add<EnemyAnimator>(enemyObject);
 
         Enemy enemy = enemyObject.AddComponent<Enemy>();
         enemy.enemyType = _type;
@@ -629,7 +629,7 @@ public class LevelBuilder
         enemy.chasingType = Enemy.ChasingType.ChaseWhenFar;
         enemy.staticRotation = _facing;
 
-        B.Add<OverHeadFeedback>(enemyObject, ("feedbackOffset", new Vector3(0f, 1.2f, 0f)));
+        builder.Add<OverHeadFeedback>(enemyObject, ("feedbackOffset", new Vector3(0f, 1.2f, 0f)));
         return enemy;
     }
 
@@ -687,7 +687,7 @@ public class LevelBuilder
         Enemy camera = AddEnemy(_name, _x, _z, _facing, Enemy.EnemyType.Camera, Enemy.EnemyVisual.Static, Enemy.MoveType.Static, "Camera");
         camera.chasingType = Enemy.ChasingType.AlertOthers;
         camera.GetComponent<SightDetect>().normalVision = Vision(3, 0, 0, 0);
-        camera.cameraTete = B.Obj("Head", camera.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        camera.cameraTete = builder.Obj("Head", camera.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
         return camera;
     }
 
@@ -705,7 +705,7 @@ public class LevelBuilder
         ObjectivesManager.Objective objective = new ObjectivesManager.Objective();
         objective.type = _type;
         objective.threshold = _threshold;
-        Objectives.usedObjectives.Add(objective);
+        objectives.usedObjectives.Add(objective);
     }
 
     /// <summary>
@@ -719,25 +719,25 @@ public class LevelBuilder
         {
             action();
         }
-        Board.UpdateSquaresZones();
+        board.UpdateSquaresZones();
 
-        MakePlayer().transform.position = Board.startSquare.transform.position;
+        MakePlayer().transform.position = board.startSquare.transform.position;
 
-        B.Add<GameManager>(B.Obj("GameManager"));
+        builder.Add<GameManager>(builder.Obj("GameManager"));
 
-        TutorialManager tutorial = B.Add<TutorialManager>(B.Obj("TutorialManager"),
+        TutorialManager tutorial = builder.Add<TutorialManager>(builder.Obj("TutorialManager"),
             ("usedActions", new List<TutorialManager.TutorialAction>(_tutorialActions)));
         tutorial.hideWhistleBtn = _hideWhistle;
         tutorial.hideThrowLureBtn = _hideLure;
 
-        B.Add<CameraManager>(B.Obj("CameraManager"));
+        builder.Add<CameraManager>(builder.Obj("CameraManager"));
 
-        GameObject rig = B.Obj("InfiltrationCamera");
-        GameObject cameraObject = B.Obj("Main Camera", rig.transform, typeof(Camera));
+        GameObject rig = builder.Obj("InfiltrationCamera");
+        GameObject cameraObject = builder.Obj("Main Camera", rig.transform, typeof(Camera));
         cameraObject.tag = "MainCamera";
         Camera camera = cameraObject.GetComponent<Camera>();
         camera.fieldOfView = 50f;
-        InfiltrationCamera infiltration = B.Add<InfiltrationCamera>(rig, ("camTransform", cameraObject.transform));
+        InfiltrationCamera infiltration = builder.Add<InfiltrationCamera>(rig, ("camTransform", cameraObject.transform));
         infiltration.baseRotation = new Vector3(55f, 0f, 0f);
         infiltration.baseOffset = new Vector3(0f, 0f, 1f);
         infiltration.baseDistance = 11f;
@@ -750,9 +750,9 @@ public class LevelBuilder
             CameraMode(InfiltrationCamera.CameraModeParameters.CameraMode.Graf, 35f),
         };
 
-        B.Obj("EventSystem", null, typeof(EventSystem));
+        builder.Obj("EventSystem", null, typeof(EventSystem));
 
-        B.Activate();
+        builder.Activate();
     }
 
     private static InfiltrationCamera.CameraModeParameters CameraMode(InfiltrationCamera.CameraModeParameters.CameraMode _mode, float _focale)
