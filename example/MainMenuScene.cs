@@ -168,8 +168,7 @@ public static partial class GameScenes
         {
             foreach (HUDMapButton mapButton in map.GetComponentsInChildren<HUDMapButton>(true))
             {
-                HUDMapButton pressed = mapButton;
-                mapButton.GetComponent<Button>().onClick.AddListener(pressed.PressBtn);
+                mapButton.GetComponent<Button>().onClick.AddListener(mapButton.PressBtn);
             }
         }
         return hub;
