@@ -98,8 +98,7 @@ namespace UnityEngine
         public int MoveKey(int _index, Keyframe _key)
         {
             RemoveKey(_index);
-            int at = AddKey(_key);
-            return at;
+            return AddKey(_key);
         }
 
         public void RemoveKey(int _index)
