@@ -376,10 +376,10 @@ public class Square : MonoBehaviour {
     /// 1 and 0 (unseen).
     /// </summary>
     private ShaderFOVCursor[] m_cursors = {
-        new ShaderFOVCursor("_UpCursor", 1, 0.1f),
-        new ShaderFOVCursor("_RightCursor", 1, 0.1f),
-        new ShaderFOVCursor("_LeftCursor", 0, 0.1f),
-        new ShaderFOVCursor("_DownCursor", 0, 0.1f)};
+        new ShaderFOVCursor("_UpCursor", ShaderFOVCursor.CURSOR_HIGHEST_VALUE, 0.1f),
+        new ShaderFOVCursor("_RightCursor", ShaderFOVCursor.CURSOR_HIGHEST_VALUE, 0.1f),
+        new ShaderFOVCursor("_LeftCursor", ShaderFOVCursor.CURSOR_LOWEST_VALUE, 0.1f),
+        new ShaderFOVCursor("_DownCursor", ShaderFOVCursor.CURSOR_LOWEST_VALUE, 0.1f)};
 
     /// <summary>
     /// Maps a sight direction to a cursor index and a target value. An unlisted direction falls
@@ -394,19 +394,19 @@ public class Square : MonoBehaviour {
         {
             case SightDetect.Rotation.Bottom:
                 cursorIndex = 0;
-                cursorTarget = seen ? 0 : 1;
+                cursorTarget = seen ? ShaderFOVCursor.CURSOR_LOWEST_VALUE : ShaderFOVCursor.CURSOR_HIGHEST_VALUE;
                 break;
             case SightDetect.Rotation.Left:
                 cursorIndex = 1;
-                cursorTarget = seen ? 0 : 1;
+                cursorTarget = seen ? ShaderFOVCursor.CURSOR_LOWEST_VALUE : ShaderFOVCursor.CURSOR_HIGHEST_VALUE;
                 break;
             case SightDetect.Rotation.Right:
                 cursorIndex = 2;
-                cursorTarget = seen ? 1 : 0;
+                cursorTarget = seen ? ShaderFOVCursor.CURSOR_HIGHEST_VALUE : ShaderFOVCursor.CURSOR_LOWEST_VALUE;
                 break;
             case SightDetect.Rotation.Top:
                 cursorIndex = 3;
-                cursorTarget = seen ? 1 : 0;
+                cursorTarget = seen ? ShaderFOVCursor.CURSOR_HIGHEST_VALUE : ShaderFOVCursor.CURSOR_LOWEST_VALUE;
                 break;
         }
 

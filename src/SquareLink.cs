@@ -107,8 +107,8 @@ public class SquareLink : MonoBehaviour {
    [SerializeField]
    private ShaderFOVCursor[] _cursors = new ShaderFOVCursor[]
    {
-      new ShaderFOVCursor("_UpCursor", 1, 0.3f),
-      new ShaderFOVCursor("_DownCursor", 0, 0.3f),
+      new ShaderFOVCursor("_UpCursor", ShaderFOVCursor.CURSOR_HIGHEST_VALUE, 0.3f),
+      new ShaderFOVCursor("_DownCursor", ShaderFOVCursor.CURSOR_LOWEST_VALUE, 0.3f),
    };
 
    protected void Start()
@@ -370,12 +370,12 @@ public class SquareLink : MonoBehaviour {
        {
            case SightDetect.Rotation.Bottom:
            case SightDetect.Rotation.Left:
-               _cursors[0].SetTarget(0, linkCursorDuration, cursorDurationOffset);
+               _cursors[0].SetTarget(ShaderFOVCursor.CURSOR_LOWEST_VALUE, linkCursorDuration, cursorDurationOffset);
                break;
 
            case SightDetect.Rotation.Top:
            case SightDetect.Rotation.Right:
-               _cursors[1].SetTarget(1, linkCursorDuration, cursorDurationOffset);
+               _cursors[1].SetTarget(ShaderFOVCursor.CURSOR_HIGHEST_VALUE, linkCursorDuration, cursorDurationOffset);
                break;
        }
    }
@@ -404,12 +404,12 @@ public class SquareLink : MonoBehaviour {
          {
             case SightDetect.Rotation.Bottom:
             case SightDetect.Rotation.Left:
-               _cursors[0].SetTarget(1, linkCursorDuration, cursorDurationOffset);
+               _cursors[0].SetTarget(ShaderFOVCursor.CURSOR_HIGHEST_VALUE, linkCursorDuration, cursorDurationOffset);
                break;
 
             case SightDetect.Rotation.Top:
             case SightDetect.Rotation.Right:
-               _cursors[1].SetTarget(0, linkCursorDuration, cursorDurationOffset);
+               _cursors[1].SetTarget(ShaderFOVCursor.CURSOR_LOWEST_VALUE, linkCursorDuration, cursorDurationOffset);
                break;
          }
       }
@@ -430,12 +430,12 @@ public class SquareLink : MonoBehaviour {
          {
             case SightDetect.Rotation.Bottom:
             case SightDetect.Rotation.Left:
-               _cursors[0].SetTarget(1, 0, 0);
+               _cursors[0].SetTarget(ShaderFOVCursor.CURSOR_HIGHEST_VALUE, 0, 0);
                break;
 
             case SightDetect.Rotation.Top:
             case SightDetect.Rotation.Right:
-               _cursors[1].SetTarget(0, 0, 0);
+               _cursors[1].SetTarget(ShaderFOVCursor.CURSOR_LOWEST_VALUE, 0, 0);
                break;
          }
       }
@@ -444,12 +444,12 @@ public class SquareLink : MonoBehaviour {
       {
          case SightDetect.Rotation.Bottom:
          case SightDetect.Rotation.Left:
-            _cursors[0].SetTarget(0, 0, 0);
+            _cursors[0].SetTarget(ShaderFOVCursor.CURSOR_LOWEST_VALUE, 0, 0);
             break;
 
          case SightDetect.Rotation.Top:
          case SightDetect.Rotation.Right:
-            _cursors[1].SetTarget(1, 0, 0);
+            _cursors[1].SetTarget(ShaderFOVCursor.CURSOR_HIGHEST_VALUE, 0, 0);
             break;
       }
       // Both cursors are pushed at once so the snap shows this frame instead of waiting for
