@@ -58,7 +58,7 @@ public class PaintElement : MonoBehaviour
         {
             // Calculate the percentage of the time elapsed
             float percent = (Time.time - startTime) / _duration;
-            alpha = Mathf.Lerp(0, 1, percent);
+            alpha = Mathf.Lerp(0, APPEARED_ALPHA, percent);
 
             SetAlpha(alpha);
 
