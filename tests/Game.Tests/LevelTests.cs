@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The in-level jobs, played from the start's commands on its levels (see example/LevelScenes.cs).
+/// Play in a level, driven from the start's commands on its levels (see example/LevelScenes.cs).
 /// </summary>
 public class LevelTests : GameTest
 {

@@ -126,7 +126,7 @@ public class MenuTests : MenuTest
     }
 
     /// <summary>
-    /// GAPS §3: the marker was placed with the first chapter's map scale, not the shown map's.
+    /// The marker was placed with the first chapter's map scale, not the shown map's.
     /// </summary>
     [Fact]
     public void LevelHub_PutsTheCurrentLevelMarkerOverItsButtonOnTheShownMap()
@@ -188,7 +188,7 @@ public class MenuTests : MenuTest
         Assert.Equal(5, Pages().Length);
         Pages()[0].OnSelect();
         Run("wait 1");
-        // GAPS §3: the arts were built as articles, so the art filter hid nothing; the last filter stays on.
+        // The arts were built as articles, so the art filter hid nothing; the last filter stays on.
         Run("press HUDBlackBook.PressArtFilter", "wait 1");
         Assert.Equal(3, Pages().Length);
         Assert.All(UnityEngine.Object.FindObjectsOfType<HUDBlackBookArtElement>(), a => Assert.False(a.gameObject.activeSelf));
@@ -211,7 +211,7 @@ public class MenuTests : MenuTest
     }
 
     /// <summary>
-    /// GAPS §3: the next chapter was looked up among all chapters but bounded by the shown ones.
+    /// The next chapter was looked up among all chapters but bounded by the shown ones.
     /// </summary>
     [Fact]
     public void BlackBook_NextChapterStepsOverTheShownChaptersWhenOneIsHidden()
@@ -247,7 +247,7 @@ public class MenuTests : MenuTest
     }
 
     /// <summary>
-    /// GAPS §3: an unknown achievement gave "none", which passed the callers' empty check and
+    /// An unknown achievement gave "none", which passed the callers' empty check and
     /// was reported.
     /// </summary>
     [Fact]

@@ -96,7 +96,7 @@ public class OptionsTests : MenuTest
     }
 
     /// <summary>
-    /// GAPS §3: the sign-in watch was never started, so the online services label kept its
+    /// The sign-in watch was never started, so the online services label kept its
     /// signed-out colour after signing in.
     /// </summary>
     [Fact]

@@ -43,7 +43,7 @@ public class PaintTests : GameTest
     }
     #endregion
 
-    #region Job 18: paint
+    #region Paint
     [Fact]
     public void Paint_DrawUndoRedoResetThenFinalizeSavesThePaintingAndOpensTheExit()
     {
@@ -172,7 +172,7 @@ public class PaintTests : GameTest
     }
     #endregion
 
-    #region Job 8: pictures and share
+    #region Pictures and share
     [Fact]
     public void Pictures_TheVictorySavesThePictureThatTheBlackBookShowsZoomsAndShares()
     {
